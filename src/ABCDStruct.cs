@@ -1,0 +1,9 @@
+/// <summary>
+/// Holds four 32-bit state words.
+/// </summary>
+internal struct ABCDStruct {
+	public uint A;
+	public uint B;
+	public uint C;
+	public uint D;
+}

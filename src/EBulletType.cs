@@ -1,0 +1,6 @@
+/// <summary>
+/// Kinds of bullet a shooter can fire.
+/// </summary>
+public enum EBulletType {
+    Plasma, TopDrone
+}

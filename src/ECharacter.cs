@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Selectable characters; only one is defined.
+/// </summary>
+public enum ECharacter {
+	Senpai
+}

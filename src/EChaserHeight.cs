@@ -1,0 +1,6 @@
+/// <summary>
+/// Vertical lane a chaser occupies.
+/// </summary>
+public enum EChaserHeight {
+    Top, Middle, Bottom
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum ECrateReward
+{
+    Empty,
+    Orbs,
+    Cubes,
+	PerkBooster
+}

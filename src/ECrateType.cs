@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ECrateType
+{
+    Orbs,
+    Cubes,
+    Max
+}

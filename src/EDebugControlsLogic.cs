@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EDebugControlsLogic
+{
+    Start,
+    Process,
+    End
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EDebugControlsTouch
+{
+    Down,
+    Move,
+    Release
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EDistanceState
+{
+    Invalid,
+    Active,
+    Sparkling
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum EDistanceType
+{
+    Invalid,
+    Player,
+    Closest,
+    Best
+}

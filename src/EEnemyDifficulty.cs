@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EEnemyDifficulty
+{
+	Easy,
+	Normal,
+	Hard
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EFade
+{
+    In,
+    Out,
+    Count
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum EFloatDirection
+{
+	Up,
+	Down
+}

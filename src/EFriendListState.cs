@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public enum EFriendListState
+{
+	WaitingToLogIn,
+	FetchingData,
+	SetFriends,
+	InitList,
+
+	LoadMyRanking,
+	LoadTopRanking,
+
+	ShowList
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum EGraphics
+{
+	Low,
+	Medium,
+	High,
+	VeryHigh
+}

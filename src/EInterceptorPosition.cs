@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum EInterceptorPosition
+{
+    Left,
+    Middle,
+    Right,
+    Count,
+    Free,
+    Taken
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum EIntroState
+{
+    Invalid,
+
+    Chasing,
+	Swooping,
+    Back,
+    Normal
+}

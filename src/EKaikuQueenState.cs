@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public enum EKaikuQueenState
+{
+    IntroHovering,
+    IntroSwoop,
+
+    OpenFieldFrontSwoopCenter,
+    OpenFieldFrontSwoopLeft,
+    OpenFieldFrontSwoopRight,
+
+    OpenFieldBackSwoopCenter,
+    OpenFieldBackSwoopLeft,
+    OpenFieldBackSwoopRight,
+
+    WaitingFront,
+    WaitingBack
+}

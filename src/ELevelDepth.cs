@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ELevelDepth
+{
+    TopLayer,
+    MiddleLayer,
+    Count
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum ELevelDustMode
+{
+    Normal,
+    BlackWarp,
+    WhiteWarp,
+    GameOver,
+    Overdrive
+}

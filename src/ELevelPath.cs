@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum ELevelPath
+{
+    Left,
+    Middle,
+    Right,
+    Count,
+    Rand
+}

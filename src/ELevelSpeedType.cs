@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum ELevelSpeedType
+{
+    IntroBreak,
+    TutorialBreak,
+    NextLevel,
+    Warp,
+    PromoSpeed
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EMaterialColor
+{
+    Foreground,
+    Background,
+    Structure
+}

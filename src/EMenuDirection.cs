@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum EMenuDirection
+{
+	Up,
+	Down,
+	Left,
+	Right,
+	Count
+}

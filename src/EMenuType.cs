@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum EMenuType
+{
+	Invalid,
+	Play,
+	Main,
+	Options,
+	ScoreBoardMain,
+	ScoreBoardFriends
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum EMusicFade
+{
+	VeryFast,
+	Fast, 
+	Normal,
+	Slow,
+	VerySlow,
+    PromoSpeed
+}

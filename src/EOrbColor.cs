@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum EOrbColor
+{
+    Blue,
+    Green,
+    Red,
+    Max
+}

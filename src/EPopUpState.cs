@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum EPopUpState
+{
+	Hidden,
+	Visible,
+    MovingIn,
+    MovingOut
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum EPremiumType
+{
+    Orbs,
+    Cubes,
+    ExtraLife,
+    FullLives
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EPriceType
+{
+    Orbs,
+    Cubes,
+	IAP
+}

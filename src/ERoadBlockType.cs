@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ERoadBlockType
+{
+    SmallMiddle,
+    SmallLeft,
+    SmallRight
+}

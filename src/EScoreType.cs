@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EScoreType
+{
+    Collect,
+    Evade,
+    Destroy
+}

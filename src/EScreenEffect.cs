@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EScreenEffect
+{
+    BoosterActivation,
+    Shield,
+    RiskyDodge
+}

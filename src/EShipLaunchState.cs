@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum EShipLaunchState
+{
+	Wait,
+	RotateAndCenter,
+	Launch,
+	Finished
+}

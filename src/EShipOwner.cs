@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EShipOwner
+{
+    Player,
+    Enemy,
+    Boss
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum EShipZoomState
+{
+	Wait,
+	Normal,
+	CloseUp,
+	LaunchClose,
+	LaunchFar
+}

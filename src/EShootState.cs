@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum EShootState
+{
+    Waiting,
+    Shooting,
+    CoolDownPause,
+	CoolDownAction,
+	OverDrivePause,
+	OverDriveSwitch
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum ESideWarningPosition
+{
+    Left,
+    Right,
+    Up,
+    Down
+}

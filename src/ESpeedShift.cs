@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public enum ESpeedShift
+{
+    None,
+
+    BoosterActivation,
+    PlayerExplosion,
+    ShieldLevelMusicUp,
+    ShieldLevelMusicDown,
+    RiskyDodge
+}

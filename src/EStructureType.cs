@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum EStructureType
+{
+    CenterStructure,
+    SideStructure,
+    SideStructureRotating,
+    LeftSideStructure,
+    RightSideStructure
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum ESwipeDirection
+{
+    None,
+    Up,
+    Down,
+    Left,
+    Right
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ETextStripeColor
+{
+	Invalid,
+	Black,
+	White
+}

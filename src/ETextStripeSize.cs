@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ETextStripeSize
+{
+	Small,
+	Normal,
+	Big
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum ETrainPart
+{
+	Engine,
+	FirstCargo,
+	OtherCargo,
+	LastCargo
+}

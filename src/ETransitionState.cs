@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum ETransitionState
+{
+	Visible,
+	Hidden,
+	MovingIn,
+	MovingOut
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ETunnelPieceType
+{
+	PathMarker,
+	Floor,
+	Wall
+}

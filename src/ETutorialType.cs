@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum ETutorialType
+{
+	Orbs,
+	Shoot,
+	Dodge,
+	Gate,
+	Count
+}

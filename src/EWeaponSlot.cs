@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum EWeaponSlot
+{
+	Left,
+	Right,
+	Top,
+	Count
+}

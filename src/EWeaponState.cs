@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum EWeaponState
+{
+    Idle,
+    WaitToTarget,
+    Targeting,
+    LockedOn
+}

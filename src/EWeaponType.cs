@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EWeaponType
+{
+	Plasma,
+	Laser,
+	Max
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EZonePhase
+{
+    None,
+    HazardZone,
+    OrbField
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public struct FriendWithScore
+{
+	public SocialNetworking.FacebookUser friend;
+	public int position ;
+	public int score;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public struct MenuFlow
+{
+	public EMenuType source;
+	public EMenuType[] targets;
+}

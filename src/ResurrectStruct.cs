@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[System.Serializable]
+public struct ResurrectStruct
+{
+	public bool				percentage;
+	public int				priceValue;
+	public EPriceType		priceType;
+}

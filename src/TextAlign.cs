@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum TextAlign
+{
+    Left,
+    Center,
+    Right,
+    ScreenCenter
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public enum TextColor
+{
+    Golden,
+    Blue,
+    Red,
+    RedBright,
+    Green,
+    White,
+    Black
+}
