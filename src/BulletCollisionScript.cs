@@ -113,7 +113,7 @@ public class BulletCollisionScript : MonoBehaviour
 	  switch( owner )
 	  {
 	     case EBulletOwner.Player:
-	        if( m_ParentWeapon.WeaponType == EWeaponType.Gun )
+	        if( m_ParentWeapon.WeaponType == EWeaponType.Plasma )
 	        {
 		       length		= 12.0f;
 		       radius		= 3.0f;

@@ -115,7 +115,7 @@ public class Car : ObstacleScript
 	protected override void SetStartingPosition() {
 		float x = 0.0f;
 		switch (m_ObjectDepth) {
-		case ELevelDepth.Player:
+		case ELevelDepth.MiddleLayer:
 			
 			switch (m_ObjectPath) {
 			case ELevelPath.Left: x = Game.Level.GetLevelPathX(ELevelPath.Left); break;
@@ -155,7 +155,7 @@ public class Car : ObstacleScript
 		}
 
 		switch (m_ObjectDepth) {
-		case ELevelDepth.Player:
+		case ELevelDepth.MiddleLayer:
 			m_SelectedCurveY = riseCurve;
 			break;
 		}

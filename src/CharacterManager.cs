@@ -49,7 +49,7 @@ public class CharacterManager : MonoBehaviour
         {
             // Only characters that are showing or fading in are faded out; ones already moving out
             // are left alone.
-            if (c.State == ETransitionState.Idle || c.State == ETransitionState.MovingIn)
+            if (c.State == ETransitionState.Visible || c.State == ETransitionState.MovingIn)
             {
                 c.SetFade(false);
             }

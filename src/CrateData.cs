@@ -134,7 +134,7 @@ public class CrateData : MonoBehaviourSingletonPersistent<CrateData>
 	private CrateContent GetRandomReward(bool valueMods)
 	{
 		int index = 0;
-		CrateContent content = null;
+		CrateContent content = default(CrateContent);
 		while(true)
 		{
 			index = PickRandomCrateIndex();

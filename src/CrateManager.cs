@@ -96,7 +96,7 @@ public class CrateManager : ManagerCoreScript {
 		}
 		
 		ECrateReward reward = content.type;
-		if (reward == ECrateReward.None) {
+		if (reward == ECrateReward.Empty) {
 			return;
 		}
 		

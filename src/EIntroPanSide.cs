@@ -3,5 +3,6 @@ using UnityEngine;
 public enum EIntroPanSide
 {
     Left,
-    Right
+    Right,
+    None
 }

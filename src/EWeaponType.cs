@@ -4,5 +4,6 @@ public enum EWeaponType
 {
 	Plasma,
 	Laser,
-	Max
+	Max,
+	Missiles
 }

@@ -1255,7 +1255,7 @@ public class EnemyManager : MonoBehaviour
 			// set crate type 
 			ECrateReward r = content.type;
 
-			if (r == ECrateReward.None)
+			if (r == ECrateReward.Empty)
 			{
 				return;
 			}

@@ -125,7 +125,7 @@ public class FloatingText : MonoBehaviour {
 		ShowText(text, parentObject, false, false);
 	}	
 	
-	public void ShowText(string text, GameObject parentObject, bool includeOrb, bool includeCube) {
+	public void ShowText(string text, GameObject parentObject, bool includeOrb, bool includeCube = false) {
 		// Calls made while a label is still being prepared are ignored, not queued.
 		if (m_Preparing) {
 			return;

@@ -94,6 +94,7 @@ public class Game : MonoBehaviour
 	[SerializeField] private HudConsumableAdder hudConsumableAdder; 
     [SerializeField] private HudLevelReward     hudLevelReward; 
 	[SerializeField] private HudDistanceGroup hudDistances;
+	[SerializeField] private HudFade hudFade;
 	[SerializeField] private FloatingText floatingText;
 	[SerializeField] private BlinkingText blinkingText;
 	[SerializeField] private SimpleFireworkShow fireworks;
@@ -232,6 +233,7 @@ public class Game : MonoBehaviour
 	public static HudConsumableAdder HudConsumableAdder { get { return m_Instance.hudConsumableAdder; } }
     public static HudLevelReward HudLevelReward { get { return m_Instance.hudLevelReward; } }
 	public static HudDistanceGroup HudDistances { get { return m_Instance.hudDistances; } }
+	public static HudFade HudFade { get { return m_Instance.hudFade; } }
 	public static FloatingText FloatingText { get { return m_Instance.floatingText; } }
 	public static BlinkingText BlinkingText { get { return m_Instance.blinkingText; } }
 	public static SimpleFireworkShow Fireworks { get { return m_Instance.fireworks; } }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using SocialNetworking;
+using static SocialNetworking;
 
 /// <summary>
 /// MonoBehaviour with no members.

@@ -194,12 +194,12 @@ public class HudDistance : MonoBehaviour {
 				if( m_CurrentDistance == 0 ) {
 					int distance = Game.Level.TraveledDistance;
 					distances.PlayerBestDistance = distance;
-					SwitchState( EDistanceState.Blinking );
+					SwitchState( EDistanceState.Sparkling );
 				}
 				
 				break;
 				
-			case EDistanceState.Blinking:
+			case EDistanceState.Sparkling:
 				UpdateDistance();
 				
 				m_StateTimer -= Time.deltaTime;
@@ -308,7 +308,7 @@ public class HudDistance : MonoBehaviour {
 			
 		case EDistanceType.Closest:
 		case EDistanceType.Best:
-			if( m_State == EDistanceState.Blinking ) {
+			if( m_State == EDistanceState.Sparkling ) {
 				m_CurrentDistance = 0;
 			}
 			else {
@@ -337,7 +337,7 @@ public class HudDistance : MonoBehaviour {
 		m_Blink = false;
 		
 		if( blinkEffect != null ) {
-			if( state == EDistanceState.Blinking ) {
+			if( state == EDistanceState.Sparkling ) {
 				for( int i = 0; i < blinkEffect.Length; i++ ) {
 					blinkEffect[i].Play();
 				}
@@ -356,7 +356,7 @@ public class HudDistance : MonoBehaviour {
 			SetProfile();
 			break;
 			
-		case EDistanceState.Blinking:
+		case EDistanceState.Sparkling:
 			m_StateTimer = STATE_TIME_BLINK;
 			m_BlinkTimer = BLINK_TIME;
 			Game.SoundManager.PlayFriendDistance();

@@ -19,4 +19,9 @@ public class HudDistanceNoSocial : HudDistanceBase
 
 		return true;
 	}
+
+	// Used by the older HudDistances; this readout does not fade.
+	public void SetFade( bool fadeIn, bool immediate )
+	{
+	}
 }

@@ -316,8 +316,8 @@ public class HudDistances : MonoBehaviour {
 		if( Game.Tutorial.Active ) return false;
 		if( Game.IsGameOver() ) return false;
 		if( m_State == EDistanceType.Player && !Game.Level.CanIncreaseDistance() ) return false;
-		if( m_State == EDistanceType.Closest && closestDistance.State == EDistanceState.Blinking ) return false;
-		if( m_State == EDistanceType.Best && bestDistance.State == EDistanceState.Blinking ) return false;
+		if( m_State == EDistanceType.Closest && closestDistance.State == EDistanceState.Sparkling ) return false;
+		if( m_State == EDistanceType.Best && bestDistance.State == EDistanceState.Sparkling ) return false;
 		return true;
 	}
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Keeps asteroids (tunnel) and crystals (open space) spawning around the track and turns the
+/// Keeps crystals (tunnel) and asteroids (open space) spawning around the track and turns the
 /// background camera to follow the player's camera.
 /// </summary>
 public class InGameBackground : MonoBehaviour
@@ -382,14 +382,14 @@ public class InGameBackground : MonoBehaviour
 		{
             // Relies on the enum order: the asteroid types and the crystal types must each be
             // contiguous.
-            for (int index = (int)EBackgroundObject.AsteroidLowM; index <= (int)EBackgroundObject.AsteroidHighM; ++index)
+            for (int index = (int)EBackgroundObject.Datablock1; index <= (int)EBackgroundObject.Datablock3; ++index)
 			{
                 m_RandomTypes.Add(index);
 			}
 		}
 		else
 		{
-            for (int index = (int)EBackgroundObject.CrystalS; index <= (int)EBackgroundObject.CrystalL; ++index)
+            for (int index = (int)EBackgroundObject.BigAsteroid1; index <= (int)EBackgroundObject.BigAsteroid3; ++index)
             {
                 m_RandomTypes.Add(index);
             }

@@ -207,9 +207,9 @@ public class Level : MonoBehaviour {
 	/// </summary>
 	public void Init() {
 		if (m_Init) {
-			m_LevelPathX = new float[(int)ELevelPath.Num];
+			m_LevelPathX = new float[(int)ELevelPath.Count];
 			m_LevelPathX[(int)ELevelPath.Left] = -9.95f;
-			m_LevelPathX[(int)ELevelPath.Mid] = 0.0f;
+			m_LevelPathX[(int)ELevelPath.Middle] = 0.0f;
 			m_LevelPathX[(int)ELevelPath.Right] = 9.95f;
 
 			if (Tuner.PromoMode) {
@@ -606,7 +606,7 @@ public class Level : MonoBehaviour {
 			m_IntroState = EIntroState.Swooping;
 
 			//パイソン機の移動開始
-			if(Game.SceneCameraScript.IntroPanSide == EPanSide.Right) {
+			if(Game.SceneCameraScript.IntroPanSide == EIntroPanSide.Right) {
 				Game.PlayerManager.Player.NextLaneToLeft();
 			}else {
 				Game.PlayerManager.Player.NextLaneToRight();
@@ -672,7 +672,7 @@ public class Level : MonoBehaviour {
 					m_IntroState = EIntroState.Normal;
 
 					//パイソン機の移動開始
-					if(Game.SceneCameraScript.IntroPanSide == EPanSide.Right) {
+					if(Game.SceneCameraScript.IntroPanSide == EIntroPanSide.Right) {
 						Game.PlayerManager.Player.NextLaneToRight();
 					}else {
 						Game.PlayerManager.Player.NextLaneToLeft();
@@ -1412,12 +1412,4 @@ public class Level : MonoBehaviour {
 	private float m_ResurrectSelecTimer = 0.0f;
 	private bool m_ResurrectSelection = false;
 	private bool m_ResurrectSkip = false; // Force Game Over screen
-
-	public enum EIntroState {
-		Invalid = -1,
-		Chasing = 0,
-		Swooping = 1,
-		Back = 2,
-		Normal = 3
-	}
 }

@@ -1,20 +1,5 @@
 using UnityEngine;
 
-//  ---    Enums     --- \\
-public enum ETransitionState
-{
-    Visible,Hidden,MovingIn,MovingOut,Num
-}
-
-public enum EMenuDirection
-{
-    Up,Down,Left,Right
-}
-
-public enum ESwipeDirection
-{
-    Up,Down,Left,Right
-}
 //  ---    Core Object     --- \\
 public class MenuBase : MonoBehaviour {
 

@@ -253,6 +253,14 @@ public class MenuHub : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Gets the first MenuLeaderboardList among the menus (it has no EMenuType), or null.
+	/// </summary>
+	public MenuLeaderboardList MenuLeaderboardList
+	{
+		get { return System.Array.Find(menus, m => m is MenuLeaderboardList) as MenuLeaderboardList; }
+	}
+
 	public ShipPerks ShipPerks
 	{
 		get { return shipPerks; }
@@ -635,7 +643,7 @@ public class MenuHub : MonoBehaviour
 		EMenuType target = MenuFlowData.GetTarget(m_CurrentMenu, menuDir);
 		
 		// is there a valid target
-		if(target != EMenuType.Count)
+		if(target != EMenuType.Invalid)
 		{
 			// make sure this target menu exists
 			bool menuFound = false;
@@ -1176,25 +1184,25 @@ public class MenuHub : MonoBehaviour
 		if(target != EMenuType.Play)
 		{	
 			// only show if we are going to a legit target (not back to play)
-			if(MenuFlowData.GetTarget(target, EMenuDirection.Up) != EMenuType.Count &&
+			if(MenuFlowData.GetTarget(target, EMenuDirection.Up) != EMenuType.Invalid &&
 				MenuFlowData.GetTarget(target, EMenuDirection.Up) != EMenuType.Play)
 			{
 				buttonUp.SetActive(true);
 			}
 			
-			if(MenuFlowData.GetTarget(target, EMenuDirection.Down) != EMenuType.Count &&
+			if(MenuFlowData.GetTarget(target, EMenuDirection.Down) != EMenuType.Invalid &&
 				MenuFlowData.GetTarget(target, EMenuDirection.Down) != EMenuType.Play)
 			{
 				buttonDown.SetActive(true);
 			}
 			
-			if(MenuFlowData.GetTarget(target, EMenuDirection.Left) != EMenuType.Count &&
+			if(MenuFlowData.GetTarget(target, EMenuDirection.Left) != EMenuType.Invalid &&
 				MenuFlowData.GetTarget(target, EMenuDirection.Left) != EMenuType.Play)
 			{
 				buttonLeft.SetActive(true);
 			}
 			
-			if(MenuFlowData.GetTarget(target, EMenuDirection.Right) != EMenuType.Count &&
+			if(MenuFlowData.GetTarget(target, EMenuDirection.Right) != EMenuType.Invalid &&
 				MenuFlowData.GetTarget(target, EMenuDirection.Right) != EMenuType.Play)
 			{
 				buttonRight.SetActive(true);

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SocialNetworking;
+using static SocialNetworking;
 
 /// <summary>
 /// Scrolling list that holds score panels for friends who have the game and invite panels for

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SocialNetworking;
+using static SocialNetworking;
 
 /// <summary>
 /// Drives the friends leaderboard through a state machine: waiting to log in, then fetching data,

@@ -1,17 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
-using SocialNetworking;
+using static SocialNetworking;
 using UnityEngine;
-
-enum EFriendListState
-{
-    WaitingToLogIn,
-    FetchingData,
-    SetFriends,
-    InitList,
-    ShowList,
-    LoadTopRanking
-}
 
 public class MenuScoreboardMain : MenuBase
 {

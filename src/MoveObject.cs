@@ -2,13 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-///  Simple in-game script for objects movement
-/// </summary>
-public enum MoveType{
-	ByTime, BySpeed
-}
-
-/// <summary>
 /// Gets an object and moves it to a specific endPos.
 /// </summary>
 public class MoveObject : MonoBehaviour {
@@ -49,10 +42,10 @@ public class MoveObject : MonoBehaviour {
 	
 	IEnumerator TranslationCoroutine(Transform thisTransform, Vector3 startPos, Vector3 endPos, float moveValue, MoveType moveType)
 	{
-        // BySpeed turns speed into a rate over the whole distance, e.g. distance 10 at speed 5
-        // gives rate 0.5, so two seconds; ByTime takes moveValue as seconds. A zero distance or
+        // TypeSpeed turns speed into a rate over the whole distance, e.g. distance 10 at speed 5
+        // gives rate 0.5, so two seconds; TypeTime takes moveValue as seconds. A zero distance or
         // zero time divides by zero.
-        float rate = (moveType == MoveType.BySpeed)?(1.0f / Vector3.Distance(startPos, endPos) * moveValue):(1.0f / moveValue);
+        float rate = (moveType == MoveType.TypeSpeed)?(1.0f / Vector3.Distance(startPos, endPos) * moveValue):(1.0f / moveValue);
         float t = 0.0f;
         
         while (t < 1.0f) {

@@ -552,7 +552,7 @@ public class PlayerManager : MonoBehaviour
 	private void UpdateOverheatWarning()
 	{
 		// Only beam weapons show the total-overheat warning.
-		if(m_SideWeaponType != EWeaponType.Beam)
+		if(m_SideWeaponType != EWeaponType.Laser)
 			return;
 
 		// The warning shows only while both beam weapons are overheated. It clears as soon as
@@ -752,7 +752,7 @@ public class PlayerManager : MonoBehaviour
 		foreach(KeyValuePair<EShipSlot, int> kvp in playerShipSlots)
 		{
 			EShipSlot shipType = kvp.Key;
-			if(shipType == EShipSlot.Body || 
+			if(shipType == EShipSlot.Weapon || 
 				shipType == EShipSlot.Dodge)
 			{
 				continue;
@@ -762,7 +762,7 @@ public class PlayerManager : MonoBehaviour
 				count++;
 		}
 
-		// The first pass only counts slots, so the array can be sized exactly. Body, Dodge and
+		// The first pass only counts slots, so the array can be sized exactly. Weapon, Dodge and
 		// slots with max level 0 give no consumable. Both passes must skip the same entries, or
 		// the write below overruns the array.
 		m_ConsumableTypes = new EConsumableType[count];
@@ -771,7 +771,7 @@ public class PlayerManager : MonoBehaviour
 		foreach(KeyValuePair<EShipSlot, int> kvp in playerShipSlots)
 		{
 			EShipSlot shipType = kvp.Key;
-			if(shipType == EShipSlot.Body || 
+			if(shipType == EShipSlot.Weapon || 
 				shipType == EShipSlot.Dodge)
 			{
 				continue;

@@ -898,7 +898,7 @@ public class PlayerScript : ShipObject {
 		
 		WeaponScript leftWeapon = GetWeaponScript(EWeaponSlot.Left);
 		EWeaponType weaponType = leftWeapon.WeaponType;		
-		if(weaponType == EWeaponType.Cannon) {
+		if(weaponType == EWeaponType.Laser) {
 			m_TempVector.x = Random.Range(-550f, 550f);
 			m_TempVector.y = Random.Range(-100f, 1000f);
 			m_TempVector.z = Game.SceneCameraMain.farClipPlane;
@@ -959,7 +959,7 @@ public class PlayerScript : ShipObject {
 			if(IsValidTarget(EObstacleType.Car)) {	
 				List<Car> carList = Game.EnemyManager.ActiveCars;
 				foreach(Car car in carList) {
-					if(weaponType == EWeaponType.Cannon) {
+					if(weaponType == EWeaponType.Laser) {
 						if(IsInsideTargetArea(car)) {
 							m_TempTargets1.Add(car);
 						}
@@ -978,7 +978,7 @@ public class PlayerScript : ShipObject {
 			if(IsValidTarget(EObstacleType.Copter)) {	
 				List<Copter> copterList = Game.EnemyManager.ActiveCopters;
 				foreach(Copter copter in copterList) {
-					if(weaponType == EWeaponType.Cannon) {
+					if(weaponType == EWeaponType.Laser) {
 						if(IsInsideTargetArea(copter)) {
 							m_TempTargets1.Add(copter);
 						}
@@ -998,7 +998,7 @@ public class PlayerScript : ShipObject {
 				// Front Trains
 				List<Train> trainList = Game.EnemyManager.ActiveFrontTrains;
 				foreach(Train train in trainList) {
-					if(weaponType == EWeaponType.Cannon) {
+					if(weaponType == EWeaponType.Laser) {
 						if(IsInsideTargetArea(train)) {						
 							m_TempTargets1.Add(train);
 						}
@@ -1015,7 +1015,7 @@ public class PlayerScript : ShipObject {
 				// Back Trains
 				trainList = Game.EnemyManager.ActiveBackTrains;
 				foreach(Train train in trainList) {
-					if(weaponType == EWeaponType.Cannon) {
+					if(weaponType == EWeaponType.Laser) {
 						if(IsInsideTargetArea(train)) {						
 							m_TempTargets1.Add(train);
 						}
@@ -1034,7 +1034,7 @@ public class PlayerScript : ShipObject {
 			if(IsValidTarget(EObstacleType.Chaser)) {
 				List<Chaser> chaserList = Game.EnemyManager.ActiveChasers;
 				foreach(Chaser chaser in chaserList) {
-					if(weaponType == EWeaponType.Cannon) {		
+					if(weaponType == EWeaponType.Laser) {		
 						if(IsInsideTargetArea(chaser)) {
 							m_TempTargets1.Add(chaser);
 						}
@@ -1053,7 +1053,7 @@ public class PlayerScript : ShipObject {
 			if(IsValidTarget(EObstacleType.Interceptor)) {
 				List<Interceptor> interceptorList = Game.EnemyManager.ActiveInterceptors;
 				foreach(Interceptor interceptor in interceptorList) {
-					if(weaponType == EWeaponType.Cannon) {							
+					if(weaponType == EWeaponType.Laser) {							
 						if(IsInsideTargetArea(interceptor)) {
 							m_TempTargets1.Add(interceptor);
 						}
@@ -1086,7 +1086,7 @@ public class PlayerScript : ShipObject {
 				// Cannon fires at once, right slot first and left only if the right is busy or
 				// waiting. Other weapons instead queue the target once and let UpdateTargetQueue
 				// assign it later.
-				if(weaponType == EWeaponType.Cannon) {						
+				if(weaponType == EWeaponType.Laser) {						
 					// Right Weapon				
 					leftWeapon = GetWeaponScript(EWeaponSlot.Right);
 					if(!leftWeapon.WaitForShot && leftWeapon.IsFree()) {				
@@ -1131,7 +1131,7 @@ public class PlayerScript : ShipObject {
 		WeaponScript leftWeapon = GetWeaponScript(EWeaponSlot.Left);
 		EWeaponType weaponType = leftWeapon.WeaponType;
 
-		if(weaponType == EWeaponType.Cannon) {					
+		if(weaponType == EWeaponType.Laser) {					
 			m_TempVector = screenPoint;
 			m_TempVector.z = Game.SceneCameraMain.farClipPlane;
 			m_TempVector = Game.SceneCameraMain.ScreenToWorldPoint(m_TempVector);
@@ -1160,7 +1160,7 @@ public class PlayerScript : ShipObject {
 		// Check Weapon Type
 		WeaponScript leftWeapon = GetWeaponScript(EWeaponSlot.Left);
 		EWeaponType weaponType = leftWeapon.WeaponType;
-		if(weaponType == EWeaponType.Cannon) return;				
+		if(weaponType == EWeaponType.Laser) return;				
 		
 		// Only if idle
 		if(!IsAnyWeaponIdle()) return;	

@@ -230,7 +230,7 @@ public class PlayerShips : MonoBehaviour
 						return true;
 					}
 				}
-				else if (m_AvailableShips[i].State == ETransitionState.Showing)
+				else if (m_AvailableShips[i].State == ETransitionState.Visible)
 				{
 					return true;
 				}
@@ -292,7 +292,7 @@ public class PlayerShips : MonoBehaviour
 						int num2 = 0;
 						// The primary weapon's level is tracked per weapon type, while other slots
 						// keep their own level.
-						if (eShipSlot == EShipSlot.PrimaryWeapon)
+						if (eShipSlot == EShipSlot.Weapon)
 						{
 							num2 = ship.GetWeaponLevel(weaponType);
 						}
@@ -306,7 +306,7 @@ public class PlayerShips : MonoBehaviour
 							flag = true;
 							int level = num2 + 1;
 							ShipUpgrade shipUpgrade = null;
-							if (eShipSlot == EShipSlot.PrimaryWeapon)
+							if (eShipSlot == EShipSlot.Weapon)
 							{
 								shipUpgrade = ShipUpgradeData.GetUpgradeItem(weaponType, level);
 							}
@@ -359,13 +359,13 @@ public class PlayerShips : MonoBehaviour
 		return m_AvailableShips[menuShipIndex].HalfPastZoom;
 	}
 
-	public void SetZooming(EShipZoomState state, bool instant)
+	public void SetZooming(EShipZoomState state, bool instant = false)
 	{
 		int menuShipIndex = ShipHullData.MenuShipIndex;
 		m_AvailableShips[menuShipIndex].SetZoom(state, instant);
 	}
 
-	public void SetZoomingToAll(EShipZoomState state, bool instant)
+	public void SetZoomingToAll(EShipZoomState state, bool instant = false)
 	{
 		for (int i = 0; i < m_AvailableShips.Count; i++)
 		{
@@ -445,7 +445,7 @@ public class PlayerShips : MonoBehaviour
 	/// The ship becomes SelectedShip only on a full swipe, not on a nudge, and only when it is
 	/// purchased.
 	/// </summary>
-	public void Appear(ESwipeDirection swipeDirection, bool nudge)
+	public void Appear(ESwipeDirection swipeDirection, bool nudge = false)
 	{
 		int menuShipIndex = ShipHullData.MenuShipIndex;
 		m_AvailableShips[menuShipIndex].Appear(swipeDirection, nudge);
@@ -461,7 +461,7 @@ public class PlayerShips : MonoBehaviour
 		}
 	}
 
-	public void GoAway(ESwipeDirection swipeDirection, bool nudge)
+	public void GoAway(ESwipeDirection swipeDirection, bool nudge = false)
 	{
 		int menuShipIndex = ShipHullData.MenuShipIndex;
 		m_AvailableShips[menuShipIndex].GoAway(swipeDirection, nudge);
@@ -502,7 +502,7 @@ public class PlayerShips : MonoBehaviour
 		// Ships with any other price type are left out of the hangar.
 		for (int k = 0; k < playerShips.Count; k++)
 		{
-			if (playerShips[k].PriceType == EPriceType.Free)
+			if (playerShips[k].PriceType == EPriceType.Orbs)
 			{
 				list.Add(playerShips[k]);
 			}

@@ -64,7 +64,7 @@ public class PrefabBackgroundObjects : PrefabsCoreScript
 
 		GameObject go = null;
 
-		if (objectType == EBackgroundObject.Asteroid1 || objectType == EBackgroundObject.BigAsteroid2 ||
+		if (objectType == EBackgroundObject.BigAsteroid1 || objectType == EBackgroundObject.BigAsteroid2 ||
 			objectType == EBackgroundObject.BigAsteroid3)
 		{
 			go = GetItem(asteroidList, index);

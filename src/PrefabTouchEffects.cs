@@ -9,12 +9,15 @@ public class PrefabTouchEffects : PrefabsCoreScript
 {
 	[SerializeField] private int swipeEffectCount;
 	[SerializeField] private int trailEffectCount;
+	[SerializeField] private int targetEffectCount;
 	
 	[SerializeField] private GameObject swipeEffectPrefab;
 	[SerializeField] private GameObject trailEffectPrefab;
+	[SerializeField] private GameObject targetEffectPrefab;
 	
 	private List<PrefabsCoreScript.Container> swipeEffectList;
 	private List<PrefabsCoreScript.Container> trailEffectList;
+	private List<PrefabsCoreScript.Container> targetEffectList;
 	
 	/// <summary>
 	/// Runs only once. The pool sizes come from the inspector counts.
@@ -26,6 +29,7 @@ public class PrefabTouchEffects : PrefabsCoreScript
 
 		swipeEffectList = this.CreatePool(swipeEffectPrefab, swipeEffectCount);
 		trailEffectList = this.CreatePool(trailEffectPrefab, trailEffectCount);
+		targetEffectList = this.CreatePool(targetEffectPrefab, targetEffectCount);
 		
 		m_Initialize = false;
 	}
@@ -34,6 +38,7 @@ public class PrefabTouchEffects : PrefabsCoreScript
 	{
         this.ClearList(swipeEffectList);
         this.ClearList(trailEffectList);
+        this.ClearList(targetEffectList);
 	}
 	
 	/// <summary>
@@ -81,5 +86,10 @@ public class PrefabTouchEffects : PrefabsCoreScript
     public void ReturnTrailEffect(GameObject item)
     {
         this.ReturnItem(trailEffectList, item);
+    }
+
+    public void ReturnTargetEffect(GameObject item)
+    {
+        this.ReturnItem(targetEffectList, item);
     }
 }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using SocialNetworking;
+using static SocialNetworking;
 
 /// <summary>
 /// Leaderboard row that offers to invite a friend; shows the friend's name and profile picture,

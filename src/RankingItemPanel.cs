@@ -1,5 +1,5 @@
 using UnityEngine;
-using SocialNetworking;
+using static SocialNetworking;
 
 /// <summary>
 /// Leaderboard row showing a friend's rank, name, score and profile picture.
@@ -36,7 +36,7 @@ public class RankingItemPanel : MonoBehaviour
 	[SerializeField]
 	private GameObject iconEmpty = null;
 	
-	private FriendWithScore m_FriendWithScore	= null;
+	private FriendWithScore m_FriendWithScore	= default(FriendWithScore);
 	private GameObject m_ProfileIcon		= null;
 	private bool m_UpdateIcon				= false;
 

@@ -85,7 +85,7 @@ public class RoadblockManager : ManagerCoreScript
 	
 	protected override void Generate() {
 		
-		Roadblock block = Game.PrefabPillars.GetRoadBlockSmall(m_NextPath);
+		Roadblock block = Game.PrefabPillars.GetRoadBlock(m_NextPath);
 		ELevelDepth depth = ELevelDepth.MiddleLayer;
 		block.SetPathAndDepth(m_NextPath, depth);
 		block.SetAsTarget(false);

@@ -570,10 +570,10 @@ public class SaveManager : MonoBehaviour
                 }
             }
         }
-        // disable cube info popup for now!
-        int cubeTutorialType = (int)ETutorialType.Cube;
-        // The Cube tutorial is always forced off after loading, whatever was saved.
-        s_TutorialTypes[cubeTutorialType] = false;
+        // GetNextTutorial never hands out Dodge, so it is forced off after loading, whatever was
+        // saved; otherwise IsTutorial() would stay true for ever.
+        int dodgeTutorialType = (int)ETutorialType.Dodge;
+        s_TutorialTypes[dodgeTutorialType] = false;
     }
 
     private static void SaveVersion() {
@@ -820,7 +820,7 @@ public class SaveManager : MonoBehaviour
         }
 
         // check missing ships and add them
-        for(int i = 0; i < (int)EShipHull.Count; i++) {
+        for(int i = 0; i < (int)EShipHull.Max; i++) {
             bool missing = false;
             EShipHull hullType = (EShipHull)i;
             for(int n = 0; n < s_PlayerShips.Count; n++) {

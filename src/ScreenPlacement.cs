@@ -119,7 +119,7 @@ public class ScreenPlacement : MonoBehaviour {
 			
 			// Upper positions flip the Y unit offset so a positive offset moves downward from the
 			// top edge.
-			if(position == ScreenPosition.Upper || position == ScreenPosition.UpperMiddle || position == ScreenPosition.UpperRight) {
+			if(position == ScreenPosition.UpperLeft || position == ScreenPosition.UpperMiddle || position == ScreenPosition.UpperRight) {
 				m_UnitOffset.y = -m_UnitOffset.y;
 			}
         }

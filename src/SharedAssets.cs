@@ -198,6 +198,11 @@ public class SharedAssets : MonoBehaviour
         buttonBlocker.SetActive(block);
     }
 
+    // Called by the older MenuLeaderboardMain; this version keeps no font assets to release.
+    public void CleanUpFonts()
+    {
+    }
+
     //-----
 
     private void OnCall()

@@ -144,7 +144,7 @@ public class ShipConsumables : MonoBehaviour
 		{
 			EShipSlot slotType = pair.Key;
 
-			if(slotType == EShipSlot.None ||
+			if(slotType == EShipSlot.Weapon ||
 				slotType == EShipSlot.Dodge)
 			{
 				continue;
@@ -379,7 +379,7 @@ public class ShipConsumables : MonoBehaviour
 		{
 			EShipSlot slotType = pair.Key;
 
-			if(slotType == EShipSlot.None ||
+			if(slotType == EShipSlot.Weapon ||
 				slotType == EShipSlot.Dodge)
 			{
 				continue;
@@ -492,7 +492,7 @@ public class ShipConsumables : MonoBehaviour
 			{
 				EShipSlot slotType = pair.Key;
 
-				if(slotType == EShipSlot.None ||
+				if(slotType == EShipSlot.Weapon ||
 					slotType == EShipSlot.Dodge)
 				{
 					continue;

@@ -392,8 +392,8 @@ public abstract class TouchControlScript : MonoBehaviour
 
         if (trailEffect != null)
         {
-            m_TempVector.x = point.X;
-            m_TempVector.y = point.Y;
+            m_TempVector.x = (float)point.X;
+            m_TempVector.y = (float)point.Y;
             // Depth 1 in front of the menu camera puts the trail on that camera's near layer.
             m_TempVector.z = 1f;
 

@@ -34,7 +34,7 @@ public class WarningFader : MonoBehaviour
 	{
 		m_AlphaStart = Vector3.zero;
 		m_AlphaGoal = Vector3.zero;
-		if (m_Type == EFaderObjectType.Mesh)
+		if (m_Type == EFaderObjectType.Model)
 		{
 			m_Materials = new List<Material>();
 			List<Material> sourceMaterials = MaterialUtils.GetMaterials(gameObject);
@@ -66,7 +66,7 @@ public class WarningFader : MonoBehaviour
 	public void Activate()
 	{
 		m_AlphaStart.x = 0f;
-		if (m_Type == EFaderObjectType.Mesh)
+		if (m_Type == EFaderObjectType.Model)
 		{
 			m_AlphaGoal.x = 125f / 255f;
 		}
@@ -139,7 +139,7 @@ public class WarningFader : MonoBehaviour
 			duration = m_FadeOutTime;
 		}
 		Vector3 newAlpha = Vector3.Lerp(m_AlphaStart, m_AlphaGoal, m_Timer / duration);
-		if (m_Type == EFaderObjectType.Mesh)
+		if (m_Type == EFaderObjectType.Model)
 		{
 			for (int i = 0; i < m_Materials.Count; i++)
 			{
