@@ -10,7 +10,7 @@ namespace Start
 	/// <summary>
 	/// The scenes the code loads, each built from the game's classes, and the values the editor held for them.
 	/// </summary>
-	public static class Scenes
+	public static partial class Scenes
 	{
 		public const string BOOT = "boot";
 		public const string SPLASH = "splash_CHS";
@@ -37,9 +37,19 @@ namespace Start
 			EngineHost.ScriptOrder[typeof(SaveManager)] = -50;
 			EngineHost.RegisterScene(BOOT, Boot);
 			EngineHost.RegisterScene(SPLASH, Splash);
+			RegisterMenus();
+			RegisterInGame();
+			RegisterOthers();
 		}
 
-		static SceneBuilder NewBuilder()
+		/// <summary>"Menus" (MenusScene.cs).</summary>
+		static partial void RegisterMenus();
+		/// <summary>"InGame" (InGameScene.cs).</summary>
+		static partial void RegisterInGame();
+		/// <summary>"Credits", the promo and timed-launch scenes (OtherScenes.cs).</summary>
+		static partial void RegisterOthers();
+
+		internal static SceneBuilder NewBuilder()
 		{
 			SceneBuilder b = new SceneBuilder();
 			Common(b.Values);
