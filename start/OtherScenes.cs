@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Start
+{
+	/// <summary>"Credits" and the two launcher scenes (PromoLauncher, TimedLaunchInGame).</summary>
+	public static partial class Scenes
+	{
+		public const string CREDITS = "Credits";
+
+		static partial void RegisterOthers()
+		{
+			EngineHost.RegisterScene(CREDITS, Credits);
+		}
+
+		/// <summary>A value by the name of the object that carries the field's owner.</summary>
+		static Func<SceneBuilder, Component, object> ByOwner(Func<string, object> pick)
+		{
+			return (b, c) => pick(c.name);
+		}
+
+		static LayerMask Mask(params string[] layers)
+		{
+			int m = 0;
+			foreach (string l in layers) m |= 1 << LayerMask.NameToLayer(l);
+			return m;
+		}
+
+		/// <summary>The credits: CreditsManager with its tunnel, structures and background, and a tap that ends it early.</summary>
+		static void Credits()
+		{
+			SceneBuilder b = NewBuilder();
+			Dictionary<string, object> v = b.Values;
+			Camera ortho = b.Camera("CameraCredits", true);
+			v["CreditsManager.cameraOrtho"] = ortho;
+			v["MenuResponderCollision.orthoCamera"] = ortho;
+			v["MenuResponderCollision.menuHub"] = null;
+			v["MenuResponderCollision.popUpManager"] = null;
+			v["MenuTouchScript.menuHub"] = null;
+			v["CreditsManager.orthoLayers"] = Mask("hud", "Fader");
+			v["CreditsManager.fadeLayers"] = Mask("Fader");
+			v["CreditsManager.tunnelLayers"] = Mask("Default", "scene");
+			v["CreditsManager.backgroundLayers"] = Mask("background");
+			v["CreditsManager.titleSysPrefab"] = SceneBuilder.Prefab("; PixelPerfectResizer/text: SysFontText");
+			v["CreditsManager.descriptionSysPrefab"] = SceneBuilder.Prefab("; PixelPerfectResizer/text: SysFontText");
+			v["CreditsManager.titleGlow"] = SceneBuilder.Prefab("ParticleSystem");
+			v["CreditsManager.descriptionGlow"] = SceneBuilder.Prefab("ParticleSystem");
+			v["MaterialScript.colorType"] = ByOwner(n => n.StartsWith("background") ? EMaterialColor.Background
+				: n.StartsWith("structure") ? EMaterialColor.Structure : EMaterialColor.Foreground);
+			v["InGameBackground.credits"] = true;
+			v["StructureManager.credits"] = true;
+			v["PrefabTunnelPieces.floorPoolCount"] = 16;
+			v["PrefabTunnelPieces.wallPoolCount"] = 16;
+			v["PrefabTunnelPieces.asteroidWallCount"] = 4;
+			v["PrefabTunnelPieces.floorPrefab"] = SceneBuilder.Prefabs(1, "WorldBuildTunnelPiece, Renderer");
+			v["PrefabTunnelPieces.wallPrefab"] = SceneBuilder.Prefabs(1, "WorldBuildTunnelPiece, Renderer");
+			v["PrefabTunnelPieces.asteroidWallPrefab"] = SceneBuilder.Prefab("WorldBuildTunnelPiece, Renderer");
+			v["PrefabStructures.poolCount"] = 2;
+			v["PrefabStructures.structurePrefabs"] = SceneBuilder.Prefabs(2, "StructureScript, Renderer");
+			v["PrefabStructures.leftStructurePrefabs"] = SceneBuilder.Prefabs(1, "StructureScript, Renderer");
+			v["PrefabStructures.rightStructurePrefabs"] = SceneBuilder.Prefabs(1, "StructureScript, Renderer");
+			v["PrefabBackgroundObjects.asteroidCount"] = 4;
+			v["PrefabBackgroundObjects.crystalCount"] = 4;
+			v["PrefabBackgroundObjects.asteroidPrefabs"] = SceneBuilder.Prefabs(3, "BackgroundObject, Renderer");
+			v["PrefabBackgroundObjects.crystalPrefabs"] = SceneBuilder.Prefabs(6, "BackgroundObject, Renderer");
+			v["BackgroundObject.m_Type"] = ByOwner(n => n.StartsWith("crystal") ? EBackgroundObjectType.Crystal : EBackgroundObjectType.Asteroid);
+			b.Root<PrefabStructures>("Structures");
+			b.Root<PrefabBackgroundObjects>("BackgroundObjects");
+			b.Root<CreditsManager>();
+			b.Root<MenuInputHandler>();
+			b.Finish();
+		}
+	}
+}
