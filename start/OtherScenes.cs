@@ -8,10 +8,33 @@ namespace Start
 	public static partial class Scenes
 	{
 		public const string CREDITS = "Credits";
+		public const string PROMO_LAUNCHER = "PromoLauncher";
+		public const string TIMED_LAUNCH = "TimedLaunchInGame";
 
 		static partial void RegisterOthers()
 		{
 			EngineHost.RegisterScene(CREDITS, Credits);
+			// PromoLauncher never calls TextStripe.Init (whose Update needs it) and promo mode shows no stripes: its scene held none.
+			EngineHost.RegisterScene(PROMO_LAUNCHER, () => Launcher(typeof(PromoLauncher), typeof(TextStripe)));
+			EngineHost.RegisterScene(TIMED_LAUNCH, () => Launcher(typeof(TimedLaunchInGame)));
+		}
+
+		/// <summary>
+		/// The first scene of the promo or timed-launch build: what the boot scene gives (the data and persistent
+		/// singletons, the ortho camera the black fader sits before) with the launcher in place of SplashSelection.
+		/// </summary>
+		static void Launcher(Type launcher, Type leftOut = null)
+		{
+			SceneBuilder b = NewBuilder();
+			b.KeepPrefabs = true;
+			TunerValues(b);
+			b.Values["TimedLaunchInGame.waitTime"] = 3f;
+			b.Values["TimedLaunchInGame.showIntro"] = true;
+			b.Camera("CameraOrtho", true);
+			foreach (Type t in s_DataSingletons) b.Root(t);
+			foreach (Type t in s_Persistent) if (t != leftOut) b.Root(t);
+			b.Root(launcher);
+			b.Finish();
 		}
 
 		/// <summary>A value by the name of the object that carries the field's owner.</summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 
 namespace Start
 {
@@ -10,6 +11,9 @@ namespace Start
 	/// </summary>
 	public static class Program
 	{
+		/// <summary>The scenes a build could begin in: the boot scene, or the promo or timed-launch launcher.</summary>
+		static readonly string[] s_FirstScenes = { Scenes.BOOT, "PromoLauncher", "TimedLaunchInGame" };
+
 		public static int Main(string[] args)
 		{
 			string save = Path.Combine(Directory.GetCurrentDirectory(), "save");
@@ -20,9 +24,10 @@ namespace Start
 				switch (args[i])
 				{
 				case "--save": save = args[++i]; break;
-				case "--scene": scene = args[++i]; break;
-				case "--tuner":
+				case "--scene" when i + 1 < args.Length && Array.IndexOf(s_FirstScenes, args[i + 1]) >= 0: scene = args[++i]; break;
+				case "--tuner" when i + 1 < args.Length:
 					string[] kv = args[++i].Split('=', 2);
+					if (typeof(Tuner).GetField(kv[0], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null) goto default;
 					tuner[kv[0]] = kv.Length > 1 ? kv[1] : "true";
 					break;
 				default:

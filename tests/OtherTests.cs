@@ -19,10 +19,10 @@ namespace Tests
 			return p.Run("wait 3", "screen");
 		}
 
-		/// <summary>TEMPORARY: until "Menus" is merged its load fails with a logged error; afterwards the scene is Menus.</summary>
-		static void BackToMenus(Play p)
+		/// <summary>TEMPORARY: until "Menus", "InGame" and "PromoInGame" are merged their load fails with a logged error naming them.</summary>
+		static void Loaded(Play p, string scene)
 		{
-			Assert.True(Application.loadedLevelName == "Menus" || p.Output.Contains("Level 'Menus'"));
+			Assert.True(Application.loadedLevelName == scene || p.Output.Contains("Level '" + scene + "'"));
 		}
 
 		[Fact]
@@ -36,7 +36,7 @@ namespace Tests
 				Assert.Contains("text: Ruth Calder / Eli Dunmore / Ivo Marsh", s);
 				p.Run("wait 25");
 				Assert.True(Tuner.EnableKaikuEasterEgg);
-				BackToMenus(p);
+				Loaded(p, "Menus");
 				p.NoExceptions();
 			}
 		}
@@ -49,8 +49,34 @@ namespace Tests
 			{
 				ToCredits(p);
 				p.Run("wait 5", "touch 400 600", "wait 4");
-				BackToMenus(p);
+				Loaded(p, "Menus");
 				Assert.False(Tuner.EnableKaikuEasterEgg);
+				p.NoExceptions();
+			}
+		}
+	
+		[Fact]
+		public void PromoLauncherStartsPromoModeAndLoadsPromoInGame()
+		{
+			using (Play p = new Play("PromoLauncher"))
+			{
+				p.Run("wait 3");
+				Assert.True(Tuner.PromoMode);
+				Loaded(p, "PromoInGame");
+				p.NoExceptions();
+			}
+		}
+
+		[Fact]
+		public void TimedLaunchShowsTheLoadingScreenAndLoadsInGame()
+		{
+			using (Play p = new Play("TimedLaunchInGame"))
+			{
+				Assert.Contains("scene: TimedLaunchInGame", p.Run("wait 2", "screen"));
+				Assert.DoesNotContain("InGame'", p.Output);
+				Assert.Contains("textSysLoading: Loading", p.Run("wait 4", "screen"));
+				Loaded(p, "InGame");
+				Assert.True(Game.Intro);
 				p.NoExceptions();
 			}
 		}
