@@ -10,7 +10,7 @@ namespace Start
 {
 	/// <summary>
 	/// One run of the game as the Unity player ran it: the project settings, the scene builders, the frame loop,
-	/// and the console commands (wait, tap, touch, swipe, key, screen).
+	/// and the console commands (wait, tap, type, touch, swipe, key, screen).
 	/// </summary>
 	public class GameSession
 	{
@@ -83,6 +83,9 @@ namespace Start
 			case "tap":
 				Tap(string.Join(" ", a.Skip(1)));
 				break;
+			case "type":
+				Type(a[1], string.Join(" ", a.Skip(2)));
+				break;
 			case "touch":
 				Touch(float.Parse(a[1], CultureInfo.InvariantCulture), float.Parse(a[2], CultureInfo.InvariantCulture));
 				break;
@@ -127,6 +130,20 @@ namespace Start
 			item.Press();
 			Wait(EngineHost.FrameTime);
 			item.Release();
+			Wait(EngineHost.FrameTime * 2);
+		}
+
+		/// <summary>Text entered in the active text field on the object of that name (the on-screen keyboard's part).</summary>
+		public void Type(string name, string text)
+		{
+			tk2dUITextInput input = EngineHost.AllObjects.Where(g => g.name == name && ActiveInHierarchy(g))
+				.Select(g => g.GetComponent<tk2dUITextInput>()).FirstOrDefault(i => i != null);
+			if (input == null)
+			{
+				m_Out.AppendLine("no active text field named " + name);
+				return;
+			}
+			input.Text = text;
 			Wait(EngineHost.FrameTime * 2);
 		}
 

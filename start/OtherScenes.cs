@@ -11,8 +11,17 @@ namespace Start
 		public const string PROMO_LAUNCHER = "PromoLauncher";
 		public const string TIMED_LAUNCH = "TimedLaunchInGame";
 
+		/// <summary>The feedback server's stand-in (stubs/FeedbackServer), run in-process for the whole run; every WWW request goes to it.</summary>
+		public static FeedbackServer Feedback { get; private set; }
+
 		static partial void RegisterOthers()
 		{
+			if (Feedback == null)
+			{
+				Feedback = new FeedbackServer();
+				Feedback.Start();
+			}
+			EngineHost.WwwBaseUrl = Feedback.Url;
 			EngineHost.RegisterScene(CREDITS, Credits);
 			// PromoLauncher never calls TextStripe.Init (whose Update needs it) and promo mode shows no stripes: its scene held none.
 			EngineHost.RegisterScene(PROMO_LAUNCHER, () => Launcher(typeof(PromoLauncher), typeof(TextStripe)));
@@ -35,6 +44,22 @@ namespace Start
 			foreach (Type t in s_Persistent) if (t != leftOut) b.Root(t);
 			b.Root(launcher);
 			b.Finish();
+		}
+
+		/// <summary>
+		/// What the editor held for the feedback form of the Game-Over screen (for the InGame table): its type and the buttons
+		/// that send OnSubmit and OnCancel to it; the text fields are the children inputFrom and inputDetails.
+		/// </summary>
+		public static void FeedbackValues(Dictionary<string, object> v)
+		{
+			v["FeedbackPopUp.type"] = EPopupType.Feedback;
+			v["FeedbackPopUp.buttonSubmitActive"] = FormButton("OnSubmit");
+			v["FeedbackPopUp.buttonCancel"] = FormButton("OnCancel");
+		}
+
+		static Func<SceneBuilder, Component, object> FormButton(string method)
+		{
+			return (b, c) => SceneBuilder.Button(b.Build(b.CurrentField, "", c.transform), c, method).gameObject;
 		}
 
 		/// <summary>A value by the name of the object that carries the field's owner.</summary>
