@@ -117,6 +117,8 @@ namespace Start
 			b.Root<PrefabBackgroundObjects>("BackgroundObjects");
 			b.Root<CreditsManager>();
 			b.Root<MenuInputHandler>();
+			// SaveManager sits in every scene (its static guard loads only once) so that a pause or quit saves.
+			b.Root<SaveManager>();
 			b.Finish();
 		}
 	}
