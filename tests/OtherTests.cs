@@ -1,0 +1,129 @@
+using System.IO;
+using UnityEngine;
+using Start;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+	/// <summary>Credits, the launcher scenes and the feedback form.</summary>
+	public class OtherTests
+	{
+		/// <summary>
+		/// TEMPORARY SCAFFOLD until the "Menus" scene is merged: the game reaches Credits by Options → MenuHub.OpenCredits,
+		/// which ends in LoadingScreen.StartLoading("Credits"); here the test makes that call once the boot has put up the
+		/// loading screen. Switch to p.Run(... "tap" the Options/Credits buttons ...) after the merge.
+		/// </summary>
+		static string ToCredits(Play p)
+		{
+			p.Run("wait 6");
+			MonoBehaviourSingletonPersistent<LoadingScreen>.Instance.StartLoading("Credits");
+			return p.Run("wait 3", "screen");
+		}
+
+		/// <summary>TEMPORARY: until "Menus", "InGame" and "PromoInGame" are merged their load fails with a logged error naming them.</summary>
+		static void Loaded(Play p, string scene)
+		{
+			Assert.True(Application.loadedLevelName == scene || p.Output.Contains("Level '" + scene + "'"));
+		}
+
+		[Fact]
+		public void CreditsWatchedToTheEndTurnOnTheEasterEgg()
+		{
+			using (Play p = new Play())
+			{
+				string s = ToCredits(p);
+				Assert.Contains("scene: Credits", s);
+				Assert.Contains("text: Lead Programmer", s);
+				Assert.Contains("text: Ruth Calder / Eli Dunmore / Ivo Marsh", s);
+				p.Run("wait 25");
+				Assert.True(Tuner.EnableKaikuEasterEgg);
+				Loaded(p, "Menus");
+				p.NoExceptions();
+			}
+		}
+
+		/// <summary>The show lasts Tuner.creditsShowTimeMobile (20 s); a tap 5 s in is back in the menus 4 s later.</summary>
+		[Fact]
+		public void TapWhileCreditsScrollExitsWithoutTheEgg()
+		{
+			using (Play p = new Play())
+			{
+				ToCredits(p);
+				p.Run("wait 5", "touch 400 600", "wait 4");
+				Loaded(p, "Menus");
+				Assert.False(Tuner.EnableKaikuEasterEgg);
+				p.NoExceptions();
+			}
+		}
+	
+		[Fact]
+		public void PromoLauncherStartsPromoModeAndLoadsPromoInGame()
+		{
+			using (Play p = new Play("PromoLauncher"))
+			{
+				p.Run("wait 3");
+				Assert.True(Tuner.PromoMode);
+				Loaded(p, "PromoInGame");
+				p.NoExceptions();
+			}
+		}
+
+		[Fact]
+		public void TimedLaunchShowsTheLoadingScreenAndLoadsInGame()
+		{
+			using (Play p = new Play("TimedLaunchInGame"))
+			{
+				Assert.Contains("scene: TimedLaunchInGame", p.Run("wait 2", "screen"));
+				Assert.DoesNotContain("InGame'", p.Output);
+				Assert.Contains("textSysLoading: Loading", p.Run("wait 4", "screen"));
+				Loaded(p, "InGame");
+				Assert.True(Game.Intro);
+				p.NoExceptions();
+			}
+		}
+	
+		/// <summary>
+		/// TEMPORARY SCAFFOLD until "InGame" is merged: the form lives in the Game-Over screen (Game.OnFeedback). Here a tiny
+		/// scene holds a PopUpManager with only the form, built with Scenes.FeedbackValues, and the test opens it as OnFeedback does.
+		/// </summary>
+		static void FeedbackScaffold(Play p)
+		{
+			EngineHost.RegisterScene("FeedbackScaffold", () =>
+			{
+				SceneBuilder b = new SceneBuilder();
+				Scenes.FeedbackValues(b.Values);
+				b.Values["PopupManager.popups"] = (System.Func<SceneBuilder, Component, object>)((sb, c) => new[] { sb.Build("FeedbackPopUp", "FeedbackPopUp", c.transform) });
+				b.Camera("CameraOrtho", true);
+				b.Root<SharedAssets>();
+				b.Root<PopupManager>();
+				b.Finish();
+			});
+			p.Run("wait 1");
+			Application.LoadLevel("FeedbackScaffold");
+			p.Run("wait 1");
+			PopupManager m = (PopupManager)Object.FindObjectsOfType(typeof(PopupManager))[0];
+			m.StartCoroutine(m.Show(EPopupType.Feedback));
+		}
+
+		[Fact]
+		public void FeedbackIsPostedToTheServerOnceBothFieldsAreFilled()
+		{
+			using (Play p = new Play())
+			{
+				FeedbackScaffold(p);
+				string s = p.Run("wait 1", "type inputFrom Tester", "screen");
+				Assert.Contains("popups: Feedback", s);
+				Assert.DoesNotContain("buttonSubmitActive", s);
+				Assert.Contains("buttonSubmitActive", p.Run("type inputDetails Great game, more ships!", "screen"));
+				int before = Scenes.Feedback.Received.Length;
+				Assert.DoesNotContain("popups: Feedback", p.Run("tap buttonSubmitActive", "wait 1", "screen"));
+				System.Collections.Generic.Dictionary<string, string> form = Scenes.Feedback.Received[before];
+				Assert.Equal("Tester", form["from"]);
+				Assert.Equal("Great game, more ships!", form["feedback"]);
+				Assert.Equal(SystemInfo.deviceUniqueIdentifier, form["deviceID"]);
+				p.NoExceptions();
+			}
+		}
+	}
+}
