@@ -109,16 +109,36 @@ namespace Start
 
 		static bool ActiveInHierarchy(GameObject go)
 		{
-			for (Transform t = go.transform; t != null; t = t.parent)
-				if (!t.gameObject.activeSelf) return false;
+			return go.activeInHierarchy; // prefabs are never in the scene
+		}
+
+		/// <summary>On screen: active, not shrunk to nothing, not on a hidden popup nor on a menu moved off screen.</summary>
+		static bool Shown(GameObject g)
+		{
+			if (!ActiveInHierarchy(g)) return false;
+			for (Transform t = g.transform; t != null; t = t.parent)
+			{
+				PopUp p = t.GetComponent<PopUp>();
+				if (t.localScale.x == 0f || t.localScale.y == 0f || (p != null && !p.Visible)) return false;
+				if (t.GetComponent<MenuBase>() != null && Mathf.Max(Mathf.Abs(t.position.x), Mathf.Abs(t.position.y)) >= Tuner.MenuTransitionLength / 2f) return false;
+			}
 			return true;
 		}
 
-		/// <summary>Presses and releases the active button on the object of that name.</summary>
+		/// <summary>A button a finger can reach: shown and enabled.</summary>
+		static bool Reachable(GameObject g)
+		{
+			tk2dUIItem i = g.GetComponent<tk2dUIItem>();
+			return i != null && i.enabled && Shown(g);
+		}
+
+		/// <summary>Presses and releases the reachable button on the object of that name ("name#2": the second of that name).</summary>
 		public void Tap(string name)
 		{
-			tk2dUIItem item = EngineHost.AllObjects.Where(g => g.name == name && ActiveInHierarchy(g))
-				.Select(g => g.GetComponent<tk2dUIItem>()).FirstOrDefault(i => i != null && i.enabled);
+			int n = 1, hash = name.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
+			tk2dUIItem item = EngineHost.AllObjects.Where(g => g.name == name && Reachable(g))
+				.Select(g => g.GetComponent<tk2dUIItem>()).Skip(n - 1).FirstOrDefault();
 			if (item == null)
 			{
 				m_Out.AppendLine("no active button named " + name);
@@ -185,7 +205,7 @@ namespace Start
 			int hidden = LayerMask.NameToLayer("hidden");
 			foreach (GameObject g in live)
 			{
-				if (g.layer == hidden) continue;
+				if (g.layer == hidden || !Shown(g)) continue;
 				tk2dTextMesh tm = g.GetComponent<tk2dTextMesh>();
 				if (tm != null && !string.IsNullOrEmpty(tm.text)) texts.Add(g.name + ": " + tm.text.Replace("\n", " / "));
 				SysFontText st = g.GetComponent<SysFontText>();
@@ -193,7 +213,7 @@ namespace Start
 			}
 			s.AppendLine("texts:");
 			foreach (string t in texts) s.AppendLine("  " + t);
-			IEnumerable<string> buttons = live.Where(g => { tk2dUIItem i = g.GetComponent<tk2dUIItem>(); return i != null && i.enabled; }).Select(g => g.name).Distinct();
+			IEnumerable<string> buttons = live.Where(Reachable).GroupBy(g => g.name).Select(g => g.Count() > 1 ? g.Key + " x" + g.Count() : g.Key);
 			s.AppendLine("buttons: " + string.Join(", ", buttons));
 			return s.ToString();
 		}
