@@ -61,6 +61,12 @@ namespace Start
 			return (b, o) => Button(b, name, b.Get<MenuMain>(), method, o);
 		}
 
+		/// <summary>A text on a button of the main menu.</summary>
+		static Func<SceneBuilder, Component, object> TextOn(string button)
+		{
+			return (b, o) => b.Build(b.CurrentField, "SysFontText", Kid(b.Get<MenuMain>(), button));
+		}
+
 		/// <summary>Lookup children of one type, each named after the enum value it stands for.</summary>
 		static Func<SceneBuilder, Component, object> Lookups(string type, IEnumerable<string> names)
 		{
@@ -82,6 +88,13 @@ namespace Start
 			PopupManager pm = b.Root<PopupManager>();
 			MenuBase[] menus = { b.Root<MenuMain>(), b.Root<MenuPlay>(), b.Root<MenuOptions>() };
 			Func<SceneBuilder, Component> toHub = x => x.Get<MenuHub>();
+			// The small orb and cube counters of the perk panel.
+			ShipPerks perks = b.Root<ShipPerks>();
+			GameObject orbsLite = b.Build("OrbsLite", "", perks.transform), cubesLite = b.Build("CubesLite", "", perks.transform);
+			v["ShipPerks.orbCounter"] = v["MenuHub.orbCounterLite"] = orbsLite;
+			v["ShipPerks.cubeCounter"] = v["MenuHub.cubeCounterLite"] = cubesLite;
+			v["MenuMain.textSysOrbsLite"] = F((x, c) => x.Build("textSysOrbsLite", "SysFontText", orbsLite.transform));
+			v["MenuMain.textSysCubesLite"] = F((x, c) => x.Build("textSysCubesLite", "SysFontText", cubesLite.transform));
 
 			v["MenuBase.menuType"] = F((x, c) => c is MenuMain ? EMenuType.Main : c is MenuPlay ? EMenuType.Play : EMenuType.Options);
 			v["MenuHub.menus"] = menus;
@@ -96,6 +109,8 @@ namespace Start
 			v["MenuHub.lifeCounter"] = MainBtn("ButtonLives", "OpenLifeShop");
 			v["MenuHub.orbCounterMain"] = MainBtn("ButtonOrbs", "OpenOrbShop");
 			v["MenuHub.cubeCounterMain"] = MainBtn("ButtonCubes", "OpenCubeShop");
+			v["MenuHub.textSysMenuPlay"] = TextOn("ButtonPlay");
+			v["MenuHub.textSysBuyShipTitle"] = v["MenuHub.textSysBuyShipPrice"] = TextOn("ButtonBuyShip");
 			v["MenuOptions.buttonMusic"] = Btn("ButtonMusic", "OnMusicUp");
 			v["MenuOptions.buttonSoundFx"] = Btn("ButtonSound", "OnSoundFxUp");
 			v["MenuOptions.buttonAbout"] = Btn("ButtonAbout", "OnAbout");
@@ -113,6 +128,8 @@ namespace Start
 
 			// Menu ships: one model per hull, with a collider the ship tap hits.
 			v["PlayerShips.shipPrefabs"] = F((x, c) => Enumerable.Range(0, (int)EShipHull.Max).Select(i => x.ShipLookup((EShipHull)i)).ToArray());
+			v["PlayerShips.hoverCurve"] = SceneBuilder.Curve(0f, 0f, 1f, 0.1f, 2f, 0f);
+			v["PlayerShips.launchMoveCurve"] = SceneBuilder.Curve(0f, 0f, 0.5f, 0.5f);   // ends at Tuner menuShipLaunchMoveTime
 			v["PlayerShips.plusIconPrefab"] = SceneBuilder.Prefab("");
 			foreach (string f in new[] { "normalDiffuse", "normalReflection", "greyDiffuse", "greyReflection" })
 				v["ShipLookup." + f] = SceneBuilder.Child("BoxCollider");
