@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using System.Text;
 using UnityEngine;
 
@@ -47,9 +49,31 @@ namespace Start
 			EngineHost.SaveFolder = saveFolder;
 			EngineHost.PersistentDataPath = saveFolder;
 			EngineHost.SetLayers(s_Layers);
+			ResetGameStatics();
 			EngineHost.LogSink = s => m_Out.AppendLine(s);
 			Scenes.Register(tuner ?? new Dictionary<string, string>());
 			EngineHost.LoadFirstScene(firstScene);
+		}
+
+		/// <summary>Gives the game's static fields the values a fresh process has (tests run many sessions in one process).</summary>
+		static void ResetGameStatics()
+		{
+			HashSet<Type> types = new HashSet<Type>();
+			foreach (Type t in typeof(Game).Assembly.GetTypes())
+				for (Type b = t; b != null && b != typeof(object); b = b.BaseType)
+					if (!b.ContainsGenericParameters && (b.Assembly == typeof(Game).Assembly)) types.Add(b);
+			foreach (Type t in types)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				if (t.TypeInitializer == null) continue;
+				// Reflection will not run a type initializer twice; a call from emitted code does.
+				DynamicMethod init = new DynamicMethod("init", null, Type.EmptyTypes, t.Module, true);
+				ILGenerator il = init.GetILGenerator();
+				il.Emit(OpCodes.Call, t.TypeInitializer);
+				il.Emit(OpCodes.Ret);
+				init.Invoke(null, null);
+			}
 		}
 
 		/// <summary>Everything the game logged since the last call.</summary>

@@ -86,6 +86,7 @@ namespace Start
 			Camera solid = b.Camera("CameraSolidColor", false), dust = b.Camera("CameraLaunchDust", false);
 			MenuHub hub = b.Root<MenuHub>();
 			PopupManager pm = b.Root<PopupManager>();
+			b.Root<SaveManager>();   // each scene has one: the first loads the save, the live one saves on pause and quit
 			MenuBase[] menus = { b.Root<MenuMain>(), b.Root<MenuPlay>(), b.Root<MenuOptions>() };
 			Func<SceneBuilder, Component> toHub = x => x.Get<MenuHub>();
 			// The small orb and cube counters of the perk panel.
@@ -130,9 +131,10 @@ namespace Start
 			v["PlayerShips.shipPrefabs"] = F((x, c) => Enumerable.Range(0, (int)EShipHull.Max).Select(i => x.ShipLookup((EShipHull)i)).ToArray());
 			v["PlayerShips.hoverCurve"] = SceneBuilder.Curve(0f, 0f, 1f, 0.1f, 2f, 0f);
 			v["PlayerShips.launchMoveCurve"] = SceneBuilder.Curve(0f, 0f, 0.5f, 0.5f);   // ends at Tuner menuShipLaunchMoveTime
+			v["PlayerShips.launchDustSystem"] = SceneBuilder.Children(2, "ParticleSystem");
 			v["PlayerShips.plusIconPrefab"] = SceneBuilder.Prefab("");
 			foreach (string f in new[] { "normalDiffuse", "normalReflection", "greyDiffuse", "greyReflection" })
-				v["ShipLookup." + f] = SceneBuilder.Child("BoxCollider");
+				v["ShipLookup." + f] = SceneBuilder.Child("BoxCollider; Afterburn:");
 			v["ShipLookup.defaultScale"] = v["ShipLookup.afterburnScale"] = Vector3.one;
 
 			// Icon lookups, named after the slot, weapon, consumable or hull they show.
