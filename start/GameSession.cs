@@ -108,7 +108,7 @@ namespace Start
 				Tap(string.Join(" ", a.Skip(1)));
 				break;
 			case "type":
-				Type(a[1], string.Join(" ", a.Skip(2)));
+				TypeText(a[1], string.Join(" ", a.Skip(2)));
 				break;
 			case "touch":
 				Touch(float.Parse(a[1], CultureInfo.InvariantCulture), float.Parse(a[2], CultureInfo.InvariantCulture));
@@ -178,7 +178,7 @@ namespace Start
 		}
 
 		/// <summary>Text entered in the active text field on the object of that name (the on-screen keyboard's part).</summary>
-		public void Type(string name, string text)
+		public void TypeText(string name, string text)
 		{
 			tk2dUITextInput input = EngineHost.AllObjects.Where(g => g.name == name && ActiveInHierarchy(g))
 				.Select(g => g.GetComponent<tk2dUITextInput>()).FirstOrDefault(i => i != null);
