@@ -9,19 +9,13 @@ namespace Tests
 	/// <summary>Credits, the launcher scenes and the feedback form.</summary>
 	public class OtherTests
 	{
-		/// <summary>
-		/// TEMPORARY SCAFFOLD until the "Menus" scene is merged: the game reaches Credits by Options → MenuHub.OpenCredits,
-		/// which ends in LoadingScreen.StartLoading("Credits"); here the test makes that call once the boot has put up the
-		/// loading screen. Switch to p.Run(... "tap" the Options/Credits buttons ...) after the merge.
-		/// </summary>
+		/// <summary>Options → Credits from the menus of a returning player.</summary>
 		static string ToCredits(Play p)
 		{
-			p.Run("wait 6");
-			MonoBehaviourSingletonPersistent<LoadingScreen>.Instance.StartLoading("Credits");
-			return p.Run("wait 3", "screen");
+			return p.Run("tap ButtonDown", "wait 1", "tap ButtonCredits", "wait 6", "screen");
 		}
 
-		/// <summary>TEMPORARY: until "Menus", "InGame" and "PromoInGame" are merged their load fails with a logged error naming them.</summary>
+		/// <summary>TEMPORARY: until "InGame" and "PromoInGame" are merged their load fails with a logged error naming them.</summary>
 		static void Loaded(Play p, string scene)
 		{
 			Assert.True(Application.loadedLevelName == scene || p.Output.Contains("Level '" + scene + "'"));
@@ -30,7 +24,7 @@ namespace Tests
 		[Fact]
 		public void CreditsWatchedToTheEndTurnOnTheEasterEgg()
 		{
-			using (Play p = new Play())
+			using (Play p = Returning.Boot())
 			{
 				string s = ToCredits(p);
 				Assert.Contains("scene: Credits", s);
@@ -38,7 +32,7 @@ namespace Tests
 				Assert.Contains("text: Ruth Calder / Eli Dunmore / Ivo Marsh", s);
 				p.Run("wait 25");
 				Assert.True(Tuner.EnableKaikuEasterEgg);
-				Loaded(p, "Menus");
+				Assert.Contains("scene: Menus", p.Run("wait 5", "screen"));
 				p.NoExceptions();
 			}
 		}
@@ -47,11 +41,10 @@ namespace Tests
 		[Fact]
 		public void TapWhileCreditsScrollExitsWithoutTheEgg()
 		{
-			using (Play p = new Play())
+			using (Play p = Returning.Boot())
 			{
 				ToCredits(p);
-				p.Run("wait 5", "touch 400 600", "wait 4");
-				Loaded(p, "Menus");
+				Assert.Contains("scene: Menus", p.Run("wait 5", "touch 400 600", "wait 8", "screen"));
 				Assert.False(Tuner.EnableKaikuEasterEgg);
 				p.NoExceptions();
 			}
