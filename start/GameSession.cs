@@ -109,9 +109,7 @@ namespace Start
 
 		static bool ActiveInHierarchy(GameObject go)
 		{
-			for (Transform t = go.transform; t != null; t = t.parent)
-				if (!t.gameObject.activeSelf) return false;
-			return true;
+			return go.activeInHierarchy;
 		}
 
 		/// <summary>Presses and releases the active button on the object of that name.</summary>
@@ -173,6 +171,19 @@ namespace Start
 			Wait(EngineHost.FrameTime);
 		}
 
+		/// <summary>A popup or HUD slider that is not visible waits off-screen: what it holds is not seen.</summary>
+		static bool InHiddenPopup(GameObject g)
+		{
+			for (Transform t = g.transform; t != null; t = t.parent)
+			{
+				PopUp p = t.GetComponent<PopUp>();
+				if (p != null && !p.Visible) return true;
+				SliderElement e = t.GetComponent<SliderElement>();
+				if (e != null && !e.Visible) return true;
+			}
+			return false;
+		}
+
 		/// <summary>The loaded scene, the visible popups, the texts on active text meshes and the names of active buttons.</summary>
 		public string Screen()
 		{
@@ -185,7 +196,7 @@ namespace Start
 			int hidden = LayerMask.NameToLayer("hidden");
 			foreach (GameObject g in live)
 			{
-				if (g.layer == hidden) continue;
+				if (g.layer == hidden || InHiddenPopup(g)) continue;
 				tk2dTextMesh tm = g.GetComponent<tk2dTextMesh>();
 				if (tm != null && !string.IsNullOrEmpty(tm.text)) texts.Add(g.name + ": " + tm.text.Replace("\n", " / "));
 				SysFontText st = g.GetComponent<SysFontText>();
@@ -193,7 +204,7 @@ namespace Start
 			}
 			s.AppendLine("texts:");
 			foreach (string t in texts) s.AppendLine("  " + t);
-			IEnumerable<string> buttons = live.Where(g => { tk2dUIItem i = g.GetComponent<tk2dUIItem>(); return i != null && i.enabled; }).Select(g => g.name).Distinct();
+			IEnumerable<string> buttons = live.Where(g => !InHiddenPopup(g)).Where(g => { tk2dUIItem i = g.GetComponent<tk2dUIItem>(); return i != null && i.enabled; }).Select(g => g.name).Distinct();
 			s.AppendLine("buttons: " + string.Join(", ", buttons));
 			return s.ToString();
 		}
