@@ -28,6 +28,12 @@ namespace Start
 			return (b, owner) => Make(b, b.CurrentField, spec, extras);
 		}
 
+		/// <summary>A child of the owner built from a spec, with extras as for P.</summary>
+		static Func<SceneBuilder, Component, object> Kid(string spec, params string[] extras)
+		{
+			return (b, owner) => Make(b, b.CurrentField, spec, extras, owner.transform);
+		}
+
 		static Func<SceneBuilder, Component, object> Ps(int n, string spec, params string[] extras)
 		{
 			return (b, owner) => { string f = b.CurrentField; return Enumerable.Range(0, n).Select(i => Make(b, f + i, spec, extras)).ToArray(); };
@@ -129,6 +135,9 @@ namespace Start
 			GameObject backgroundParent = b.Holder("BackgroundParent");
 			Camera scene = b.Camera("CameraScene", false);
 			scene.transform.parent = sceneParent.transform;
+			scene.transform.localPosition = new Vector3(0f, 25f, -40f);
+			scene.transform.localRotation = Quaternion.Euler(20f, 0f, 0f);
+			b.Values["SceneCameraScript.m_StartingRotation"] = new Vector3(20f, 0f, 0f);
 			scene.gameObject.AddComponent<SceneCameraScript>();
 			Camera background = b.Camera("CameraBackground", false);
 			background.transform.parent = backgroundParent.transform;
@@ -196,7 +205,7 @@ namespace Start
 		static void InGameValues(Dictionary<string, object> v)
 		{
 			// Cameras: the marker views the scene and background cameras move between.
-			v["Game.m_SceneCameraGame"] = Cam(0f, 12f, -32f, 12f);
+			v["Game.m_SceneCameraGame"] = Cam(0f, 25f, -40f, 20f);
 			v["Game.m_SceneCameraIntroFront"] = Cam(0f, 8f, 40f, 10f, 180f);
 			v["Game.m_SceneCameraIntroFrontLeft"] = Cam(-25f, 8f, 35f, 10f, 150f);
 			v["Game.m_SceneCameraIntroFrontRight"] = Cam(25f, 8f, 35f, 10f, 210f);
@@ -251,8 +260,8 @@ namespace Start
 			v["BackgroundObject.scaleFadeTime"] = 1f;
 			v["BackgroundObject.fadeSpeedCurve"] = Lin(0f, 0f, 1f, 1f);
 
-			// Enemies and hazards: z comes towards the ship (z 0) at the tunnel's speed, x and y settle on the lane.
-			AnimationCurve approach = Lin(0f, 1000f, 3.25f, -300f);
+			// Enemies and hazards: z comes towards the ship (z 0) at 150 a second, slower than the player bullets (300), x and y settle on the lane.
+			AnimationCurve approach = Lin(0f, 600f, 6f, -300f);
 			const string ENEMY = "tag=obstacle", LAYER = "layer=obstacle";
 			v["PrefabCars.poolCount"] = 4;
 			v["PrefabCars.prefabEasy"] = P("Car, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,4,10", "ObstacleScript.difficulty=Easy", "ObstacleScript.m_Type=Car");
@@ -318,14 +327,19 @@ namespace Start
 			v["LineObstacle.approachCurve"] = approach;
 			v["LineObstacle.lineItemMargin"] = 20f;
 			v["PrefabPillars.poolCount"] = 3;
-			const string PILLAR = "Pillar; weakpoint: Rigidbody, BoxCollider; top: PillarPiece, BoxCollider; bottom: PillarPiece, BoxCollider";
-			v["PrefabPillars.horizontalMiddlePrefab"] = P(PILLAR, "Pillar.pillarType=HorizontalMiddle");
-			v["PrefabPillars.horizontalLeftPrefab"] = P(PILLAR, "Pillar.pillarType=HorizontalLeft");
-			v["PrefabPillars.horizontalRightPrefab"] = P(PILLAR, "Pillar.pillarType=HorizontalRight");
-			const string BLOCK = "Roadblock; left: BoxCollider; right: BoxCollider";
-			v["PrefabPillars.roadblockMiddlePrefab"] = P(BLOCK, "Roadblock.roadBlockType=SmallMiddle");
-			v["PrefabPillars.roadblockLeftPrefab"] = P(BLOCK, "Roadblock.roadBlockType=SmallLeft");
-			v["PrefabPillars.roadblockRightPrefab"] = P(BLOCK, "Roadblock.roadBlockType=SmallRight");
+			const string PILLAR = "Pillar";
+			v["PrefabPillars.horizontalMiddlePrefab"] = P(PILLAR, "Pillar.pillarType=HorizontalMiddle", "ObstacleScript.m_Type=Pillar");
+			v["PrefabPillars.horizontalLeftPrefab"] = P(PILLAR, "Pillar.pillarType=HorizontalLeft", "ObstacleScript.m_Type=Pillar");
+			v["PrefabPillars.horizontalRightPrefab"] = P(PILLAR, "Pillar.pillarType=HorizontalRight", "ObstacleScript.m_Type=Pillar");
+			v["Pillar.weakpointPart"] = Kid("Rigidbody", ENEMY, "layer=pillarWeakpoint", "box=6,4,2");
+			v["Pillar.topAndLeftPart"] = Kid("PillarPiece", ENEMY, "layer=pillar", "box=6,4,2", "PillarPiece.pillarType=HorizontalRight");
+			v["Pillar.bottomAndRightPart"] = Kid("PillarPiece", ENEMY, "layer=pillar", "box=6,4,2", "PillarPiece.pillarType=HorizontalLeft");
+			const string BLOCK = "Roadblock";
+			v["PrefabPillars.roadblockMiddlePrefab"] = P(BLOCK, "Roadblock.roadBlockType=SmallMiddle", "ObstacleScript.m_Type=RoadBlock");
+			v["PrefabPillars.roadblockLeftPrefab"] = P(BLOCK, "Roadblock.roadBlockType=SmallLeft", "ObstacleScript.m_Type=RoadBlock");
+			v["PrefabPillars.roadblockRightPrefab"] = P(BLOCK, "Roadblock.roadBlockType=SmallRight", "ObstacleScript.m_Type=RoadBlock");
+			v["Roadblock.leftPart"] = Kid("", ENEMY, "layer=roadblock", "box=6,6,2");
+			v["Roadblock.rightPart"] = Kid("", ENEMY, "layer=roadblock", "box=6,6,2");
 			v["Pillar.approachCurve"] = approach;
 			v["Pillar.riseCurve"] = Lin(0f, -30f, 1f, 0f);
 			v["Pillar.weakpointPartMargin"] = Vector3.zero;
