@@ -112,10 +112,10 @@ namespace Start
 			return go.activeInHierarchy;
 		}
 
-		/// <summary>Presses and releases the active button on the object of that name.</summary>
+		/// <summary>Presses and releases the active button on the object of that name (one on screen first).</summary>
 		public void Tap(string name)
 		{
-			tk2dUIItem item = EngineHost.AllObjects.Where(g => g.name == name && ActiveInHierarchy(g))
+			tk2dUIItem item = EngineHost.AllObjects.Where(g => g.name == name && ActiveInHierarchy(g)).OrderBy(InHiddenPopup)
 				.Select(g => g.GetComponent<tk2dUIItem>()).FirstOrDefault(i => i != null && i.enabled);
 			if (item == null)
 			{

@@ -175,7 +175,8 @@ namespace Start
 			{ "BuyPremiumPopUp", new[] { "ButtonBuy", "Purchase", "ButtonBack", "Back" } }, { "BuyConsumablePopUp", new[] { "ButtonBuy", "Purchase" } },
 		};
 
-		/// <summary>The score, orbs, distance and pause button sit in the top HUD bar, the consumable slots in the bottom one.</summary>
+		/// <summary>The score, orbs, distance and pause button sit in the top HUD bar, the consumable slots in the bottom one;
+		/// the boosters on sale in the Game Over summary.</summary>
 		static void PlaceHud(SceneBuilder b)
 		{
 			PlayerManager pm = b.Get<PlayerManager>();
@@ -183,6 +184,7 @@ namespace Start
 			Transform bottom = ((SliderElement)FindField(typeof(PlayerManager), "hudBottom").GetValue(pm)).transform;
 			foreach (Component c in new Component[] { b.Get<HudScore>(), b.Get<HudOrbs>(), b.Get<HudDistanceGroup>() }) c.transform.parent = top;
 			((GameObject)FindField(typeof(PlayerManager), "buttonPause").GetValue(pm)).transform.parent = top;
+			b.Get<ShipConsumables>().transform.parent = b.Get<PopupManager>().GetComponentsInChildren<GameOverPopUp>(true)[0].transform;
 			foreach (string f in new[] { "slotsNormal", "slotsGrey" })
 				foreach (GameObject g in (GameObject[])FindField(typeof(PlayerManager), f).GetValue(pm)) g.transform.parent = bottom;
 		}
@@ -519,6 +521,21 @@ namespace Start
 			v["PrefabTouchEffects.swipeEffectPrefab"] = P("ParticleSystem, AutoReturnSwipeEffect", "oneshot");
 			v["PrefabTouchEffects.trailEffectPrefab"] = P("ParticleSystem, AutoReturnTrailEffect", "oneshot");
 			v["PrefabTouchEffects.targetEffectPrefab"] = P("ParticleSystem, AutoReturnTargetEffect", "oneshot");
+
+			// The boosters on sale in the Game Over summary: Icon1..Icon6 (the 3-, 2- and 1-slot groups).
+			v["ShipConsumables.consumableIcon"] = (Func<SceneBuilder, Component, object>)((b, o) => Enumerable.Range(1, 6)
+				.Select(i => (GameObject)Btn<ShipConsumables>("Icon" + i, "OnBuy")(b, o)).ToArray());
+			v["ShipConsumables.consumableButton"] = (Func<SceneBuilder, Component, object>)((b, o) =>
+				((GameObject[])FindField(typeof(ShipConsumables), "consumableIcon").GetValue(o)).Select(g => g.GetComponent<tk2dUIItem>()).ToArray());
+			v["ShipConsumables.consumableLookup"] = (Func<SceneBuilder, Component, object>)((b, o) => Enum.GetValues(typeof(EConsumableType)).Cast<EConsumableType>()
+				.Where(t => t.ToString() != "Max" && t.ToString() != "Invalid")
+				.Select(t => Make(b, "Lookup" + t, "SimpleConsumableLookup", new[] { "SimpleConsumableLookup.consumableType=" + t }, o.transform).GetComponent<SimpleConsumableLookup>()).ToArray());
+			v["SimpleConsumableLookup.icon"] = Kid("tk2dSprite");
+			v["ShipConsumables.glowEffect1"] = SceneBuilder.Children(6, "ParticleSystem");
+			v["ShipConsumables.glowEffect2"] = SceneBuilder.Children(6, "ParticleSystem");
+			v["ShipConsumables.iconScale"] = Vector3.one;
+			v["ShipConsumables.glowDelayMin"] = 1f;
+			v["ShipConsumables.glowDelayMax"] = 3f;
 
 			// Popups: one of each kind the run opens, with their buttons.
 			v["PopupManager.popups"] = (Func<SceneBuilder, Component, object>)((b, o) => s_InGamePopups.Select(kv =>

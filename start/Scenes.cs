@@ -67,6 +67,14 @@ namespace Start
 			v["LoadingScreen.shipScales"] = Enumerable.Repeat(Vector3.one, (int)EShipHull.Max).ToArray();
 			v["LoadingScreen.shipRotationSpeed"] = 30f;
 			v["TextStripe.contentObject"] = SceneBuilder.Children(4, "");
+			v["TextStripe.iconLookups"] = (Func<SceneBuilder, Component, object>)((b, c) => Enum.GetValues(typeof(EStripeIcon)).Cast<EStripeIcon>()
+				.Where(i => i != EStripeIcon.None && i != EStripeIcon.Max).Select(i =>
+				{
+					StripeIconLookup l = b.Build("Icon" + i, "StripeIconLookup", c.transform).GetComponent<StripeIconLookup>();
+					typeof(StripeIconLookup).GetField("iconType", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(l, i);
+					return l;
+				}).ToArray());
+			v["StripeIconLookup.iconObject"] = SceneBuilder.Prefab("tk2dSprite");
 			v["TextStripe.textMeshPrefab"] = SceneBuilder.Prefab("tk2dTextMesh");
 			v["TextStripe.textSysBigMeshPrefab"] = SceneBuilder.Prefab("; text: SysFontText");
 			v["TextStripe.textSysMediumMeshPrefab"] = SceneBuilder.Prefab("; text: SysFontText");
