@@ -69,9 +69,9 @@ namespace Tests
 			{
 				Assert.Contains("scene: TimedLaunchInGame", p.Run("wait 2", "screen"));
 				Assert.DoesNotContain("InGame'", p.Output);
-				Assert.Contains("textSysLoading: Loading", p.Run("wait 4", "screen"));
-				Loaded(p, "InGame");
+				Assert.Contains("scene: InGame", p.Run("wait 6", "screen"));
 				Assert.True(Game.Intro);
+				Assert.Equal(SaveManager.PlayerLivesMax, SaveManager.PlayerLives);
 				p.NoExceptions();
 			}
 		}
