@@ -124,11 +124,19 @@ namespace Start
 		}
 		#endregion
 
+		/// <summary>Editor values for the run's jobs (InGameRun.cs), the end of a run (InGameEnd.cs) and promo mode (InGamePromo.cs).</summary>
+		static partial void RunValues(Dictionary<string, object> v);
+		static partial void EndOfRunValues(Dictionary<string, object> v);
+		static partial void PromoValues(Dictionary<string, object> v, bool promo);
+
 		/// <summary>"InGame", or the promo run ("PromoInGame") when promo is set (Tuner.PromoMode is set by the launcher).</summary>
 		internal static void BuildGame(bool promo)
 		{
 			SceneBuilder b = NewBuilder();
 			InGameValues(b.Values);
+			RunValues(b.Values);
+			EndOfRunValues(b.Values);
+			PromoValues(b.Values, promo);
 			Camera ortho = b.Camera("CameraOrtho", true);
 			ortho.orthographicSize = 160f;
 			GameObject sceneParent = b.Holder("SceneParent");
