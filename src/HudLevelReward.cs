@@ -48,5 +48,7 @@ public class HudLevelReward : MonoBehaviour
 
 		m_ShowTimer = showTime;
 		gameObject.SetActive(true);
+		// The collected reward starts the level-change boost; the next stage waits for this notice to close.
+		Game.Level.SetLevelChangeEffect();
 	}
 }
