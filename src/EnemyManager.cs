@@ -142,6 +142,7 @@ public class EnemyManager : MonoBehaviour
 		// One entry per interceptor lane, Left, Middle and Right, indexed by the position enum
 		// value.
 		m_OccupiedInterceptorPosition = new EInterceptorPosition[3];
+		ResetOccupiedInterceptorPositions();
 
 		m_AvailableFrontTrainPaths = new List<ELevelPath>();
 		// next train path

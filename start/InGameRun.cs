@@ -25,6 +25,13 @@ namespace Start
 				v["Interceptor.rightSideCurve" + i] = Lin(0f, 40f, 1.5f, x);
 				v["Chaser.approachCurve" + i] = Lin(0f, -60f, 1.5f, z - 20f);
 			}
+			// Back trains come from behind the ship, pass it and run on ahead until they dive off the track.
+			AnimationCurve front = Lin(0f, 600f, 6f, -300f), back = Lin(0f, -300f, 6f, 900f);
+			v["Train.approachCurve"] = (Func<SceneBuilder, Component, object>)((b, o) => o.name.StartsWith("prefabReverse") ? back : front);
+			v["Train.descendStartTimeReverse"] = 4f;
+			AnimationCurve fall = Lin(0f, 40f, 1f, 0f), dive = Lin(0f, 0f, 1f, -60f);
+			v["Train.descendCurve"] = (Func<SceneBuilder, Component, object>)((b, o) => o.name.StartsWith("prefabReverse") ? dive : fall);
+			v["Train.reverseTrainGoalY"] = -50f;
 			// A chaser strikes down its attack lane to the ground under the track (a wide collider on the background layer).
 			v["Chaser.endPointLayer"] = (Func<SceneBuilder, Component, object>)((b, o) =>
 			{
