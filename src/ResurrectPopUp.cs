@@ -218,7 +218,7 @@ public class ResurrectPopUp : PopUp
 			// The run's own totals are paid first; whatever the run cannot cover comes out of the
 			// saved balance. Example: 10 run orbs, price 25, leaves -15, so 15 are removed from
 			// the save and the run total becomes 0.
-			int orbs = (int) Game.PlayerManager.OrbsTotal;
+			int orbs = (int) Game.PlayerManager.OrbsPerRun;
 			int cubes = Game.PlayerManager.CubesPerRun;
 
 			switch (type)
@@ -250,7 +250,7 @@ public class ResurrectPopUp : PopUp
 				}
 			}
 
-			Game.PlayerManager.OrbsTotal = orbs;
+			Game.PlayerManager.OrbsPerRun = orbs;
 			Game.PlayerManager.CubesPerRun = cubes;
 
 			SaveManager.SaveCollectables();

@@ -139,7 +139,7 @@ namespace Start
 			return go.activeInHierarchy; // prefabs are never in the scene
 		}
 
-		/// <summary>On screen: active, not shrunk to nothing, not on a hidden popup or HUD slider nor on a menu moved off screen.</summary>
+		/// <summary>On screen: active, not shrunk to nothing, not on a hidden popup (one still opening waits off screen) or HUD slider nor on a menu moved off screen.</summary>
 		static bool Shown(GameObject g)
 		{
 			if (!ActiveInHierarchy(g)) return false;
@@ -147,7 +147,7 @@ namespace Start
 			{
 				PopUp p = t.GetComponent<PopUp>();
 				SliderElement e = t.GetComponent<SliderElement>();
-				if (t.localScale.x == 0f || t.localScale.y == 0f || (p != null && !p.Visible) || (e != null && !e.Visible)) return false;
+				if (t.localScale.x == 0f || t.localScale.y == 0f || (p != null && p.State != EPopUpState.Visible && p.State != EPopUpState.MovingIn) || (e != null && !e.Visible)) return false;
 				if (t.GetComponent<MenuBase>() != null && Mathf.Max(Mathf.Abs(t.position.x), Mathf.Abs(t.position.y)) >= Tuner.MenuTransitionLength / 2f) return false;
 			}
 			return true;

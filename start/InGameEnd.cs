@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Start
+{
+	/// <summary>"InGame" editor values for the end of a run: death, continue, Game Over chain, pause, exit, retry, feedback.</summary>
+	public static partial class Scenes
+	{
+		static partial void EndOfRunValues(Dictionary<string, object> v)
+		{
+			// The interceptor's shot: a ray that hits the ship (and the obstacles in its beam).
+			int shot = (1 << LayerMask.NameToLayer("player")) | (1 << LayerMask.NameToLayer("obstacle"));
+			v["Interceptor.bulletPrefab"] = P("BulletScript, BulletCollisionScript", "body", "box=1,1,3", "BulletCollisionScript.owner=Enemy",
+				"BulletCollisionScript.type=Interceptor", "BulletCollisionScript.collisionLayers=" + shot);
+		}
+	}
+}

@@ -1,0 +1,48 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>Issue 12: the end of a run (death, continue, Game Over chain, pause, exit, retry, upgrade, feedback) and the Game Over boosters.</summary>
+	public class EndTests
+	{
+		/// <summary>A returning player's save (plus the given PlayerPrefs) from the menus into a run, past the intro.</summary>
+		internal static Play Run(string prefs = "")
+		{
+			Random.InitState(1);
+			Play p = Returning.Boot(prefs);
+			p.Run("tap ButtonPlay", "wait 10", "touch 400 600");
+			return p;
+		}
+
+		/// <summary>Plays on until the screen shows the text (at most max seconds); returns that screen.</summary>
+		internal static string Until(Play p, string text, float max = 60f)
+		{
+			string s = "";
+			for (float t = 0f; t < max && !s.Contains(text); t += 0.5f) s = p.Run("wait 0.5", "screen");
+			Assert.Contains(text, s);
+			return s;
+		}
+
+		[Fact]
+		public void ContinueTakenPaysHalfTheOrbsAndTheRunGoesOnShielded()
+		{
+			using (Play p = Run(",\"collected_orbs\":1000,\"collected_cubes\":20"))
+			{
+				string offer = Until(p, "Resurrect1");
+				int orbs = SaveManager.GetOrbs();   // the run's orbs are banked at the crash
+				Assert.Contains("textSysPrice0: " + orbs / 2, offer);
+				Assert.Contains("textSysPrice1: 3", offer);
+				string s = p.Run("tap Resurrect1", "wait 1.5", "screen");
+				Assert.Contains("popups: \n", s);
+				Assert.Contains("ButtonPause", s);
+				Assert.True(Game.PlayerManager.Player.ShieldActive);
+				p.Restart();
+				p.Run("wait 1");
+				Assert.Equal(orbs - orbs / 2, SaveManager.GetOrbs());
+				p.NoExceptions();
+			}
+		}
+	}
+}
