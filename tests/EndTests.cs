@@ -44,5 +44,31 @@ namespace Tests
 				p.NoExceptions();
 			}
 		}
+
+		/// <summary>One experience point short of level 2 and a best score of 5: the crash brings New record, Level up, Game Over.</summary>
+		[Fact]
+		public void GameOverChainRecordThenLevelUpWithItsRewardsThenSummaryAllSaved()
+		{
+			using (Play p = Run(",\"current_exp\":999,\"max_exp\":1000,\"player_score\":5"))
+			{
+				string record = Until(p, "popups: NewRecord");
+				Assert.Contains("Old record: 5", record);
+				string score = record.Split('\n').First(l => l.Contains("textSysNewRecord:")).Split(':')[1].Replace("points", "").Trim();
+				string level = p.Run("tap ButtonContinue", "wait 2", "screen");
+				Assert.Contains("You reached level 2!", level);
+				Assert.Contains("textSysOrbs: 300", level);
+				Assert.Contains("textSysCubes: 1", level);
+				string over = p.Run("tap ButtonContinue", "wait 2", "screen");
+				Assert.Contains("popups: GameOver", over);
+				Assert.Contains("valueSysGainedScore: " + score, over);
+				p.Restart();
+				p.Run("wait 1");
+				Assert.Equal(2, SaveManager.PlayerLevel);
+				Assert.Equal(int.Parse(score), SaveManager.BestHighScore);
+				Assert.Equal(300, SaveManager.GetOrbs());
+				Assert.Equal(1, SaveManager.GetCubes());
+				p.NoExceptions();
+			}
+		}
 	}
 }
