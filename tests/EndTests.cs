@@ -70,5 +70,25 @@ namespace Tests
 				p.NoExceptions();
 			}
 		}
+
+		[Fact]
+		public void PauseFromTheHudOrTheSystemHoldsTheRunUntilContinue()
+		{
+			using (Play p = Run())
+			{
+				Until(p, "ButtonPause");
+				p.Run("tap ButtonPause", "wait 1");
+				float distance = Game.Level.DistanceValue;
+				string paused = p.Run("wait 30", "screen");
+				Assert.Contains("popups: Pause", paused);
+				Assert.Contains("ButtonContinue, ButtonExit", paused);
+				Assert.Equal(distance, Game.Level.DistanceValue);
+				Assert.Contains("ButtonPause", p.Run("tap ButtonContinue", "wait 1", "screen"));
+				Assert.True(Game.Level.DistanceValue > distance);
+				Assert.Contains("popups: Pause", p.Run("pause on", "wait 1", "pause off", "wait 10", "screen"));
+				Assert.Contains("ButtonPause", p.Run("tap ButtonContinue", "wait 1", "screen"));
+				p.NoExceptions();
+			}
+		}
 	}
 }
