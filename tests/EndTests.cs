@@ -19,10 +19,22 @@ namespace Tests
 		/// <summary>Plays on until the screen shows the text (at most max seconds); returns that screen.</summary>
 		internal static string Until(Play p, string text, float max = 60f)
 		{
-			string s = "";
-			for (float t = 0f; t < max && !s.Contains(text); t += 0.5f) s = p.Run("wait 0.5", "screen");
+			string s = Until(p, x => x.Contains(text), max);
 			Assert.Contains(text, s);
 			return s;
+		}
+
+		internal static string Until(Play p, System.Func<string, bool> shown, float max = 60f)
+		{
+			string s = "";
+			for (float t = 0f; t < max && !shown(s); t += 0.5f) s = p.Run("wait 0.5", "screen");
+			return s;
+		}
+
+		/// <summary>The value of a text on the screen.</summary>
+		static string Text(string screen, string name)
+		{
+			return screen.Split('\n').First(l => l.Contains(name + ":")).Split(':')[1].Trim();
 		}
 
 		[Fact]
@@ -53,7 +65,7 @@ namespace Tests
 			{
 				string record = Until(p, "popups: NewRecord");
 				Assert.Contains("Old record: 5", record);
-				string score = record.Split('\n').First(l => l.Contains("textSysNewRecord:")).Split(':')[1].Replace("points", "").Trim();
+				string score = Text(record, "textSysNewRecord").Replace(" points", "");
 				string level = p.Run("tap ButtonContinue", "wait 2", "screen");
 				Assert.Contains("You reached level 2!", level);
 				Assert.Contains("textSysOrbs: 300", level);
@@ -87,6 +99,38 @@ namespace Tests
 				Assert.True(Game.Level.DistanceValue > distance);
 				Assert.Contains("popups: Pause", p.Run("pause on", "wait 1", "pause off", "wait 10", "screen"));
 				Assert.Contains("ButtonPause", p.Run("tap ButtonContinue", "wait 1", "screen"));
+				p.NoExceptions();
+			}
+		}
+
+		/// <summary>The back key pauses and asks; No returns to the pause popup, Yes leaves for the menus with the run's orbs.</summary>
+		[Fact]
+		public void ExitThroughTheConfirmationBanksTheRunsOrbs()
+		{
+			using (Play p = Run(",\"collected_orbs\":100"))
+			{
+				int orbs = int.Parse(Text(Until(p, s => s.Contains("textOrbs:") && Text(s, "textOrbs") != "0"), "textOrbs"));
+				Assert.True(orbs > 0);
+				Assert.Contains("Quit this run?", p.Run("key Escape", "wait 1", "screen"));
+				Assert.Contains("popups: Pause", p.Run("tap ButtonNo", "wait 1", "screen"));
+				string menus = p.Run("tap ButtonExit", "wait 1", "tap ButtonYes", "wait 8", "screen");
+				Assert.Contains("scene: Menus", menus);
+				Assert.Contains("textSysOrbsMain: " + (100 + orbs), menus);
+				p.Restart();
+				p.Run("wait 1");
+				Assert.Equal(100 + orbs, SaveManager.GetOrbs());
+				p.NoExceptions();
+			}
+		}
+
+		[Fact]
+		public void HangarOnGameOverReturnsToTheMenus()
+		{
+			using (Play p = Run())
+			{
+				Until(p, "popups: NewRecord");
+				Assert.Contains("popups: GameOver", p.Run("key Escape", "wait 2", "screen"));
+				Assert.Contains("scene: Menus", p.Run("tap ButtonHangar", "wait 8", "screen"));
 				p.NoExceptions();
 			}
 		}
