@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,6 +9,8 @@ namespace Start
 	{
 		static partial void EndOfRunValues(Dictionary<string, object> v)
 		{
+			// The ship's own collision script, which a crash disables and a new run or a continue enables again.
+			v["PlayerScript.collisionScript"] = (Func<SceneBuilder, Component, object>)((b, o) => o.GetComponent<PlayerCollisionScript>());
 			// The interceptor's shot: a ray that hits the ship (and the obstacles in its beam).
 			int shot = (1 << LayerMask.NameToLayer("player")) | (1 << LayerMask.NameToLayer("obstacle"));
 			v["Interceptor.bulletPrefab"] = P("BulletScript, BulletCollisionScript", "body", "box=1,1,3", "BulletCollisionScript.owner=Enemy",

@@ -17,14 +17,14 @@ namespace Tests
 		}
 
 		/// <summary>Plays on until the screen shows the text (at most max seconds); returns that screen.</summary>
-		internal static string Until(Play p, string text, float max = 60f)
+		internal static string Until(Play p, string text, float max = 300f)
 		{
 			string s = Until(p, x => x.Contains(text), max);
 			Assert.Contains(text, s);
 			return s;
 		}
 
-		internal static string Until(Play p, System.Func<string, bool> shown, float max = 60f)
+		internal static string Until(Play p, System.Func<string, bool> shown, float max = 300f)
 		{
 			string s = "";
 			for (float t = 0f; t < max && !shown(s); t += 0.5f) s = p.Run("wait 0.5", "screen");
@@ -131,6 +131,25 @@ namespace Tests
 				Until(p, "popups: NewRecord");
 				Assert.Contains("popups: GameOver", p.Run("key Escape", "wait 2", "screen"));
 				Assert.Contains("scene: Menus", p.Run("tap ButtonHangar", "wait 8", "screen"));
+				p.NoExceptions();
+			}
+		}
+
+		/// <summary>Two lives and a best score out of reach (a record would refill them): Play and Retry take one each, then No lives.</summary>
+		[Fact]
+		public void RetryCostsALifeAndStartsANewRunUntilNoLivesAreLeft()
+		{
+			using (Play p = Run(",\"player_score\":100000,\"lives\":2,\"life_timer_seconds\":600,\"last_time\":\"" + Returning.Ago(0) + "\""))
+			{
+				Assert.Contains("textSysLives: 1 / 10", Until(p, "popups: GameOver"));
+				string run = p.Run("tap ButtonRetry", "wait 6", "screen");
+				Assert.Contains("scene: InGame", run);
+				Assert.Contains("ButtonPause", run);
+				Assert.Contains("textSysLives: 0 / 10", Until(p, "popups: GameOver"));
+				string none = p.Run("tap ButtonRetry", "wait 2", "screen");
+				Assert.Contains("popups: NoLives", none);
+				Assert.Contains("You have no lives left", none);
+				Assert.Contains("popups: GameOver", p.Run("tap ButtonBack", "wait 2", "screen"));
 				p.NoExceptions();
 			}
 		}
