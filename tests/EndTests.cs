@@ -153,5 +153,19 @@ namespace Tests
 				p.NoExceptions();
 			}
 		}
+
+		[Fact]
+		public void UpgradeOnGameOverOpensThePerkScreenInTheMenus()
+		{
+			using (Play p = Run(",\"collected_orbs\":1000,\"player_score\":100000"))
+			{
+				Assert.Contains("ButtonUpgrade", Until(p, "ButtonRetry"));
+				string perks = p.Run("tap ButtonUpgrade", "wait 10", "screen");
+				Assert.Contains("scene: Menus", perks);
+				Assert.Contains("Perk: Plasma", perks);
+				Assert.Contains("Level: 0/2", perks);
+				p.NoExceptions();
+			}
+		}
 	}
 }
