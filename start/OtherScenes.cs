@@ -46,22 +46,6 @@ namespace Start
 			b.Finish();
 		}
 
-		/// <summary>
-		/// What the editor held for the feedback form of the Game-Over screen (for the InGame table): its type and the buttons
-		/// that send OnSubmit and OnCancel to it; the text fields are the children inputFrom and inputDetails.
-		/// </summary>
-		public static void FeedbackValues(Dictionary<string, object> v)
-		{
-			v["FeedbackPopUp.type"] = EPopupType.Feedback;
-			v["FeedbackPopUp.buttonSubmitActive"] = FormButton("OnSubmit");
-			v["FeedbackPopUp.buttonCancel"] = FormButton("OnCancel");
-		}
-
-		static Func<SceneBuilder, Component, object> FormButton(string method)
-		{
-			return (b, c) => SceneBuilder.Button(b.Build(b.CurrentField, "", c.transform), c, method).gameObject;
-		}
-
 		/// <summary>A value by the name of the object that carries the field's owner.</summary>
 		static Func<SceneBuilder, Component, object> ByOwner(Func<string, object> pick)
 		{

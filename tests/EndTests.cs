@@ -167,5 +167,26 @@ namespace Tests
 				p.NoExceptions();
 			}
 		}
+
+		/// <summary>The form on Game Over: Submit shows once both fields hold text, and posts them (with the device ID) to the feedback server.</summary>
+		[Fact]
+		public void FeedbackIsPostedToTheServerAndTheFormClosesBackToGameOver()
+		{
+			using (Play p = Run(",\"player_score\":100000"))
+			{
+				Until(p, "ButtonRetry");
+				string s = p.Run("tap ButtonFeedback", "wait 2", "type inputFrom Tester", "screen");
+				Assert.Contains("popups: Feedback", s);
+				Assert.DoesNotContain("ButtonSubmit", s);
+				Assert.Contains("ButtonSubmit", p.Run("type inputDetails Great game, more ships!", "screen"));
+				int before = Start.Scenes.Feedback.Received.Length;
+				Assert.Contains("popups: GameOver", p.Run("tap ButtonSubmit", "wait 2", "screen"));
+				System.Collections.Generic.Dictionary<string, string> form = Start.Scenes.Feedback.Received[before];
+				Assert.Equal("Tester", form["from"]);
+				Assert.Equal("Great game, more ships!", form["feedback"]);
+				Assert.Equal(SystemInfo.deviceUniqueIdentifier, form["deviceID"]);
+				p.NoExceptions();
+			}
+		}
 	}
 }

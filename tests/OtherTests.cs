@@ -1,12 +1,10 @@
-using System.IO;
 using UnityEngine;
 using Start;
 using Xunit;
-using Object = UnityEngine.Object;
 
 namespace Tests
 {
-	/// <summary>Credits, the launcher scenes and the feedback form.</summary>
+	/// <summary>Credits and the launcher scenes.</summary>
 	public class OtherTests
 	{
 		/// <summary>Options → Credits from the menus of a returning player.</summary>
@@ -72,49 +70,6 @@ namespace Tests
 				Assert.Contains("scene: InGame", p.Run("wait 6", "screen"));
 				Assert.True(Game.Intro);
 				Assert.Equal(SaveManager.PlayerLivesMax, SaveManager.PlayerLives);
-				p.NoExceptions();
-			}
-		}
-	
-		/// <summary>
-		/// TEMPORARY SCAFFOLD until "InGame" is merged: the form lives in the Game-Over screen (Game.OnFeedback). Here a tiny
-		/// scene holds a PopUpManager with only the form, built with Scenes.FeedbackValues, and the test opens it as OnFeedback does.
-		/// </summary>
-		static void FeedbackScaffold(Play p)
-		{
-			EngineHost.RegisterScene("FeedbackScaffold", () =>
-			{
-				SceneBuilder b = new SceneBuilder();
-				Scenes.FeedbackValues(b.Values);
-				b.Values["PopupManager.popups"] = (System.Func<SceneBuilder, Component, object>)((sb, c) => new[] { sb.Build("FeedbackPopUp", "FeedbackPopUp", c.transform) });
-				b.Camera("CameraOrtho", true);
-				b.Root<SharedAssets>();
-				b.Root<PopupManager>();
-				b.Finish();
-			});
-			p.Run("wait 1");
-			Application.LoadLevel("FeedbackScaffold");
-			p.Run("wait 1");
-			PopupManager m = (PopupManager)Object.FindObjectsOfType(typeof(PopupManager))[0];
-			m.StartCoroutine(m.Show(EPopupType.Feedback));
-		}
-
-		[Fact]
-		public void FeedbackIsPostedToTheServerOnceBothFieldsAreFilled()
-		{
-			using (Play p = new Play())
-			{
-				FeedbackScaffold(p);
-				string s = p.Run("wait 1", "type inputFrom Tester", "screen");
-				Assert.Contains("popups: Feedback", s);
-				Assert.DoesNotContain("buttonSubmitActive", s);
-				Assert.Contains("buttonSubmitActive", p.Run("type inputDetails Great game, more ships!", "screen"));
-				int before = Scenes.Feedback.Received.Length;
-				Assert.DoesNotContain("popups: Feedback", p.Run("tap buttonSubmitActive", "wait 1", "screen"));
-				System.Collections.Generic.Dictionary<string, string> form = Scenes.Feedback.Received[before];
-				Assert.Equal("Tester", form["from"]);
-				Assert.Equal("Great game, more ships!", form["feedback"]);
-				Assert.Equal(SystemInfo.deviceUniqueIdentifier, form["deviceID"]);
 				p.NoExceptions();
 			}
 		}
