@@ -11,6 +11,13 @@ namespace Start
 		{
 			// The ship's own collision script, which a crash disables and a new run or a continue enables again.
 			v["PlayerScript.collisionScript"] = (Func<SceneBuilder, Component, object>)((b, o) => o.GetComponent<PlayerCollisionScript>());
+			// The booster on sale from Game Over: its slot icons (named after the slot) and its two power lines.
+			v["BuyConsumablePopUp.iconLookups"] = Lookups("PerkIconLookup", s_PerkIcons);
+			v["PerkIconLookup.slotType"] = F((x, c) => c.name == "Plasma" || c.name == "Laser" ? EShipSlot.Weapon : Enum.Parse<EShipSlot>(c.name));
+			v["PerkIconLookup.weaponType"] = F((x, c) => c.name == "Plasma" || c.name == "Laser" ? Enum.Parse<EWeaponType>(c.name) : EWeaponType.Max);
+			v["PerkIconLookup.icon"] = SceneBuilder.Prefab("tk2dSprite");
+			v["BuyConsumablePopUp.textPowerNow"] = SceneBuilder.Children(2, "tk2dTextMesh");
+			v["BuyConsumablePopUp.textSysPowerNow"] = SceneBuilder.Children(2, "SysFontText");
 			// The interceptor's shot: a ray that hits the ship (and the obstacles in its beam).
 			int shot = (1 << LayerMask.NameToLayer("player")) | (1 << LayerMask.NameToLayer("obstacle"));
 			v["Interceptor.bulletPrefab"] = P("BulletScript, BulletCollisionScript", "body", "box=1,1,3", "BulletCollisionScript.owner=Enemy",

@@ -188,5 +188,28 @@ namespace Tests
 				p.NoExceptions();
 			}
 		}
+
+		/// <summary>Issue 10: a booster bought for the ship from Game Over (Icon4, the Booster, one in stock at most).</summary>
+		[Fact]
+		public void BoosterBoughtOnGameOverIsPaidAndSavedAFullStockShowsOnlyOk()
+		{
+			using (Play p = Run(",\"collected_orbs\":1000,\"player_score\":100000"))
+			{
+				int orbs = int.Parse(Text(Until(p, "ButtonRetry"), "textSysOrbs"));
+				string offer = p.Run("tap Icon4", "wait 2", "screen");
+				Assert.Contains("textSysNameSide: Booster", offer);
+				Assert.Contains("textSysPrice: 100", offer);
+				Assert.Contains("textSysOrbs: " + (orbs - 100), p.Run("tap ButtonBuy", "wait 2", "screen"));
+				string full = p.Run("tap Icon4", "wait 2", "screen");
+				Assert.Contains("textSysOK: OK", full);
+				Assert.Contains("buttons: ButtonBuy\n", full);
+				Assert.Contains("popups: GameOver", p.Run("tap ButtonBuy", "wait 2", "screen"));
+				p.Restart();
+				p.Run("wait 1");
+				Assert.Equal(1, SaveManager.GetNumOfShipConsumables(EConsumableType.Boost));
+				Assert.Equal(orbs - 100, SaveManager.GetOrbs());
+				p.NoExceptions();
+			}
+		}
 	}
 }
