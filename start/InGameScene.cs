@@ -308,7 +308,6 @@ namespace Start
 			v["Interceptor.enterDuration"] = 1.5f;
 			v["Interceptor.chargeDuration"] = 1f;
 			v["Interceptor.shootDuration"] = 1f;
-			v["Interceptor.bulletPrefab"] = P("BulletScript, BulletCollisionScript", "body", "box=1,1,3", "BulletCollisionScript.owner=Enemy", "BulletCollisionScript.type=Interceptor");
 			v["Interceptor.bulletPosition"] = new Vector3(0f, 0f, -4f);
 			foreach (int i in new[] { 1, 2, 3 })
 			{
