@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Start
@@ -13,6 +14,11 @@ namespace Start
 			// the bubble it drops drifts back towards the ship from where it was freed.
 			v["CopterThief.curveZ"] = C(0f, -70f, 2f, 300f, 6f, 450f, 8f, 1400f);
 			v["Pickup.curveZ"] = Lin(0f, 0f, 6f, -900f);
+			// Crates are collected like orbs, by flying into them (the magnet pulls them too): collectables, not obstacles.
+			v["PrefabPickups.cratePrefabs"] = (Func<SceneBuilder, Component, object>)((b, o) => new[] { "Orbs", "Cubes" }.Select(t => Make(b, "crate" + t, "Crate",
+				new[] { "tag=collectable", "layer=collectable", "box=5,5,5", "clips=crate_idle", "ObstacleScript.m_Type=Crate", "Crate.crateType=" + t })).ToArray());
+			// A collected consumable's icon flies to its HUD slot (or to the ship when the stock is full) in half a second.
+			v["SpriteTransition.transitionTime"] = 0.5f;
 
 			// Interceptors and chasers: each approach curve is a whole flight (one is picked at random), from behind the ship to
 			// a hover ahead of it; an interceptor hovers through its charge and shot (enter 1.5 s, charge 1 s, shoot 1 s), then

@@ -159,6 +159,7 @@ namespace Start
 			b.Root<PrefabStructures>("Structures");
 			b.Root<PrefabBackgroundObjects>("BackgroundObjects");
 			b.Root<Game>();
+			b.Root<SaveManager>();   // as in every scene: a pause or quit during a run saves
 			b.Finish();
 			WirePopups(b);
 			PlaceHud(b);
