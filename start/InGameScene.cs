@@ -394,9 +394,6 @@ namespace Start
 			v["CopterThief.curveX_2"] = Lin(0f, 40f, 1.5f, 0f);
 			v["CopterThief.curveY"] = Lin(0f, 40f, 1.5f, 10f);
 			v["CopterThief.curveZ"] = approach;
-			v["PrefabPickups.cratePrefabs"] = (Func<SceneBuilder, Component, object>)((b, o) => new[] {
-				Make(b, "crateOrbs", "Crate", new[] { ENEMY, LAYER, "box=5,5,5", "clips=crate_idle", "ObstacleScript.m_Type=Crate", "Crate.crateType=Orbs" }),
-				Make(b, "crateCubes", "Crate", new[] { ENEMY, LAYER, "box=5,5,5", "clips=crate_idle", "ObstacleScript.m_Type=Crate", "Crate.crateType=Cubes" }) });
 			v["PrefabPickups.crateTypes"] = new[] { ECrateType.Orbs, ECrateType.Cubes };
 			v["Crate.approachCurve"] = approach;
 			v["PrefabPickups.levelEndRewardPrefab"] = P("LevelEndReward", "tag=collectable", "layer=collectable", "ObstacleScript.m_Type=LevelReward");
