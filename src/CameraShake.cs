@@ -67,8 +67,9 @@ public class CameraShake : MonoBehaviour
 		m_ShakeTimer = 0.0f;
 		m_ShakeVector = new Vector3();
 
-		ShipHull playerShip = SaveManager.PlayerShip;
-		int weaponLevel = playerShip.GetWeaponLevel ( playerShip.WeaponType );
+		// Promo mode loads no ships (SaveManager.Start) and flies none.
+		ShipHull playerShip = Tuner.PromoMode ? null : SaveManager.PlayerShip;
+		int weaponLevel = playerShip == null ? 0 : playerShip.GetWeaponLevel ( playerShip.WeaponType );
 		// Each weapon level adds half the base magnitude: level 0 gives 0.4, level 2 gives 0.4 + 2
 		// * 0.2 = 0.8.
 		m_PlayerShootShakeMagnitude = PLAYER_SHOOT_SHAKE_MAGNITUDE + ( weaponLevel * ( PLAYER_SHOOT_SHAKE_MAGNITUDE / 2f ) );

@@ -71,6 +71,8 @@ public class HudMissionStatus : SliderElement
 	{
 		textAction.gameObject.SetActive(value: false);
 		base.Start();
+		// Hidden until a mission opens (MissionManager.Activate, which promo mode never calls, hides it too).
+		SetFade(false, true);
 	}
 
 	protected override void Update()

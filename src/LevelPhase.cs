@@ -52,7 +52,8 @@ public class LevelPhase : LevelDust
 	}
 	protected override bool Update()
 	{
-		if ( ! base.Update() )
+		// In promo mode Level.Update runs from the start; before Activate there is no list to choose from.
+		if ( ! base.Update() || m_PhaseRandomList == null )
 		{
 			return false;
 		}

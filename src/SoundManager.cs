@@ -1562,6 +1562,8 @@ public class SoundManager : MonoBehaviour
 		switch(level)
 		{
 		case 1:
+			// With one track (as StartLevelMusic knows) the loop below would never end.
+			if(MUSIC_LEVEL_EASY.Length == 1) musicName = MUSIC_LEVEL_EASY[0]; else
 			while(musicName.Equals(m_CurrentLevelMusic))
 			{
 				int index = Random.Range(0, m_MusicLevelEasy.Count);
@@ -1573,6 +1575,7 @@ public class SoundManager : MonoBehaviour
 			}
 			break;
 		case 2:
+			if(MUSIC_LEVEL_MEDIUM.Length == 1) musicName = MUSIC_LEVEL_MEDIUM[0]; else
 			while(musicName.Equals(m_CurrentLevelMusic))
 			{
 				int index = Random.Range(0, m_MusicLevelMedium.Count);
@@ -1584,6 +1587,7 @@ public class SoundManager : MonoBehaviour
 			}
 			break;
 		case 3:
+			if(MUSIC_LEVEL_HARD.Length == 1) musicName = MUSIC_LEVEL_HARD[0]; else
 			while(musicName.Equals(m_CurrentLevelMusic))
 			{
 				int index = Random.Range(0, m_MusicLevelHard.Count);

@@ -23,16 +23,20 @@ namespace Start
 			}
 			EngineHost.WwwBaseUrl = Feedback.Url;
 			EngineHost.RegisterScene(CREDITS, Credits);
-			// PromoLauncher never calls TextStripe.Init (whose Update needs it) and promo mode shows no stripes: its scene held none.
-			EngineHost.RegisterScene(PROMO_LAUNCHER, () => Launcher(typeof(PromoLauncher), typeof(TextStripe)));
+			// Promo mode neither loads nor saves nor counts lives, so its launcher held no SaveManager (whose Start would load before
+			// PromoLauncher sets the mode) nor LifeTimeUpdater, shop or daily reward; PromoLauncher never calls TextStripe.Init
+			// (whose Update needs it) and promo mode shows no stripes.
+			EngineHost.RegisterScene(PROMO_LAUNCHER, () => Launcher(typeof(PromoLauncher), typeof(TextStripe), typeof(SaveManager),
+				typeof(LifeTimeUpdater), typeof(DailyRewardManager), typeof(IAPAgent)));
 			EngineHost.RegisterScene(TIMED_LAUNCH, () => Launcher(typeof(TimedLaunchInGame)));
+			EngineHost.RegisterScene(PROMO_INGAME, () => BuildGame(true));
 		}
 
 		/// <summary>
 		/// The first scene of the promo or timed-launch build: what the boot scene gives (the data and persistent
 		/// singletons, the ortho camera the black fader sits before) with the launcher in place of SplashSelection.
 		/// </summary>
-		static void Launcher(Type launcher, Type leftOut = null)
+		static void Launcher(Type launcher, params Type[] leftOut)
 		{
 			SceneBuilder b = NewBuilder();
 			b.KeepPrefabs = true;
@@ -41,7 +45,7 @@ namespace Start
 			b.Values["TimedLaunchInGame.showIntro"] = true;
 			b.Camera("CameraOrtho", true);
 			foreach (Type t in s_DataSingletons) b.Root(t);
-			foreach (Type t in s_Persistent) if (t != leftOut) b.Root(t);
+			foreach (Type t in s_Persistent) if (Array.IndexOf(leftOut, t) < 0) b.Root(t);
 			b.Root(launcher);
 			b.Finish();
 		}

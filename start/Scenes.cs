@@ -66,6 +66,8 @@ namespace Start
 			v["LoadingScreen.shipPrefabs"] = (Func<SceneBuilder, Component, object>)((b, c) => Enumerable.Range(0, (int)EShipHull.Max).Select(i => b.ShipLookup((EShipHull)i)).ToArray());
 			v["LoadingScreen.shipScales"] = Enumerable.Repeat(Vector3.one, (int)EShipHull.Max).ToArray();
 			v["LoadingScreen.shipRotationSpeed"] = 30f;
+			// The bar starts switched off: each load switches it on first, and Game.FadeToGame waits for a load while it shows (promo loads without it).
+			v["LoadingScreen.loadingBarParent"] = (Func<SceneBuilder, Component, object>)((b, c) => { GameObject g = b.Build(b.CurrentField, "", c.transform); g.SetActive(false); return g; });
 			v["TextStripe.contentObject"] = SceneBuilder.Children(4, "");
 			v["TextStripe.iconLookups"] = (Func<SceneBuilder, Component, object>)((b, c) => Enum.GetValues(typeof(EStripeIcon)).Cast<EStripeIcon>()
 				.Where(i => i != EStripeIcon.None && i != EStripeIcon.Max).Select(i =>

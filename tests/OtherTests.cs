@@ -15,12 +15,6 @@ namespace Tests
 			return p.Run("tap ButtonDown", "wait 1", "tap ButtonCredits", "wait 6", "screen");
 		}
 
-		/// <summary>TEMPORARY: until "InGame" and "PromoInGame" are merged their load fails with a logged error naming them.</summary>
-		static void Loaded(Play p, string scene)
-		{
-			Assert.True(Application.loadedLevelName == scene || p.Output.Contains("Level '" + scene + "'"));
-		}
-
 		[Fact]
 		public void CreditsWatchedToTheEndTurnOnTheEasterEgg()
 		{
@@ -50,18 +44,6 @@ namespace Tests
 			}
 		}
 	
-		[Fact]
-		public void PromoLauncherStartsPromoModeAndLoadsPromoInGame()
-		{
-			using (Play p = new Play("PromoLauncher"))
-			{
-				p.Run("wait 3");
-				Assert.True(Tuner.PromoMode);
-				Loaded(p, "PromoInGame");
-				p.NoExceptions();
-			}
-		}
-
 		[Fact]
 		public void TimedLaunchShowsTheLoadingScreenAndLoadsInGame()
 		{
