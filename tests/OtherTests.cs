@@ -44,15 +44,22 @@ namespace Tests
 			}
 		}
 	
+		/// <summary>A returning player's timed launch: its scene for waitTime (3 s), the loading screen, the intro, and a tap starts
+		/// stage 1 with all lives still there.</summary>
 		[Fact]
-		public void TimedLaunchShowsTheLoadingScreenAndLoadsInGame()
+		public void TimedLaunchPlaysTheIntroThenTheLevelWithoutCostingALife()
 		{
-			using (Play p = new Play("TimedLaunchInGame"))
+			string folder = Path.Combine(Path.GetTempPath(), "tunnel-test-" + System.Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, PlayerPrefs.FileName), "{\"tutorials\":\"0,0,0,0\"}");
+			using (Play p = new Play(Scenes.TIMED_LAUNCH, folder))
 			{
 				Assert.Contains("scene: TimedLaunchInGame", p.Run("wait 2", "screen"));
-				Assert.DoesNotContain("InGame'", p.Output);
-				Assert.Contains("scene: InGame", p.Run("wait 6", "screen"));
-				Assert.True(Game.Intro);
+				Assert.Contains("textSysHint: ", p.Run("wait 1.5", "screen"));
+				Assert.Contains("textSys: Get ready", p.Run("wait 4.5", "screen"));
+				Assert.Contains("text: Stage 1", p.Run("touch 400 600", "wait 4", "screen"));
+				p.Run("wait 4");
+				Assert.True(Game.Level.CurrentLevel == 1 && Game.Level.DistanceValue > 0);
 				Assert.Equal(SaveManager.PlayerLivesMax, SaveManager.PlayerLives);
 				p.NoExceptions();
 			}
