@@ -175,6 +175,8 @@ public class GameSplash : MonoBehaviour
 			// objects.
 			Game.Intro = true;
 
+			// The load is timed from here, as MenuHub.FadeToGame and TimedLaunchInGame do.
+			if (Tuner.DebugInGameLoading) InGameLoadingWriter.Instance.StartTime = System.DateTime.UtcNow;
 			LoadingScreen.Instance.StartLoading("InGame");
 		}
 		else

@@ -50,11 +50,11 @@ public class InGameLoadingWriter : MonoBehaviourSingletonPersistent<InGameLoadin
 	public void Activate()
 	{
 		// Activate must run before PrepareToWrite, which uses m_FileInfo.
-		m_FileInfo = new FileInfo(Application.persistentDataPath + "\\InGameLoadTimes.txt");
+		m_FileInfo = new FileInfo(Application.persistentDataPath + "/InGameLoadTimes.txt");
 		
 		if (m_FileInfo.Exists)
 		{
-			StreamReader reader = File.OpenText(Application.persistentDataPath + "\\InGameLoadTimes.txt");
+			StreamReader reader = File.OpenText(Application.persistentDataPath + "/InGameLoadTimes.txt");
 			m_Data = reader.ReadToEnd();
 			reader.Close();
 		}
@@ -90,7 +90,7 @@ public class InGameLoadingWriter : MonoBehaviourSingletonPersistent<InGameLoadin
 		m_FileWriter.Close();
 
 		//for the bug, update the read info
-		StreamReader reader = File.OpenText(Application.persistentDataPath + "\\InGameLoadTimes.txt");
+		StreamReader reader = File.OpenText(Application.persistentDataPath + "/InGameLoadTimes.txt");
 		m_Data = reader.ReadToEnd();
 		reader.Close();
 	}

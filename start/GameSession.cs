@@ -48,6 +48,10 @@ namespace Start
 			Directory.CreateDirectory(saveFolder);
 			EngineHost.SaveFolder = saveFolder;
 			EngineHost.PersistentDataPath = saveFolder;
+			// Application.dataPath is the project's Assets folder in the editor, the only place its debug writer (LevelDataWriter,
+			// which appends "LevelTimes.txt" with no separator) could write: here an Assets folder in the save folder.
+			EngineHost.DataPath = Path.Combine(saveFolder, "Assets");
+			Directory.CreateDirectory(EngineHost.DataPath);
 			EngineHost.SetLayers(s_Layers);
 			ResetGameStatics();
 			EngineHost.LogSink = s => m_Out.AppendLine(s);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace Start
 {
@@ -8,6 +7,8 @@ namespace Start
 	{
 		public const string PROMO_INGAME = "PromoInGame";
 
+		/// <summary>The promo scene holds what InGame holds: the promo branches (no HUD, input, score, missions) are the code's, from
+		/// Tuner.PromoMode, so nothing differs here.</summary>
 		static partial void PromoValues(Dictionary<string, object> v, bool promo)
 		{
 		}

@@ -11,13 +11,16 @@ namespace Tests
 	public sealed class Play : IDisposable
 	{
 		public readonly string SaveFolder;
+		readonly System.Collections.Generic.IDictionary<string, string> m_Tuner;
 		public GameSession Session { get; private set; }
 		public string Output = "";
 
-		public Play(string scene = Scenes.BOOT, string saveFolder = null)
+		/// <param name="tuner">Tuner inspector values by name, as the start's --tuner NAME=VALUE sets them.</param>
+		public Play(string scene = Scenes.BOOT, string saveFolder = null, System.Collections.Generic.IDictionary<string, string> tuner = null)
 		{
 			SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "tunnel-test-" + Guid.NewGuid().ToString("N"));
-			Session = new GameSession(SaveFolder, scene);
+			m_Tuner = tuner;
+			Session = new GameSession(SaveFolder, scene, tuner);
 			Take();
 		}
 
@@ -44,7 +47,7 @@ namespace Tests
 		public void Restart(string scene = Scenes.BOOT)
 		{
 			Run("quit");
-			Session = new GameSession(SaveFolder, scene);
+			Session = new GameSession(SaveFolder, scene, m_Tuner);
 			Take();
 		}
 

@@ -18,7 +18,7 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform => EngineHost.Platform;
 		public static SystemLanguage systemLanguage => EngineHost.Language;
-		public static string dataPath => EngineHost.DataFolder;
+		public static string dataPath => EngineHost.DataPath;
 		public static string persistentDataPath => EngineHost.PersistentDataPath;
 		public static int targetFrameRate { get; set; } = -1;
 		public static string loadedLevelName => EngineHost.LoadedLevelName;

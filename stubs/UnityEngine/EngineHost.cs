@@ -17,7 +17,8 @@ namespace UnityEngine
 		public static int ScreenWidth = 1280, ScreenHeight = 720;
 		public static RuntimePlatform Platform = RuntimePlatform.Android;
 		public static SystemLanguage Language = SystemLanguage.English;
-		public static string DataFolder, SaveFolder, PersistentDataPath = "", WwwBaseUrl;
+		// DataFolder: where Resources and TextAssets are read; DataPath: Application.dataPath (the game writes there).
+		public static string DataFolder, DataPath = "", SaveFolder, PersistentDataPath = "", WwwBaseUrl;
 		// Script execution order (lower first, default 0) for Awake in scene builds, Start and the per-frame messages.
 		public static readonly Dictionary<Type, int> ScriptOrder = new Dictionary<Type, int>();
 		public static Action<string> LogSink { get => Debug.Sink; set => Debug.Sink = value; }
