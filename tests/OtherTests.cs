@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Start;
 using Xunit;
