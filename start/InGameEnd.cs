@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using static Start.SceneBuilder;
 
 namespace Start
 {
@@ -20,7 +21,7 @@ namespace Start
 			v["BuyConsumablePopUp.textSysPowerNow"] = SceneBuilder.Children(2, "SysFontText");
 			// The interceptor's shot: a ray that hits the ship (and the obstacles in its beam).
 			int shot = (1 << LayerMask.NameToLayer("player")) | (1 << LayerMask.NameToLayer("obstacle"));
-			v["Interceptor.bulletPrefab"] = P("BulletScript, BulletCollisionScript", "body", "box=1,1,3", "BulletCollisionScript.owner=Enemy",
+			v["Interceptor.bulletPrefab"] = Prefab("BulletScript, BulletCollisionScript", "body", "box=1,1,3", "BulletCollisionScript.owner=Enemy",
 				"BulletCollisionScript.type=Interceptor", "BulletCollisionScript.collisionLayers=" + shot);
 		}
 	}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using static Start.SceneBuilder;
 
 namespace Start
 {
@@ -15,7 +16,7 @@ namespace Start
 			v["CopterThief.curveZ"] = C(0f, -70f, 2f, 300f, 6f, 450f, 8f, 1400f);
 			v["Pickup.curveZ"] = Lin(0f, 0f, 6f, -900f);
 			// Crates are collected like orbs, by flying into them (the magnet pulls them too): collectables, not obstacles.
-			v["PrefabPickups.cratePrefabs"] = (Func<SceneBuilder, Component, object>)((b, o) => new[] { "Orbs", "Cubes" }.Select(t => Make(b, "crate" + t, "Crate",
+			v["PrefabPickups.cratePrefabs"] = (Func<SceneBuilder, Component, object>)((b, o) => new[] { "Orbs", "Cubes" }.Select(t => b.Build("crate" + t, "Crate", null, true,
 				new[] { "tag=collectable", "layer=collectable", "box=5,5,5", "clips=crate_idle", "ObstacleScript.m_Type=Crate", "Crate.crateType=" + t })).ToArray());
 			// A collected consumable's icon flies to its HUD slot (or to the ship when the stock is full) in half a second.
 			v["SpriteTransition.transitionTime"] = 0.5f;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using static Start.SceneBuilder;
 
 namespace Start
 {
@@ -20,77 +21,6 @@ namespace Start
 		}
 
 		#region Prefab helpers
-		/// <summary>A prefab from a spec (SceneBuilder.Build) with its extras: "tag=obstacle", "layer=pickup",
-		/// "box=x,y,z" (a BoxCollider on the root), "clips=a,b" (animation clips), "oneshot" (particle systems stop by themselves),
-		/// "body" (a Rigidbody), "Class.field=value" (a serialized value of this prefab only).</summary>
-		static Func<SceneBuilder, Component, object> P(string spec, params string[] extras)
-		{
-			return (b, owner) => Make(b, b.CurrentField, spec, extras);
-		}
-
-		/// <summary>A child of the owner built from a spec, with extras as for P.</summary>
-		static Func<SceneBuilder, Component, object> Kid(string spec, params string[] extras)
-		{
-			return (b, owner) => Make(b, b.CurrentField, spec, extras, owner.transform);
-		}
-
-		static Func<SceneBuilder, Component, object> Ps(int n, string spec, params string[] extras)
-		{
-			return (b, owner) => { string f = b.CurrentField; return Enumerable.Range(0, n).Select(i => Make(b, f + i, spec, extras)).ToArray(); };
-		}
-
-		static GameObject Make(SceneBuilder b, string name, string spec, string[] extras, Transform parent = null)
-		{
-			GameObject go = b.Build(name, spec, parent, parent == null);
-			foreach (string e in extras) Extra(go, e);
-			return go;
-		}
-
-		static void Extra(GameObject go, string e)
-		{
-			int eq = e.IndexOf('=');
-			string k = eq < 0 ? e : e.Substring(0, eq), v = eq < 0 ? "" : e.Substring(eq + 1);
-			float[] n = k == "box" ? v.Split(',').Select(s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToArray() : null;
-			switch (k)
-			{
-			case "tag": go.tag = v; break;
-			case "layer": foreach (Transform t in go.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = LayerMask.NameToLayer(v); break;
-			case "box": (go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>()).size = new Vector3(n[0], n[1], n[2]); break;
-			case "click": SceneBuilder.Button(go, go.transform, v); break;
-			case "body": if (go.GetComponent<Rigidbody>() == null) go.AddComponent<Rigidbody>(); break;
-			case "clips":
-				Animation a = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
-				foreach (string c in v.Split(',')) a.AddClip(c, 1f);
-				break;
-			case "oneshot":
-				foreach (ParticleSystem p in go.GetComponentsInChildren<ParticleSystem>(true)) { p.loop = false; p.duration = 0.5f; }
-				break;
-			default:
-				int dot = k.IndexOf('.');
-				Component c2 = go.GetComponentsInChildren<Component>(true).First(x => IsA(x.GetType(), k.Substring(0, dot)));
-				FieldInfo f = FindField(c2.GetType(), k.Substring(dot + 1));
-				f.SetValue(c2, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, v) : f.FieldType == typeof(LayerMask) ? (object)(LayerMask)int.Parse(v)
-					: Convert.ChangeType(v, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
-				break;
-			}
-		}
-
-		static bool IsA(Type t, string name)
-		{
-			for (; t != null; t = t.BaseType) if (t.Name == name) return true;
-			return false;
-		}
-
-		static FieldInfo FindField(Type t, string name)
-		{
-			for (; t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return f;
-			}
-			throw new ArgumentException("no field " + name);
-		}
-
 		static AnimationCurve C(params float[] tv) { return SceneBuilder.Curve(tv); }
 		static AnimationCurve Lin(float t0, float v0, float t1, float v1) { return AnimationCurve.Linear(t0, v0, t1, v1); }
 
@@ -238,36 +168,36 @@ namespace Start
 			v["SpeedManager.shieldLevelMusicDownCurve"] = Lin(0f, 1.2f, 1f, 1f);
 
 			// Particle and effect prefabs.
-			v["ParticleManager.explosionShip"] = P("ParticleSystem", "oneshot");
-			v["ParticleManager.explosionBullet"] = P("ParticleSystem", "oneshot");
-			v["ParticleManager.explosionPillar"] = P("ParticleSystem", "oneshot");
+			v["ParticleManager.explosionShip"] = Prefab("ParticleSystem", "oneshot");
+			v["ParticleManager.explosionBullet"] = Prefab("ParticleSystem", "oneshot");
+			v["ParticleManager.explosionPillar"] = Prefab("ParticleSystem", "oneshot");
 			foreach (string c in new[] { "Yellow", "Green", "Blue", "Red" })
 			{
-				v["ParticleManager.beam" + c + "Explosion"] = P("; a: ParticleSystem; b: ParticleSystem", "oneshot");
-				v["ParticleManager.plasmaShoot" + c] = P("ParticleSystem", "oneshot");
+				v["ParticleManager.beam" + c + "Explosion"] = Prefab("; a: ParticleSystem; b: ParticleSystem", "oneshot");
+				v["ParticleManager.plasmaShoot" + c] = Prefab("ParticleSystem", "oneshot");
 			}
-			v["ParticleManager.warpStopPrefab"] = P("ParticleSystem", "oneshot");
-			v["ParticleManager.trailPrefab"] = P("TrailRenderer");
+			v["ParticleManager.warpStopPrefab"] = Prefab("ParticleSystem", "oneshot");
+			v["ParticleManager.trailPrefab"] = Prefab("TrailRenderer");
 
 			// Tunnel, structures and background objects.
 			v["PrefabTunnelPieces.floorPoolCount"] = 16;
 			v["PrefabTunnelPieces.wallPoolCount"] = 16;
 			v["PrefabTunnelPieces.asteroidWallCount"] = 4;
-			v["PrefabTunnelPieces.floorPrefab"] = Ps(2, "WorldBuildTunnelPiece, Renderer");
-			v["PrefabTunnelPieces.wallPrefab"] = Ps(2, "WorldBuildTunnelPiece, Renderer");
-			v["PrefabTunnelPieces.asteroidWallPrefab"] = P("WorldBuildTunnelPiece, Renderer");
+			v["PrefabTunnelPieces.floorPrefab"] = Prefabs(2, "WorldBuildTunnelPiece, Renderer");
+			v["PrefabTunnelPieces.wallPrefab"] = Prefabs(2, "WorldBuildTunnelPiece, Renderer");
+			v["PrefabTunnelPieces.asteroidWallPrefab"] = Prefab("WorldBuildTunnelPiece, Renderer");
 			v["PrefabStructures.poolCount"] = 2;
-			v["PrefabStructures.structurePrefabs"] = Ps(2, "StructureScript, Renderer", "StructureScript.m_PieceType=CenterStructure");
-			v["PrefabStructures.leftStructurePrefabs"] = Ps(2, "StructureScript, Renderer", "StructureScript.m_PieceType=LeftSideStructure");
-			v["PrefabStructures.rightStructurePrefabs"] = Ps(2, "StructureScript, Renderer", "StructureScript.m_PieceType=RightSideStructure");
+			v["PrefabStructures.structurePrefabs"] = Prefabs(2, "StructureScript, Renderer", "StructureScript.m_PieceType=CenterStructure");
+			v["PrefabStructures.leftStructurePrefabs"] = Prefabs(2, "StructureScript, Renderer", "StructureScript.m_PieceType=LeftSideStructure");
+			v["PrefabStructures.rightStructurePrefabs"] = Prefabs(2, "StructureScript, Renderer", "StructureScript.m_PieceType=RightSideStructure");
 			v["StructureScript.approachCurve"] = Lin(0f, 1200f, 4f, -500f);
 			v["StructureScript.riseTime"] = 1f;
 			v["StructureScript.riseStartY"] = -100f;
 			v["StructureScript.sidePosX"] = 60f;
 			v["PrefabBackgroundObjects.asteroidCount"] = 4;
 			v["PrefabBackgroundObjects.crystalCount"] = 2;
-			v["PrefabBackgroundObjects.asteroidPrefabs"] = Ps(3, "BackgroundObject, Renderer", "BackgroundObject.m_Type=Asteroid");
-			v["PrefabBackgroundObjects.crystalPrefabs"] = Ps(6, "BackgroundObject, Renderer", "BackgroundObject.m_Type=Crystal");
+			v["PrefabBackgroundObjects.asteroidPrefabs"] = Prefabs(3, "BackgroundObject, Renderer", "BackgroundObject.m_Type=Asteroid");
+			v["PrefabBackgroundObjects.crystalPrefabs"] = Prefabs(6, "BackgroundObject, Renderer", "BackgroundObject.m_Type=Crystal");
 			v["BackgroundObject.scaleFadeTime"] = 1f;
 			v["BackgroundObject.fadeSpeedCurve"] = Lin(0f, 0f, 1f, 1f);
 
@@ -275,8 +205,8 @@ namespace Start
 			AnimationCurve approach = Lin(0f, 600f, 6f, -300f);
 			const string ENEMY = "tag=obstacle", LAYER = "layer=obstacle";
 			v["PrefabCars.poolCount"] = 4;
-			v["PrefabCars.prefabEasy"] = P("Car, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,4,10", "ObstacleScript.difficulty=Easy", "ObstacleScript.m_Type=Car");
-			v["PrefabCars.prefabHard"] = P("Car, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,4,10", "ObstacleScript.difficulty=Hard", "ObstacleScript.m_Type=Car");
+			v["PrefabCars.prefabEasy"] = Prefab("Car, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,4,10", "ObstacleScript.difficulty=Easy", "ObstacleScript.m_Type=Car");
+			v["PrefabCars.prefabHard"] = Prefab("Car, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,4,10", "ObstacleScript.difficulty=Hard", "ObstacleScript.m_Type=Car");
 			v["Car.leftSideCurve1"] = Lin(0f, -30f, 1.5f, 0f);
 			v["Car.rightSideCurve1"] = Lin(0f, 30f, 1.5f, 0f);
 			v["Car.leftSideCurve2"] = Lin(0f, -40f, 1.5f, -9.95f);
@@ -284,8 +214,8 @@ namespace Start
 			v["Car.riseCurve"] = Lin(0f, -20f, 1f, 0f);
 			v["Car.approachCurve"] = approach;
 			v["PrefabCopters.poolCount"] = 4;
-			v["PrefabCopters.prefabEasy"] = P("Copter, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,4,8", "ObstacleScript.difficulty=Easy", "ObstacleScript.m_Type=Copter");
-			v["PrefabCopters.prefabHard"] = P("Copter, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,4,8", "ObstacleScript.difficulty=Hard", "ObstacleScript.m_Type=Copter");
+			v["PrefabCopters.prefabEasy"] = Prefab("Copter, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,4,8", "ObstacleScript.difficulty=Easy", "ObstacleScript.m_Type=Copter");
+			v["PrefabCopters.prefabHard"] = Prefab("Copter, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,4,8", "ObstacleScript.difficulty=Hard", "ObstacleScript.m_Type=Copter");
 			v["Copter.leftSideCurve1"] = Lin(0f, -30f, 1.5f, 0f);
 			v["Copter.rightSideCurve1"] = Lin(0f, 30f, 1.5f, 0f);
 			v["Copter.leftSideCurve2"] = Lin(0f, -40f, 1.5f, -9.95f);
@@ -293,7 +223,7 @@ namespace Start
 			v["Copter.descendCurve"] = Lin(0f, 40f, 1.5f, 0f);
 			v["Copter.approachCurve"] = approach;
 			v["PrefabChasers.poolCount"] = 2;
-			v["PrefabChasers.prefab"] = P("Chaser, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,4,8", "ObstacleScript.m_Type=Chaser");
+			v["PrefabChasers.prefab"] = Prefab("Chaser, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,4,8", "ObstacleScript.m_Type=Chaser");
 			v["Chaser.enterDuration"] = 1.5f;
 			v["Chaser.strikeDuration"] = 1.5f;
 			v["Chaser.leftSideCurve"] = Lin(0f, -40f, 1.5f, -9.95f);
@@ -303,9 +233,9 @@ namespace Start
 			v["Chaser.approachCurve3"] = Lin(0f, 40f, 1.5f, -300f);
 			v["PrefabInterceptors.poolCount"] = 2;
 			const string INTERCEPTOR = "Interceptor, EnemyCollisionScript; targetGlow: ParticleSystem; afterburn: ParticleSystem; charge: ParticleSystem; projectile:";
-			v["PrefabInterceptors.prefabEasy"] = P(INTERCEPTOR, ENEMY, LAYER, "box=6,4,8", "clips=interceptor_fly,interceptor_open,interceptor_charge", "ObstacleScript.difficulty=Easy", "ObstacleScript.m_Type=Interceptor", "Interceptor.enemyType=Interceptor1");
-			v["PrefabInterceptors.prefabMedium"] = P(INTERCEPTOR, ENEMY, LAYER, "box=6,4,8", "clips=interceptor_fly,interceptor_open,interceptor_charge", "ObstacleScript.difficulty=Normal", "ObstacleScript.m_Type=Interceptor", "Interceptor.enemyType=Interceptor2");
-			v["PrefabInterceptors.prefabHard"] = P(INTERCEPTOR, ENEMY, LAYER, "box=6,4,8", "clips=interceptor_fly,interceptor_open,interceptor_charge", "ObstacleScript.difficulty=Hard", "ObstacleScript.m_Type=Interceptor", "Interceptor.enemyType=Interceptor3");
+			v["PrefabInterceptors.prefabEasy"] = Prefab(INTERCEPTOR, ENEMY, LAYER, "box=6,4,8", "clips=interceptor_fly,interceptor_open,interceptor_charge", "ObstacleScript.difficulty=Easy", "ObstacleScript.m_Type=Interceptor", "Interceptor.enemyType=Interceptor1");
+			v["PrefabInterceptors.prefabMedium"] = Prefab(INTERCEPTOR, ENEMY, LAYER, "box=6,4,8", "clips=interceptor_fly,interceptor_open,interceptor_charge", "ObstacleScript.difficulty=Normal", "ObstacleScript.m_Type=Interceptor", "Interceptor.enemyType=Interceptor2");
+			v["PrefabInterceptors.prefabHard"] = Prefab(INTERCEPTOR, ENEMY, LAYER, "box=6,4,8", "clips=interceptor_fly,interceptor_open,interceptor_charge", "ObstacleScript.difficulty=Hard", "ObstacleScript.m_Type=Interceptor", "Interceptor.enemyType=Interceptor3");
 			v["Interceptor.enterDuration"] = 1.5f;
 			v["Interceptor.chargeDuration"] = 1f;
 			v["Interceptor.shootDuration"] = 1f;
@@ -323,10 +253,10 @@ namespace Start
 			v["PrefabTrains.poolCountCargo"] = 8;
 			v["PrefabTrains.poolCountReverseCar"] = 2;
 			v["PrefabTrains.poolCountReverseCargo"] = 8;
-			v["PrefabTrains.prefabEngine"] = P("Train, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,5,18", "ObstacleScript.m_Type=Train", "Train.trainPart=Engine");
-			v["PrefabTrains.prefabCargo"] = P("Train, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,5,18", "ObstacleScript.m_Type=Train", "Train.trainPart=OtherCargo");
-			v["PrefabTrains.prefabReverseEngine"] = P("Train, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,5,18", "ObstacleScript.m_Type=Train", "Train.trainPart=Engine");
-			v["PrefabTrains.prefabReverseCargo"] = P("Train, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,5,18", "ObstacleScript.m_Type=Train", "Train.trainPart=OtherCargo");
+			v["PrefabTrains.prefabEngine"] = Prefab("Train, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,5,18", "ObstacleScript.m_Type=Train", "Train.trainPart=Engine");
+			v["PrefabTrains.prefabCargo"] = Prefab("Train, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,5,18", "ObstacleScript.m_Type=Train", "Train.trainPart=OtherCargo");
+			v["PrefabTrains.prefabReverseEngine"] = Prefab("Train, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,5,18", "ObstacleScript.m_Type=Train", "Train.trainPart=Engine");
+			v["PrefabTrains.prefabReverseCargo"] = Prefab("Train, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,5,18", "ObstacleScript.m_Type=Train", "Train.trainPart=OtherCargo");
 			v["Train.descendCurve"] = Lin(0f, 40f, 1f, 0f);
 			v["Train.engineToCargoMargin"] = 20f;
 			v["Train.cargoToCargoMargin"] = 20f;
@@ -338,18 +268,18 @@ namespace Start
 			v["LineObstacle.lineItemMargin"] = 20f;
 			v["PrefabPillars.poolCount"] = 3;
 			const string PILLAR = "Pillar";
-			v["PrefabPillars.horizontalMiddlePrefab"] = P(PILLAR, "Pillar.pillarType=HorizontalMiddle", "ObstacleScript.m_Type=Pillar");
-			v["PrefabPillars.horizontalLeftPrefab"] = P(PILLAR, "Pillar.pillarType=HorizontalLeft", "ObstacleScript.m_Type=Pillar");
-			v["PrefabPillars.horizontalRightPrefab"] = P(PILLAR, "Pillar.pillarType=HorizontalRight", "ObstacleScript.m_Type=Pillar");
-			v["Pillar.weakpointPart"] = Kid("Rigidbody", ENEMY, "layer=pillarWeakpoint", "box=6,4,2");
-			v["Pillar.topAndLeftPart"] = Kid("PillarPiece", ENEMY, "layer=pillar", "box=6,4,2", "PillarPiece.pillarType=HorizontalRight");
-			v["Pillar.bottomAndRightPart"] = Kid("PillarPiece", ENEMY, "layer=pillar", "box=6,4,2", "PillarPiece.pillarType=HorizontalLeft");
+			v["PrefabPillars.horizontalMiddlePrefab"] = Prefab(PILLAR, "Pillar.pillarType=HorizontalMiddle", "ObstacleScript.m_Type=Pillar");
+			v["PrefabPillars.horizontalLeftPrefab"] = Prefab(PILLAR, "Pillar.pillarType=HorizontalLeft", "ObstacleScript.m_Type=Pillar");
+			v["PrefabPillars.horizontalRightPrefab"] = Prefab(PILLAR, "Pillar.pillarType=HorizontalRight", "ObstacleScript.m_Type=Pillar");
+			v["Pillar.weakpointPart"] = Child("Rigidbody", ENEMY, "layer=pillarWeakpoint", "box=6,4,2");
+			v["Pillar.topAndLeftPart"] = Child("PillarPiece", ENEMY, "layer=pillar", "box=6,4,2", "PillarPiece.pillarType=HorizontalRight");
+			v["Pillar.bottomAndRightPart"] = Child("PillarPiece", ENEMY, "layer=pillar", "box=6,4,2", "PillarPiece.pillarType=HorizontalLeft");
 			const string BLOCK = "Roadblock";
-			v["PrefabPillars.roadblockMiddlePrefab"] = P(BLOCK, "Roadblock.roadBlockType=SmallMiddle", "ObstacleScript.m_Type=RoadBlock");
-			v["PrefabPillars.roadblockLeftPrefab"] = P(BLOCK, "Roadblock.roadBlockType=SmallLeft", "ObstacleScript.m_Type=RoadBlock");
-			v["PrefabPillars.roadblockRightPrefab"] = P(BLOCK, "Roadblock.roadBlockType=SmallRight", "ObstacleScript.m_Type=RoadBlock");
-			v["Roadblock.leftPart"] = Kid("", ENEMY, "layer=roadblock", "box=6,6,2");
-			v["Roadblock.rightPart"] = Kid("", ENEMY, "layer=roadblock", "box=6,6,2");
+			v["PrefabPillars.roadblockMiddlePrefab"] = Prefab(BLOCK, "Roadblock.roadBlockType=SmallMiddle", "ObstacleScript.m_Type=RoadBlock");
+			v["PrefabPillars.roadblockLeftPrefab"] = Prefab(BLOCK, "Roadblock.roadBlockType=SmallLeft", "ObstacleScript.m_Type=RoadBlock");
+			v["PrefabPillars.roadblockRightPrefab"] = Prefab(BLOCK, "Roadblock.roadBlockType=SmallRight", "ObstacleScript.m_Type=RoadBlock");
+			v["Roadblock.leftPart"] = Child("", ENEMY, "layer=roadblock", "box=6,6,2");
+			v["Roadblock.rightPart"] = Child("", ENEMY, "layer=roadblock", "box=6,6,2");
 			v["Pillar.approachCurve"] = approach;
 			v["Pillar.riseCurve"] = Lin(0f, -30f, 1f, 0f);
 			v["Pillar.weakpointPartMargin"] = Vector3.zero;
@@ -361,8 +291,8 @@ namespace Start
 
 			// The queen (and the goose of the easter egg).
 			const string QUEEN = "KaikuQueen";
-			v["PrefabKaiku.queenPrefab"] = P(QUEEN, "box=40,10,8", "clips=kaiku_fly");
-			v["PrefabKaiku.goosePrefab"] = P(QUEEN, "box=40,10,8", "clips=goose_fly");
+			v["PrefabKaiku.queenPrefab"] = Prefab(QUEEN, "box=40,10,8", "clips=kaiku_fly");
+			v["PrefabKaiku.goosePrefab"] = Prefab(QUEEN, "box=40,10,8", "clips=goose_fly");
 			v["KaikuQueen.curveIntroSwoopY"] = Lin(0f, 20f, 1f, 80f);
 			v["KaikuQueen.curveIntroSwoopZ"] = Lin(0f, 60f, 1f, 400f);
 			v["KaikuQueen.curveOpenFieldFrontSwoopZ"] = Lin(0f, 600f, 3f, -300f);
@@ -380,23 +310,23 @@ namespace Start
 			v["PrefabPickups.pickupPoolCount"] = 2;
 			v["PrefabPickups.cratePoolCount"] = 2;
 			const string ORB = "Orb; NormalShine: ParticleSystem; MultiplierShine: ParticleSystem; multiplierStar:";
-			v["PrefabPickups.orbBluePrefab"] = P(ORB, "tag=collectable", "layer=collectable", "box=3,3,3", "ObstacleScript.m_Type=Orb", "Orb.orbColor=Blue");
-			v["PrefabPickups.orbGreenPrefab"] = P(ORB, "tag=collectable", "layer=collectable", "box=3,3,3", "ObstacleScript.m_Type=Orb", "Orb.orbColor=Green");
-			v["PrefabPickups.orbRedPrefab"] = P(ORB, "tag=collectable", "layer=collectable", "box=3,3,3", "ObstacleScript.m_Type=Orb", "Orb.orbColor=Red");
+			v["PrefabPickups.orbBluePrefab"] = Prefab(ORB, "tag=collectable", "layer=collectable", "box=3,3,3", "ObstacleScript.m_Type=Orb", "Orb.orbColor=Blue");
+			v["PrefabPickups.orbGreenPrefab"] = Prefab(ORB, "tag=collectable", "layer=collectable", "box=3,3,3", "ObstacleScript.m_Type=Orb", "Orb.orbColor=Green");
+			v["PrefabPickups.orbRedPrefab"] = Prefab(ORB, "tag=collectable", "layer=collectable", "box=3,3,3", "ObstacleScript.m_Type=Orb", "Orb.orbColor=Red");
 			const string PICKUP = "Pickup; bubble: BoxCollider; cage: BoxCollider";
 			foreach (string c in new[] { "Bomb", "Boost", "Drone", "Magnet", "Multiplier", "Shield" })
-				v["PrefabPickups." + c.ToLowerInvariant() + "Prefab"] = P(PICKUP, "tag=collectable", "layer=pickup", "box=5,5,5", "ObstacleScript.m_Type=Pickup", "Pickup.consumableType=" + c);
+				v["PrefabPickups." + c.ToLowerInvariant() + "Prefab"] = Prefab(PICKUP, "tag=collectable", "layer=pickup", "box=5,5,5", "ObstacleScript.m_Type=Pickup", "Pickup.consumableType=" + c);
 			v["Pickup.curveZ"] = approach;
 			v["Pickup.thiefChildPos"] = new Vector3(0f, -5f, 0f);
 			v["Pickup.cageScale"] = Vector3.one;
-			v["PrefabPickups.copterThiefPrefab"] = P("CopterThief, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,4,8", "ObstacleScript.m_Type=CopterThief");
+			v["PrefabPickups.copterThiefPrefab"] = Prefab("CopterThief, EnemyCollisionScript; targetGlow: ParticleSystem", ENEMY, LAYER, "box=6,4,8", "ObstacleScript.m_Type=CopterThief");
 			v["CopterThief.curveX_1"] = Lin(0f, -40f, 1.5f, 0f);
 			v["CopterThief.curveX_2"] = Lin(0f, 40f, 1.5f, 0f);
 			v["CopterThief.curveY"] = Lin(0f, 40f, 1.5f, 10f);
 			v["CopterThief.curveZ"] = approach;
 			v["PrefabPickups.crateTypes"] = new[] { ECrateType.Orbs, ECrateType.Cubes };
 			v["Crate.approachCurve"] = approach;
-			v["PrefabPickups.levelEndRewardPrefab"] = P("LevelEndReward", "tag=collectable", "layer=collectable", "ObstacleScript.m_Type=LevelReward");
+			v["PrefabPickups.levelEndRewardPrefab"] = Prefab("LevelEndReward", "tag=collectable", "layer=collectable", "ObstacleScript.m_Type=LevelReward");
 			v["LevelEndReward.valuePerOrb"] = 5;
 			v["LevelEndReward.collectRate"] = 0.05f;
 			v["LevelEndReward.approachCurve"] = Lin(0f, 600f, 2f, 0f);
@@ -406,8 +336,8 @@ namespace Start
 			// The player's ship (one model per hull) and its weapons.
 			v["PrefabShips.shipPrefabs"] = (Func<SceneBuilder, Component, object>)((b, o) => Enumerable.Range(0, (int)EShipHull.Max).Select(i => b.ShipLookup((EShipHull)i)).ToArray());
 			const string SHIP = "PlayerScript, PlayerCollisionScript";
-			v["ShipLookup.normalDiffuse"] = P(SHIP, "tag=Player", "layer=player", "box=6,3,24");
-			v["ShipLookup.normalReflection"] = P(SHIP, "tag=Player", "layer=player", "box=6,3,24");
+			v["ShipLookup.normalDiffuse"] = Prefab(SHIP, "tag=Player", "layer=player", "box=6,3,24");
+			v["ShipLookup.normalReflection"] = Prefab(SHIP, "tag=Player", "layer=player", "box=6,3,24");
 			v["ShipLookup.defaultScale"] = Vector3.one;
 			v["ShipLookup.afterburnScale"] = Vector3.one;
 			v["ShipObject.strafeAngleMax"] = 20f;
@@ -415,11 +345,11 @@ namespace Start
 			string bullet = "PlayerBullet, BulletCollisionScript";
 			string hits = "BulletCollisionScript.collisionLayers=" + ((1 << LayerMask.NameToLayer("obstacle")) | (1 << LayerMask.NameToLayer("collectable"))
 				| (1 << LayerMask.NameToLayer("pickup")) | (1 << LayerMask.NameToLayer("pillar")) | (1 << LayerMask.NameToLayer("pillarWeakpoint")) | (1 << LayerMask.NameToLayer("roadblock")));
-			v["PrefabWeapons.plasma"] = Ps(4, "WeaponPlasma; projectile:");
-			v["PrefabWeapons.cannon"] = Ps(4, "WeaponBeam, LaserBeam; projectile:");
-			v["PrefabWeapons.topDrone"] = Ps(4, "WeaponTopDrone; projectile:", "tag=topDrone");
-			v["WeaponPlasma.bulletPrefab"] = P(bullet, "body", "box=1,1,3", hits, "BulletCollisionScript.type=SideDrone");
-			v["WeaponTopDrone.bulletPrefab"] = P(bullet, "body", "box=1,1,3", hits, "BulletCollisionScript.type=TopDrone");
+			v["PrefabWeapons.plasma"] = Prefabs(4, "WeaponPlasma; projectile:");
+			v["PrefabWeapons.cannon"] = Prefabs(4, "WeaponBeam, LaserBeam; projectile:");
+			v["PrefabWeapons.topDrone"] = Prefabs(4, "WeaponTopDrone; projectile:", "tag=topDrone");
+			v["WeaponPlasma.bulletPrefab"] = Prefab(bullet, "body", "box=1,1,3", hits, "BulletCollisionScript.type=SideDrone");
+			v["WeaponTopDrone.bulletPrefab"] = Prefab(bullet, "body", "box=1,1,3", hits, "BulletCollisionScript.type=TopDrone");
 			v["WeaponTopDrone.shieldPosition"] = new Vector3(0f, 6f, 0f);
 			v["WeaponTopDrone.appearTime"] = 0.5f;
 			v["WeaponTopDrone.goAwayTime"] = 0.5f;
@@ -428,13 +358,13 @@ namespace Start
 			v["WeaponScript.recoilCurveOut"] = Lin(0f, 1f, 0.1f, 0f);
 			v["WeaponScript.recoilInMaxTime"] = 0.05f;
 			v["WeaponScript.recoilOutMaxTime"] = 0.1f;
-			v["WeaponScript.chargeEffectPrefab"] = P("ParticleSystem", "oneshot");
+			v["WeaponScript.chargeEffectPrefab"] = Prefab("ParticleSystem", "oneshot");
 
 			// Player effects and the HUD the player manager drives.
-			v["PlayerManager.magnetEffectPrefab"] = P("MagnetEffect");
-			v["PlayerManager.playerShieldEffectPrefab"] = P("PlayerShield");
-			v["PlayerManager.droneShieldEffectPrefab"] = P("PlayerShield");
-			v["PlayerShield.shieldPrefab"] = P("; particles: ParticleSystem");
+			v["PlayerManager.magnetEffectPrefab"] = Prefab("MagnetEffect");
+			v["PlayerManager.playerShieldEffectPrefab"] = Prefab("PlayerShield");
+			v["PlayerManager.droneShieldEffectPrefab"] = Prefab("PlayerShield");
+			v["PlayerShield.shieldPrefab"] = Prefab("; particles: ParticleSystem");
 			v["PlayerShield.shieldAlpha"] = Lin(0f, 1f, 1f, 1f);
 			v["PlayerShield.speedMultiplierMax"] = 1f;
 			v["PlayerManager.buttonPause"] = (Func<SceneBuilder, Component, object>)((b, o) =>
@@ -463,43 +393,43 @@ namespace Start
 			v["DotLookup.groupLength"] = 5;
 			v["DotLookup.dotLength"] = 5;
 			v["DotLookup.dotMargin"] = 4f;
-			v["DotLookup.fullPrefab"] = P("tk2dSprite");
-			v["DotLookup.emptyPrefab"] = P("tk2dSprite");
+			v["DotLookup.fullPrefab"] = Prefab("tk2dSprite");
+			v["DotLookup.emptyPrefab"] = Prefab("tk2dSprite");
 			v["SharedAssets.consumableIcons"] = (Func<SceneBuilder, Component, object>)((b, o) => Enum.GetValues(typeof(EConsumableType)).Cast<EConsumableType>()
 				.Where(t => t.ToString() != "Max" && t.ToString() != "Invalid").Select(t =>
 				{
-					GameObject g = Make(b, "Icon" + t, "ConsumableIconLookup", new[] { "ConsumableIconLookup.consumableType=" + t, "ConsumableIconLookup.count=3" }, o.transform);
+					GameObject g = b.Build("Icon" + t, "ConsumableIconLookup", o.transform, false, new[] { "ConsumableIconLookup.consumableType=" + t, "ConsumableIconLookup.count=3" });
 					return g.GetComponent<ConsumableIconLookup>();
 				}).ToArray());
-			v["ConsumableIconLookup.prefabNormal"] = P("tk2dSprite");
-			v["ConsumableIconLookup.prefabGrey"] = P("tk2dSprite");
+			v["ConsumableIconLookup.prefabNormal"] = Prefab("tk2dSprite");
+			v["ConsumableIconLookup.prefabGrey"] = Prefab("tk2dSprite");
 			v["BoosterActivation.iconPrefabs"] = (Func<SceneBuilder, Component, object>)((b, o) => Enum.GetValues(typeof(EConsumableType)).Cast<EConsumableType>()
 				.Where(t => t.ToString() != "Max" && t.ToString() != "Invalid").Select(t =>
-					Make(b, "Booster" + t, "ConsumableIconLookup", new[] { "ConsumableIconLookup.consumableType=" + t, "ConsumableIconLookup.count=1" }, o.transform).GetComponent<ConsumableIconLookup>()).ToArray());
+					b.Build("Booster" + t, "ConsumableIconLookup", o.transform, false, new[] { "ConsumableIconLookup.consumableType=" + t, "ConsumableIconLookup.count=1" }).GetComponent<ConsumableIconLookup>()).ToArray());
 			v["BoosterActivation.startScale"] = 0.5f;
 			v["BoosterActivation.endScale"] = 2f;
 			v["BoosterActivation.iconDepth"] = 10f;
-			v["HudOrbAdder.orbPrefab"] = P("tk2dSprite");
+			v["HudOrbAdder.orbPrefab"] = Prefab("tk2dSprite");
 			v["HudOrbAdder.poolCount"] = 10;
 			v["HudOrbAdder.flightTime"] = 0.5f;
 			v["HudConsumableAdder.poolCount"] = 2;
-			v["HudConsumableAdder.spritePrefabs"] = Ps(6, "SpriteTransition, tk2dSprite");
+			v["HudConsumableAdder.spritePrefabs"] = Prefabs(6, "SpriteTransition, tk2dSprite");
 			v["HudLevelReward.showTime"] = 2f;
 			v["FloatingText.cacheMax"] = 10;
 			v["FloatingText.floatTime"] = 1f;
 			v["FloatingText.floatDistanceY"] = 20f;
-			v["FloatingText.parentPrefab"] = P("");
-			v["FloatingText.textPrefab"] = P("tk2dTextMesh");
-			v["FloatingText.textSysPrefab"] = P("; text: SysFontText");
-			v["FloatingText.orbPrefab"] = P("tk2dSprite");
-			v["FloatingText.cubePrefab"] = P("tk2dSprite");
+			v["FloatingText.parentPrefab"] = Prefab("");
+			v["FloatingText.textPrefab"] = Prefab("tk2dTextMesh");
+			v["FloatingText.textSysPrefab"] = Prefab("; text: SysFontText");
+			v["FloatingText.orbPrefab"] = Prefab("tk2dSprite");
+			v["FloatingText.cubePrefab"] = Prefab("tk2dSprite");
 			v["BlinkingText.blinkTime"] = 0.5f;
-			v["SimpleFireworkShow.FireworkPrefab"] = P("SimpleFirework");
-			v["SimpleFirework.PrefabParticles"] = Ps(2, "ParticleSystem", "oneshot");
+			v["SimpleFireworkShow.FireworkPrefab"] = Prefab("SimpleFirework");
+			v["SimpleFirework.PrefabParticles"] = Prefabs(2, "ParticleSystem", "oneshot");
 			v["SimpleFireworkShow.MinFireworks"] = 2;
 			v["SimpleFireworkShow.MaxFireworks"] = 4;
 			v["SimpleFireworkShow.MaxFireworkStartTime"] = 1f;
-			v["HudCounter.textPrefab"] = P("tk2dTextMesh");
+			v["HudCounter.textPrefab"] = Prefab("tk2dTextMesh");
 			v["HudCounter.digits"] = 6;
 			v["HudCounter.scale"] = 1f;
 			v["SliderElement.slideTime"] = 0.3f;
@@ -507,25 +437,25 @@ namespace Start
 			v["HudOverCharge.activeTime"] = 5f;
 			v["Tutorial.textInfoStayTime"] = 3f;
 			v["Tutorial.textApplauseStayTime"] = 2f;
-			v["LaneWarningManager.laneWarningPrefab"] = P("WarningFader, Renderer");
-			v["LaneWarningManager.backTrainWarningScriptPrefab"] = P("BackTrainWarning");
-			v["LaneWarningManager.backTrainWarningIconPrefab"] = P("Renderer");
+			v["LaneWarningManager.laneWarningPrefab"] = Prefab("WarningFader, Renderer");
+			v["LaneWarningManager.backTrainWarningScriptPrefab"] = Prefab("BackTrainWarning");
+			v["LaneWarningManager.backTrainWarningIconPrefab"] = Prefab("Renderer");
 			v["LaneWarningManager.warningCount"] = 4;
 			v["BackTrainWarning.waves"] = new[] { 2, 3, 4 };
-			foreach (string d in new[] { "left", "right", "up", "down" }) v["SideWarningManager." + d + "WarningPrefab"] = P("WarningFader, Renderer");
+			foreach (string d in new[] { "left", "right", "up", "down" }) v["SideWarningManager." + d + "WarningPrefab"] = Prefab("WarningFader, Renderer");
 			v["SideWarningManager.warningCount"] = 4;
-			v["BombManager.prefabBombGlow"] = P("ParticleSystem", "oneshot");
-			v["BombManager.prefabBombBlast"] = P("ParticleSystem", "oneshot");
+			v["BombManager.prefabBombGlow"] = Prefab("ParticleSystem", "oneshot");
+			v["BombManager.prefabBombBlast"] = Prefab("ParticleSystem", "oneshot");
 			v["PrefabParticles.orbCollectPoolCount"] = 10;
 			v["PrefabParticles.consumableCollectPoolCount"] = 2;
-			v["PrefabParticles.orbCollectPrefab"] = P("ParticleSystem, AutoReturnOrbCollectEffect", "oneshot");
-			v["PrefabParticles.consumableCollectPrefab"] = P("AutoReturnConsumableCollectEffect; particle1: ParticleSystem", "oneshot");
+			v["PrefabParticles.orbCollectPrefab"] = Prefab("ParticleSystem, AutoReturnOrbCollectEffect", "oneshot");
+			v["PrefabParticles.consumableCollectPrefab"] = Prefab("AutoReturnConsumableCollectEffect; particle1: ParticleSystem", "oneshot");
 			v["PrefabTouchEffects.swipeEffectCount"] = 4;
 			v["PrefabTouchEffects.trailEffectCount"] = 4;
 			v["PrefabTouchEffects.targetEffectCount"] = 4;
-			v["PrefabTouchEffects.swipeEffectPrefab"] = P("ParticleSystem, AutoReturnSwipeEffect", "oneshot");
-			v["PrefabTouchEffects.trailEffectPrefab"] = P("ParticleSystem, AutoReturnTrailEffect", "oneshot");
-			v["PrefabTouchEffects.targetEffectPrefab"] = P("ParticleSystem, AutoReturnTargetEffect", "oneshot");
+			v["PrefabTouchEffects.swipeEffectPrefab"] = Prefab("ParticleSystem, AutoReturnSwipeEffect", "oneshot");
+			v["PrefabTouchEffects.trailEffectPrefab"] = Prefab("ParticleSystem, AutoReturnTrailEffect", "oneshot");
+			v["PrefabTouchEffects.targetEffectPrefab"] = Prefab("ParticleSystem, AutoReturnTargetEffect", "oneshot");
 
 			// The boosters on sale in the Game Over summary: Icon1..Icon6 (the 3-, 2- and 1-slot groups).
 			v["ShipConsumables.consumableIcon"] = (Func<SceneBuilder, Component, object>)((b, o) => Enumerable.Range(1, 6)
@@ -534,8 +464,8 @@ namespace Start
 				((GameObject[])FindField(typeof(ShipConsumables), "consumableIcon").GetValue(o)).Select(g => g.GetComponent<tk2dUIItem>()).ToArray());
 			v["ShipConsumables.consumableLookup"] = (Func<SceneBuilder, Component, object>)((b, o) => Enum.GetValues(typeof(EConsumableType)).Cast<EConsumableType>()
 				.Where(t => t.ToString() != "Max" && t.ToString() != "Invalid")
-				.Select(t => Make(b, "Lookup" + t, "SimpleConsumableLookup", new[] { "SimpleConsumableLookup.consumableType=" + t }, o.transform).GetComponent<SimpleConsumableLookup>()).ToArray());
-			v["SimpleConsumableLookup.icon"] = Kid("tk2dSprite");
+				.Select(t => b.Build("Lookup" + t, "SimpleConsumableLookup", o.transform, false, new[] { "SimpleConsumableLookup.consumableType=" + t }).GetComponent<SimpleConsumableLookup>()).ToArray());
+			v["SimpleConsumableLookup.icon"] = Child("tk2dSprite");
 			v["ShipConsumables.glowEffect1"] = SceneBuilder.Children(6, "ParticleSystem");
 			v["ShipConsumables.glowEffect2"] = SceneBuilder.Children(6, "ParticleSystem");
 			v["ShipConsumables.iconScale"] = Vector3.one;
@@ -544,10 +474,10 @@ namespace Start
 
 			// Popups: one of each kind the run opens, with their buttons.
 			v["PopupManager.popups"] = (Func<SceneBuilder, Component, object>)((b, o) => s_InGamePopups.Select(kv =>
-				Make(b, kv.Key + "PopUp", kv.Value, new[] { "PopUp.type=" + kv.Key }, o.transform).GetComponent<PopUp>()).ToArray());
+				b.Build(kv.Key + "PopUp", kv.Value, o.transform, false, new[] { "PopUp.type=" + kv.Key }).GetComponent<PopUp>()).ToArray());
 			v["BuyConsumablePopUp.menuHub"] = null;
 			v["BuyPremiumPopUp.menuHub"] = null;
-			v["ShopPopUp.panelPrefab"] = P("PremiumItemPanel", "click=SelectItem");
+			v["ShopPopUp.panelPrefab"] = Prefab("PremiumItemPanel", "click=SelectItem");
 			v["PausePopUp.buttonContinue"] = Btn<Game>("ButtonContinue", "OnPauseDisabled");
 			v["PausePopUp.buttonExit"] = Btn<Game>("ButtonExit", "OnExitConfirmation");
 			v["YesNoPopUp.buttonYes"] = Btn<YesNoPopUp>("ButtonYes", "");
