@@ -75,7 +75,7 @@ namespace Start
 
 		static Transform Kid(Component c, string name)
 		{
-			return c.GetComponentsInChildren<Transform>(true).First(t => t.name == name);
+			return ObjectUtils.GetChildObject(c.gameObject, name).transform;
 		}
 
 		static void Menus()
