@@ -111,6 +111,9 @@ namespace Start
 			case "tap":
 				Tap(string.Join(" ", a.Skip(1)));
 				break;
+			case "hold":
+				Tap(a[1], float.Parse(a[2], CultureInfo.InvariantCulture));
+				break;
 			case "type":
 				TypeText(a[1], string.Join(" ", a.Skip(2)));
 				break;
@@ -164,8 +167,8 @@ namespace Start
 			return i != null && i.enabled && Shown(g);
 		}
 
-		/// <summary>Presses and releases the reachable button on the object of that name ("name#2": the second of that name).</summary>
-		public void Tap(string name)
+		/// <summary>Presses the reachable button on the object of that name ("name#2": the second of that name), holds it, releases it.</summary>
+		public void Tap(string name, float hold = EngineHost.FrameTime)
 		{
 			int n = 1, hash = name.LastIndexOf('#');
 			if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
@@ -177,7 +180,7 @@ namespace Start
 				return;
 			}
 			item.Press();
-			Wait(EngineHost.FrameTime);
+			Wait(hold);
 			item.Release();
 			Wait(EngineHost.FrameTime * 2);
 		}

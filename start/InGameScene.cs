@@ -126,6 +126,11 @@ namespace Start
 			b.Get<ShipConsumables>().transform.parent = b.Get<PopupManager>().GetComponentsInChildren<GameOverPopUp>(true)[0].transform;
 			foreach (string f in new[] { "slotsNormal", "slotsGrey" })
 				foreach (GameObject g in (GameObject[])FindField(typeof(PlayerManager), f).GetValue(pm)) g.transform.parent = bottom;
+			// The cheat boost is held: Game.CheatBoostOn while the button is down, Game.CheatBoostOff when let go.
+			tk2dUIItem boost = b.Build("ButtonCheatBoost", "tk2dUIItem", top).GetComponent<tk2dUIItem>();
+			boost.sendMessageTarget = b.Get<Game>().gameObject;
+			boost.SendMessageOnDownMethodName = "CheatBoostOn";
+			boost.SendMessageOnUpMethodName = "CheatBoostOff";
 		}
 
 		static void WirePopups(SceneBuilder b)

@@ -6,7 +6,7 @@ using UnityEngine;
 namespace Start
 {
 	/// <summary>
-	/// The "Menus" scene: MenuHub with the menus MenuFlowData names (Main, Play, Options), the popups the menus open,
+	/// The "Menus" scene: MenuHub with the menus MenuFlowData names (Main, Play, Leaderboard, Options), the popups the menus open,
 	/// the menu ships, the perk, consumable and biography panels, and the buttons wired as the editor had them.
 	/// </summary>
 	public static partial class Scenes
@@ -87,7 +87,7 @@ namespace Start
 			MenuHub hub = b.Root<MenuHub>();
 			PopupManager pm = b.Root<PopupManager>();
 			b.Root<SaveManager>();   // each scene has one: the first loads the save, the live one saves on pause and quit
-			MenuBase[] menus = { b.Root<MenuMain>(), b.Root<MenuPlay>(), b.Root<MenuOptions>() };
+			MenuBase[] menus = { b.Root<MenuMain>(), b.Root<MenuPlay>(), b.Root<MenuOptions>(), b.Root<MenuScoreboardMain>(), b.Root<MenuScoreboardFriends>() };
 			Func<SceneBuilder, Component> toHub = x => x.Get<MenuHub>();
 			// The small orb and cube counters of the perk panel.
 			ShipPerks perks = b.Root<ShipPerks>();
@@ -97,7 +97,8 @@ namespace Start
 			v["MenuMain.textSysOrbsLite"] = F((x, c) => x.Build("textSysOrbsLite", "SysFontText", orbsLite.transform));
 			v["MenuMain.textSysCubesLite"] = F((x, c) => x.Build("textSysCubesLite", "SysFontText", cubesLite.transform));
 
-			v["MenuBase.menuType"] = F((x, c) => c is MenuMain ? EMenuType.Main : c is MenuPlay ? EMenuType.Play : EMenuType.Options);
+			v["MenuBase.menuType"] = F((x, c) => c is MenuMain ? EMenuType.Main : c is MenuPlay ? EMenuType.Play : c is MenuOptions ? EMenuType.Options
+				: c is MenuScoreboardMain ? EMenuType.ScoreBoardMain : EMenuType.ScoreBoardFriends);
 			v["MenuHub.menus"] = menus;
 			v["MenuHub.cameraSolidColor"] = solid;
 			v["MenuHub.cameraLaunchDust"] = dust;
@@ -112,6 +113,14 @@ namespace Start
 			v["MenuHub.cubeCounterMain"] = MainBtn("ButtonCubes", "OpenCubeShop");
 			v["MenuHub.textSysMenuPlay"] = TextOn("ButtonPlay");
 			v["MenuHub.textSysBuyShipTitle"] = v["MenuHub.textSysBuyShipPrice"] = TextOn("ButtonBuyShip");
+			// The leaderboard's login box holds its text and button; the rank texts sit on their jump buttons.
+			v["MenuScoreboardMain.textSysLoginDescription"] = F((x, c) =>
+			{
+				Button(x, "ButtonLogIn", Kid(c, "askToLogin"), "OnLogIn", c);
+				return x.Build("textSysLoginDescription", "SysFontText", Kid(c, "askToLogin"));
+			});
+			v["MenuScoreboardMain.textSysTopRank"] = F((x, c) => x.Build("textSysTopRank", "SysFontText", Kid(c, "buttonTopRank")));
+			v["MenuScoreboardMain.textSysMyRank"] = F((x, c) => x.Build("textSysMyRank", "SysFontText", Kid(c, "buttonMyRank")));
 			v["MenuOptions.buttonMusic"] = Btn("ButtonMusic", "OnMusicUp");
 			v["MenuOptions.buttonSoundFx"] = Btn("ButtonSound", "OnSoundFxUp");
 			v["MenuOptions.buttonAbout"] = Btn("ButtonAbout", "OnAbout");

@@ -55,13 +55,17 @@ namespace Tests
 			Directory.Delete(folder, true);
 		}
 
+		/// <summary>Main → Leaderboard → Options, as MenuFlowData leads.</summary>
+		public static readonly string[] TO_OPTIONS = { "tap ButtonDown", "wait 1", "tap ButtonDown", "wait 1" };
+
 		const string STATS = ",\"collected_orbs\":1234,\"collected_cubes\":56,\"player_level\":3,\"current_exp\":2500,\"max_exp\":3000,\"player_score\":777,\"lives\":7,\"life_timer_seconds\":600";
 
 		[Fact]
 		public void SaveAndLoad_ProgressSurvivesRestart()
 		{
 			using Play p = Returning.Boot(STATS + ",\"last_time\":\"" + Returning.Ago(0) + "\"");
-			p.Run("tap ButtonDown", "wait 1", "tap ButtonMusic");
+			p.Run(TO_OPTIONS);
+			p.Run("tap ButtonMusic");
 			p.Restart();
 			string s = p.Run("wait 8", "screen");
 			Assert.Contains("textSysOrbsMain: 1234", s);
@@ -117,12 +121,24 @@ namespace Tests
 		public void Navigation_SwipesAndArrowsFollowTheMenuFlow()
 		{
 			using Play p = Returning.Boot();
-			string options = p.Run("swipe up", "wait 1", "screen");
-			Assert.Contains("textSysMusic: Music", options);
-			Assert.DoesNotContain("ButtonPlay", options);
-			Assert.Contains("textSysPlayerLevel", p.Run("swipe down", "wait 1", "screen"));
-			Assert.Contains("textSysMusic: Music", p.Run("tap ButtonDown", "wait 1", "screen"));
+			string leaderboard = p.Run("swipe up", "wait 1", "screen");
+			Assert.Contains("textSysLoginDescription", leaderboard);
+			Assert.DoesNotContain("ButtonPlay", leaderboard);
+			Assert.Contains("textSysMusic: Music", p.Run("swipe up", "wait 1", "screen"));
+			Assert.Contains("textSysPlayerLevel", p.Run("swipe down", "wait 1", "swipe down", "wait 1", "screen"));
+			Assert.Contains("textSysLoginDescription", p.Run("tap ButtonDown", "wait 1", "screen"));
 			Assert.Contains("ButtonPlay", p.Run("tap ButtonUp", "wait 1", "screen"));
+			p.NoExceptions();
+		}
+
+		[Fact]
+		public void Scoreboard_ShowsTheLoginPromptNeverLoggedIn()
+		{
+			using Play p = Returning.Boot();
+			string s = p.Run("tap ButtonDown", "wait 1", "tap ButtonLogIn", "wait 2", "screen");
+			Assert.Contains("textSysLoginDescription: Log in", s);
+			Assert.Contains("ButtonLogIn", s);
+			Assert.DoesNotContain("textSysTopRank", s);
 			p.NoExceptions();
 		}
 
@@ -130,7 +146,8 @@ namespace Tests
 		public void Options_MusicAndSoundSavedAboutShowsVersion()
 		{
 			using Play p = Returning.Boot();
-			p.Run("tap ButtonDown", "wait 1", "tap ButtonMusic", "tap ButtonSound");
+			p.Run(TO_OPTIONS);
+			p.Run("tap ButtonMusic", "tap ButtonSound");
 			string about = p.Run("tap ButtonAbout", "wait 1", "screen");
 			Assert.Contains("popups: Info", about);
 			Assert.Contains("Version 1.0.0", about);

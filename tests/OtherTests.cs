@@ -11,7 +11,8 @@ namespace Tests
 		/// <summary>Options → Credits from the menus of a returning player.</summary>
 		static string ToCredits(Play p)
 		{
-			return p.Run("tap ButtonDown", "wait 1", "tap ButtonCredits", "wait 6", "screen");
+			p.Run(MenuTests.TO_OPTIONS);
+			return p.Run("tap ButtonCredits", "wait 6", "screen");
 		}
 
 		[Fact]

@@ -83,5 +83,22 @@ namespace Tests
 				Assert.Equal(5000, SaveManager.GetOrbs());
 			}
 		}
+
+		/// <summary>Held down, the cheat boost button speeds the level up; let go, the normal speed comes back.</summary>
+		[Fact]
+		public void CheatBoostHeldSpeedsTheLevelUp()
+		{
+			using (Play p = RunTests.MenuRun())
+			{
+				p.Run("wait 1");   // the HUD slides in
+				float start = Game.Level.TraveledDistance;
+				Assert.Equal("", p.Run("hold ButtonCheatBoost 2"));
+				float boosted = Game.Level.TraveledDistance - start;
+				start = Game.Level.TraveledDistance;
+				p.Run("wait 2");
+				Assert.True(boosted > 3 * (Game.Level.TraveledDistance - start), boosted + " vs " + (Game.Level.TraveledDistance - start));
+				p.NoExceptions();
+			}
+		}
 	}
 }

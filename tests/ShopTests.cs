@@ -139,7 +139,7 @@ namespace Tests
 			p.Run("tap ButtonCubes", "wait 1", "tap BuyItem", "wait 3");
 			Assert.Equal(asked + 1, IAPPluginWrapper.Purchases.Count);   // reached the billing plugin
 			Assert.Equal(0, SaveManager.GetCubes());
-			Assert.Contains("textSysMusic", p.Run("tap ButtonDown", "wait 1", "screen"));   // still usable
+			Assert.Contains("textSysLoginDescription", p.Run("tap ButtonDown", "wait 1", "screen"));   // still usable
 			p.NoExceptions();
 		}
 
