@@ -61,10 +61,16 @@ namespace Start
 			return (b, o) => Button(b, name, b.Get<MenuMain>(), method, o);
 		}
 
+		/// <summary>A text on a child of the field's owner.</summary>
+		static Func<SceneBuilder, Component, object> TextIn(string child)
+		{
+			return (b, o) => b.Build(b.CurrentField, "SysFontText", Kid(o, child));
+		}
+
 		/// <summary>A text on a button of the main menu.</summary>
 		static Func<SceneBuilder, Component, object> TextOn(string button)
 		{
-			return (b, o) => b.Build(b.CurrentField, "SysFontText", Kid(b.Get<MenuMain>(), button));
+			return (b, o) => TextIn(button)(b, b.Get<MenuMain>());
 		}
 
 		/// <summary>Lookup children of one type, each named after the enum value it stands for.</summary>
@@ -114,13 +120,15 @@ namespace Start
 			v["MenuHub.textSysMenuPlay"] = TextOn("ButtonPlay");
 			v["MenuHub.textSysBuyShipTitle"] = v["MenuHub.textSysBuyShipPrice"] = TextOn("ButtonBuyShip");
 			// The leaderboard's login box holds its text and button; the rank texts sit on their jump buttons.
-			v["MenuScoreboardMain.textSysLoginDescription"] = F((x, c) =>
+			v["MenuScoreboardMain.askToLogin"] = F((x, c) =>
 			{
-				Button(x, "ButtonLogIn", Kid(c, "askToLogin"), "OnLogIn", c);
-				return x.Build("textSysLoginDescription", "SysFontText", Kid(c, "askToLogin"));
+				GameObject box = x.Build("askToLogin", "", c.transform);
+				Button(x, "ButtonLogIn", box.transform, "OnLogIn", c);
+				return box;
 			});
-			v["MenuScoreboardMain.textSysTopRank"] = F((x, c) => x.Build("textSysTopRank", "SysFontText", Kid(c, "buttonTopRank")));
-			v["MenuScoreboardMain.textSysMyRank"] = F((x, c) => x.Build("textSysMyRank", "SysFontText", Kid(c, "buttonMyRank")));
+			v["MenuScoreboardMain.textSysLoginDescription"] = TextIn("askToLogin");
+			v["MenuScoreboardMain.textSysTopRank"] = TextIn("buttonTopRank");
+			v["MenuScoreboardMain.textSysMyRank"] = TextIn("buttonMyRank");
 			v["MenuOptions.buttonMusic"] = Btn("ButtonMusic", "OnMusicUp");
 			v["MenuOptions.buttonSoundFx"] = Btn("ButtonSound", "OnSoundFxUp");
 			v["MenuOptions.buttonAbout"] = Btn("ButtonAbout", "OnAbout");
