@@ -160,11 +160,13 @@ namespace Start
 			return true;
 		}
 
-		/// <summary>A button a finger can reach: shown and enabled.</summary>
+		/// <summary>A button a finger can reach: shown, enabled, on a layer the UI camera hits (not "hidden") and not behind the active button blocker.</summary>
 		static bool Reachable(GameObject g)
 		{
 			tk2dUIItem i = g.GetComponent<tk2dUIItem>();
-			return i != null && i.enabled && Shown(g);
+			if (i == null || !i.enabled || g.layer == LayerMask.NameToLayer("hidden") || !Shown(g)) return false;
+			GameObject blocker = GameObject.Find("buttonBlocker");
+			return blocker == null || g.transform.position.z < blocker.transform.position.z;
 		}
 
 		/// <summary>Presses the reachable button on the object of that name ("name#2": the second of that name), holds it, releases it.</summary>

@@ -83,6 +83,8 @@ namespace Start
 			v["TextStripe.textSysSmallMeshPrefab"] = SceneBuilder.Prefab("; text: SysFontText");
 			v["TextStripe.stripeBlackPrefab"] = SceneBuilder.Prefab("SpriteScale, tk2dSprite; effect: ParticleSystem");
 			v["TextStripe.stripeWhitePrefab"] = SceneBuilder.Prefab("SpriteScale, tk2dSprite; effect: ParticleSystem");
+			// The full-screen button blocker stands in front of the menus and the HUD (z 0) and behind the popups (z -130).
+			v["SharedAssets.buttonBlocker"] = F((x, c) => { GameObject g = x.Build(x.CurrentField, "", c.transform); g.transform.localPosition = new Vector3(0f, 0f, -100f); return g; });
 			v["GameSplash.showTime"] = 3f;
 			v["SplashSelection.splash_CHS"] = SPLASH;
 			v["SplashSelection.splash_EN"] = "splash_EN";

@@ -135,12 +135,15 @@ namespace Tests
 			}
 		}
 
-		/// <summary>Two lives and a best score out of reach (a record would refill them): Play and Retry take one each, then No lives.</summary>
+		/// <summary>Two lives and a best score out of reach (a record would refill them): Play and Retry take one each, then No lives.
+		/// The continue for 3 cubes, with none, stays on the hidden layer: a tap cannot take it and the offer runs out.</summary>
 		[Fact]
 		public void RetryCostsALifeAndStartsANewRunUntilNoLivesAreLeft()
 		{
 			using (Play p = Run(",\"player_score\":100000,\"lives\":2,\"life_timer_seconds\":600,\"last_time\":\"" + Returning.Ago(0) + "\""))
 			{
+				Until(p, "Resurrect1");
+				Assert.Contains("no active button named Resurrect2", p.Run("tap Resurrect2"));
 				Assert.Contains("textSysLives: 1 / 10", Until(p, "popups: GameOver"));
 				string run = p.Run("tap ButtonRetry", "wait 6", "screen");
 				Assert.Contains("scene: InGame", run);

@@ -99,6 +99,7 @@ namespace Tests
 			string s = p.Run("screen");
 			Assert.Contains("popups: DailyReward", s);
 			Assert.Contains("textSysReward: 2", s);
+			Assert.Contains("no active button named ButtonDown", p.Run("tap ButtonDown"));   // the button blocker stands before the menu
 			Assert.Contains("textSysCubesMain: 2", p.Run("tap ButtonCollect", "wait 1", "screen"));
 			p.Restart();
 			s = p.Run("wait 8", "screen");
