@@ -67,7 +67,7 @@ namespace Start
 			return (b, o) => b.Build(b.CurrentField, "SysFontText", Kid(o, child));
 		}
 
-		/// <summary>A text on a button of the main menu.</summary>
+		/// <summary>A text on a button of the main menu, or on the menu itself ("MenuMain").</summary>
 		static Func<SceneBuilder, Component, object> TextOn(string button)
 		{
 			return (b, o) => TextIn(button)(b, b.Get<MenuMain>());
@@ -119,6 +119,7 @@ namespace Start
 			v["MenuHub.cubeCounterMain"] = MainBtn("ButtonCubes", "OpenCubeShop");
 			v["MenuHub.textSysMenuPlay"] = TextOn("ButtonPlay");
 			v["MenuHub.textSysBuyShipTitle"] = v["MenuHub.textSysBuyShipPrice"] = TextOn("ButtonBuyShip");
+			v["MenuHub.textSysCurrentShipName"] = TextOn("MenuMain");
 			// The leaderboard's login box holds its text and button; the rank texts sit on their jump buttons.
 			v["MenuScoreboardMain.askToLogin"] = F((x, c) =>
 			{
@@ -134,6 +135,8 @@ namespace Start
 			v["MenuOptions.buttonAbout"] = Btn("ButtonAbout", "OnAbout");
 			v["MenuOptions.buttonMoreGames"] = Btn("ButtonMoreGames", "OnMoreGames");
 			v["MenuOptions.buttonCredits"] = Btn("ButtonCredits", "OpenCredits", toHub);
+			v["MenuOptions.textSysMoreGames"] = TextIn("ButtonMoreGames");
+			v["MenuOptions.textSysAbout"] = TextIn("ButtonAbout");
 			v["MenuResponderCollision.creditsManager"] = null;
 			v["MenuResponderCollision.shipMask"] = (LayerMask)(1 << LayerMask.NameToLayer("player"));
 			v["SoundManager.menuScene"] = true;
@@ -203,6 +206,7 @@ namespace Start
 			v["PopUp.type"] = F((x, c) => s_MenuPopUps.First(p => p.type == c.GetType()).popup);
 			v["NoLivesPopUp.textSysLifeCounter"] = SceneBuilder.SysText("%U0/%U1");
 			v["PerkUpgradePopUp.buttonBuy"] = F((x, c) => Kid(c, "ButtonBuy").gameObject);
+			v["PerkUpgradePopUp.textSysPrice"] = v["PerkUpgradePopUp.textSysBuy"] = TextIn("ButtonBuy");
 			v["BuyConsumablePopUp.buttonBack"] = F((x, c) => Kid(c, "ButtonBack").gameObject);
 			v["NoLivesPopUp.buttonShop"] = F((x, c) => Kid(c, "ButtonShop").gameObject);
 			v["NoLivesPopUp.buttonBack"] = F((x, c) => Kid(c, "ButtonBack").gameObject);

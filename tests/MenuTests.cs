@@ -151,7 +151,10 @@ namespace Tests
 			string about = p.Run("tap ButtonAbout", "wait 1", "screen");
 			Assert.Contains("popups: Info", about);
 			Assert.Contains("Version 1.0.0", about);
-			Assert.Contains("popups: \n", p.Run("tap ButtonOk", "wait 1", "screen").Replace("\r", ""));
+			string options = p.Run("tap ButtonOk", "wait 1", "screen").Replace("\r", "");
+			Assert.Contains("popups: \n", options);
+			Assert.DoesNotContain("More games", options);   // its button is off
+			Assert.DoesNotContain("textSysCurrentShipName", options);
 			p.Restart();
 			p.Run("wait 8");
 			Assert.False(SaveManager.Music);

@@ -65,8 +65,11 @@ namespace Tests
 		[Fact]
 		public void Upgrade_WeaponLevelRisesOrbsFallShopWhenShort()
 		{
-			using Play p = Returning.Boot(Money(150, 0));
-			p.Run("touch 400 616", "wait 1", "tap Icon2", "wait 1");
+			using Play p = Returning.Boot(Money(150, 0, ",\"player_ships\":\"0\\\"0,1,0;0,2,0,0,0,0,0,0;0,0;\""));   // Dodge at its maximum
+			string max = p.Run("touch 400 616", "wait 1", "tap Icon1", "wait 1", "screen");
+			Assert.Contains("perkSysLevel: 2/2", max);
+			Assert.DoesNotContain("textSysBuy", max);   // "Buy" and the price leave with the hidden buy button
+			p.Run("tap ButtonBack", "wait 1", "tap Icon2", "wait 1");
 			Assert.Contains("popups: PerkUpgrade", p.Run("screen"));
 			Assert.Contains("popups: BuyConfirmation", p.Run("tap ButtonBuy", "wait 1", "screen"));
 			string s = p.Run("tap ButtonBuy", "wait 1", "screen");
