@@ -491,6 +491,15 @@ namespace Start
 			v["NoLivesPopUp.buttonBack"] = Btn<NoLivesPopUp>("ButtonBack", "OnBack");
 			v["FeedbackPopUp.buttonCancel"] = Btn<FeedbackPopUp>("ButtonCancel", "OnCancel");
 			v["FeedbackPopUp.buttonSubmitActive"] = Btn<FeedbackPopUp>("ButtonSubmit", "OnSubmit");
+			// Each text input holds the label of its text (textFrom, textDetails); the popup's "Type here" shows while it is empty.
+			foreach (string f in new[] { "From", "Details" })
+				v["FeedbackPopUp.input" + f] = (Func<SceneBuilder, Component, object>)((b, o) =>
+				{
+					tk2dUITextInput input = b.Build(b.CurrentField, "tk2dUITextInput; text" + f + ": tk2dTextMesh", o.transform).GetComponent<tk2dUITextInput>();
+					input.inputLabel = input.GetComponentInChildren<tk2dTextMesh>();
+					input.emptyDisplayLabel = ObjectUtils.GetChildObject(o.gameObject, "text" + f + "Empty").GetComponent<tk2dTextMesh>();
+					return input;
+				});
 			v["GameOverPopUp.buttonUpgrade"] = Btn<GameOverPopUp>("ButtonUpgrade", "OnUpgrade");
 			v["BuyConsumablePopUp.buttonBack"] = Btn<BuyConsumablePopUp>("ButtonBack", "Back");
 			v["ResurrectPopUp.buttons"] = (Func<SceneBuilder, Component, object>)((b, o) => new[] { "Resurrect1", "Resurrect2" }

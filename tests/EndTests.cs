@@ -178,6 +178,8 @@ namespace Tests
 				string s = p.Run("tap ButtonFeedback", "wait 2", "type inputFrom Tester", "screen");
 				Assert.Contains("popups: Feedback", s);
 				Assert.DoesNotContain("ButtonSubmit", s);
+				Assert.Contains("textFrom: Tester", s);
+				Assert.DoesNotContain("textFromEmpty", s);
 				Assert.Contains("ButtonSubmit", p.Run("type inputDetails Great game, more ships!", "screen"));
 				int before = Start.Scenes.Feedback.Received.Length;
 				Assert.Contains("popups: GameOver", p.Run("tap ButtonSubmit", "wait 2", "screen"));

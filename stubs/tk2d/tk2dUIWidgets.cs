@@ -1,4 +1,4 @@
-// Stands in for 2D Toolkit's UI widgets (scrollable area, scrollbar, text input, tween and sound items) and its UI clock tk2dUITime: they keep their values.
+// Stands in for 2D Toolkit's UI widgets (scrollable area, scrollbar, text input, tween and sound items) and its UI clock tk2dUITime: they keep their values; the text input shows its text in its label, or its empty text while it has none.
 using UnityEngine;
 
 public class tk2dUIScrollableArea : MonoBehaviour
@@ -14,7 +14,21 @@ public class tk2dUIScrollbar : MonoBehaviour
 
 public class tk2dUITextInput : MonoBehaviour
 {
-	public string Text = string.Empty;
+	// The label that shows the text, and the one shown instead while there is none.
+	public tk2dTextMesh inputLabel;
+	public tk2dTextMesh emptyDisplayLabel;
+	private string m_Text = string.Empty;
+
+	public string Text
+	{
+		get { return m_Text; }
+		set
+		{
+			m_Text = value;
+			if (inputLabel != null) { inputLabel.text = value; inputLabel.gameObject.SetActive(value.Length > 0); }
+			if (emptyDisplayLabel != null) emptyDisplayLabel.gameObject.SetActive(value.Length == 0);
+		}
+	}
 }
 
 public class tk2dUITweenItem : MonoBehaviour
