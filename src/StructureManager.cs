@@ -24,6 +24,9 @@ public class StructureManager : MonoBehaviour
     private float m_SpawnTimer;
     private float m_SpawnTime;
 
+    // Picks the structures apart from UnityEngine.Random, so the background leaves the level's random sequence as it was.
+    private System.Random m_Random = new System.Random();
+
     private void Start()
     {
         m_ActiveStructures = new List<StructureScript>();
@@ -64,8 +67,21 @@ public class StructureManager : MonoBehaviour
         }
 
         // Something new?
-        if(newStructure && !credits)
-            SetDistanceToNext(false);
+        if(newStructure)
+        {
+            StructureScript structure;
+            switch(m_Random.Next(3))
+            {
+                case 0:  structure = prefabStructures.GetStructure(m_Random.Next(prefabStructures.StructureCount)); break;
+                case 1:  structure = prefabStructures.GetLeftStructure(m_Random.Next(prefabStructures.LeftStructureCount)); break;
+                default: structure = prefabStructures.GetRightStructure(m_Random.Next(prefabStructures.RightStructureCount)); break;
+            }
+            structure.Activate();
+            m_ActiveStructures.Add(structure);
+
+            if(!credits)
+                SetDistanceToNext(false);
+        }
     }
 
     public void Activate()
@@ -133,13 +149,14 @@ public class StructureManager : MonoBehaviour
         if(!Tuner.EnableBackgroundBuildings)
             return false;
             
+        // The credits scene has no Game instance, so the game checks below are skipped there.
+        if(credits)
+            return m_CreditsManager.Active;
+            
         if(Game.Entering || Game.Exiting)
             return false;
 
         if(Game.Intro || Game.IsGameOver() || Game.Paused)
-            return false;
-        
-        if(credits && !m_CreditsManager.Active)
             return false;
             
         return true;

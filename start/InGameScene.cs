@@ -195,7 +195,7 @@ namespace Start
 			v["PrefabStructures.structurePrefabs"] = Prefabs(2, "StructureScript, Renderer", "StructureScript.m_PieceType=CenterStructure");
 			v["PrefabStructures.leftStructurePrefabs"] = Prefabs(2, "StructureScript, Renderer", "StructureScript.m_PieceType=LeftSideStructure");
 			v["PrefabStructures.rightStructurePrefabs"] = Prefabs(2, "StructureScript, Renderer", "StructureScript.m_PieceType=RightSideStructure");
-			v["StructureScript.approachCurve"] = Lin(0f, 1200f, 4f, -500f);
+			v["StructureScript.approachCurve"] = Lin(0f, 1200f, 4f, -600f);
 			v["StructureScript.riseTime"] = 1f;
 			v["StructureScript.riseStartY"] = -100f;
 			v["StructureScript.sidePosX"] = 60f;

@@ -94,8 +94,12 @@ namespace Start
 			v["PrefabTunnelPieces.asteroidWallPrefab"] = SceneBuilder.Prefab("WorldBuildTunnelPiece, Renderer");
 			v["PrefabStructures.poolCount"] = 2;
 			v["PrefabStructures.structurePrefabs"] = SceneBuilder.Prefabs(2, "StructureScript, Renderer");
-			v["PrefabStructures.leftStructurePrefabs"] = SceneBuilder.Prefabs(1, "StructureScript, Renderer");
-			v["PrefabStructures.rightStructurePrefabs"] = SceneBuilder.Prefabs(1, "StructureScript, Renderer");
+			v["PrefabStructures.leftStructurePrefabs"] = SceneBuilder.Prefabs(1, "StructureScript, Renderer", "StructureScript.m_PieceType=LeftSideStructure");
+			v["PrefabStructures.rightStructurePrefabs"] = SceneBuilder.Prefabs(1, "StructureScript, Renderer", "StructureScript.m_PieceType=RightSideStructure");
+			v["StructureScript.approachCurve"] = AnimationCurve.Linear(0f, 1200f, 4f, -600f);
+			v["StructureScript.riseTime"] = 1f;
+			v["StructureScript.riseStartY"] = -100f;
+			v["StructureScript.sidePosX"] = 60f;
 			v["PrefabBackgroundObjects.asteroidCount"] = 4;
 			v["PrefabBackgroundObjects.crystalCount"] = 4;
 			v["PrefabBackgroundObjects.asteroidPrefabs"] = SceneBuilder.Prefabs(3, "BackgroundObject, Renderer");
