@@ -400,10 +400,11 @@ public class PopUp : MonoBehaviour
 	{
 		switch (s_PurchaseType)
 		{
+		case EPopupType.BuyConsumable:
 		case EPopupType.BuyConfirmation:
 		case EPopupType.SelectWeapon:
 		{
-			if (s_PurchaseType == EPopupType.BuyConfirmation)
+			if (s_PurchaseType == EPopupType.BuyConsumable)
 			{
 				GameObject gameObject2 = GameObject.Find("ShipConsumables");
 				if (gameObject2 != null)
@@ -411,7 +412,10 @@ public class PopUp : MonoBehaviour
 					ShipConsumables component2 = gameObject2.GetComponent<ShipConsumables>();
 					component2.CheckForcedBuy();
 				}
-				gameObject2 = GameObject.Find("ShipPerks");
+			}
+			else if (s_PurchaseType == EPopupType.BuyConfirmation)
+			{
+				GameObject gameObject2 = GameObject.Find("ShipPerks");
 				if (gameObject2 != null)
 				{
 					ShipPerks component3 = gameObject2.GetComponent<ShipPerks>();

@@ -106,6 +106,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Consumable_ShortOfOrbsShopThenPurchaseResumes()
+		{
+			using Play p = Returning.Boot(Money(50, 5));
+			Assert.Contains("textSysTitleSmall: You need 70 more orbs", p.Run("tap Icon5", "wait 1", "screen"));
+			string s = p.Run("tap BuyItem", "wait 1", "tap ButtonBuy", "wait 1", "screen");   // 500 orbs for 5 cubes
+			Assert.Contains("popups: BuyConsumable", s);
+			Assert.Contains("textSysNameSide: Shield", s);
+			Assert.Contains("textSysOrbsMain: 430", p.Run("tap ButtonBuy", "wait 1", "screen"));
+			Assert.Equal(1, SaveManager.GetShip(EShipHull.Rusty).GetNumOfConsumable(EConsumableType.Shield));
+			p.NoExceptions();
+		}
+
+		[Fact]
 		public void Shop_ListsOpenAndClose()
 		{
 			using Play p = Returning.Boot(Lives(5));
