@@ -435,6 +435,16 @@ public class Tuner : MonoBehaviourSingletonPersistent<Tuner>
 		data.score = scoreDestroyInterceptor;
 		m_ScoreData.Add(data);
 
+		data.obstacleType = EObstacleType.Pillar;
+		data.scoreType = EScoreType.Destroy;
+		data.score = scoreDestroyPillar;
+		m_ScoreData.Add(data);
+
+		data.obstacleType = EObstacleType.RoadBlock;
+		data.scoreType = EScoreType.Evade;
+		data.score = scoreEvadeBlock;
+		m_ScoreData.Add(data);
+
 		data.backObstacle = false;
 		data.obstacleType = EObstacleType.Train;
 		data.scoreType = EScoreType.Evade;
