@@ -412,8 +412,8 @@ public class Game : MonoBehaviour
 
 		// The Android back key closes the topmost result popup first. From GameOver it leaves for
 		// the menu; otherwise it pauses and asks for confirmation. It is ignored while the
-		// confirmation is already open.
-		if (GameSettings.AndroidDevice && Input.GetKeyUp(KeyCode.Escape))
+		// confirmation is already open. Promo mode leaves input inactive and has no popups to show.
+		if (GameSettings.AndroidDevice && !Tuner.PromoMode && Input.GetKeyUp(KeyCode.Escape))
 		{
 			if (popUpManager.Visible(EPopupType.NewRecord))
 			{
@@ -683,8 +683,8 @@ public class Game : MonoBehaviour
 	void OnPauseEnabled()
 	{
         // No pause once the player is dead, because the bullets and HUD being frozen may no longer
-        // exist.
-        if (playerManager.PlayerKilled) return;
+        // exist, nor in promo mode, which builds no ship and whose level always updates.
+        if (playerManager.PlayerKilled || Tuner.PromoMode) return;
 
 		playerManager.Player.FreezeBullets();
 		enemyManager.FreezeBullets();

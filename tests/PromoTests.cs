@@ -12,13 +12,14 @@ namespace Tests
 		static Color Tint() { return RenderSettings.skybox.GetColor("_Tint"); }
 
 		/// <summary>PromoLauncher → "PromoInGame": nothing on screen but the tunnel, its colours keep changing, input does nothing,
-		/// and the music change (every 10-20 s) no longer hangs the game; the save folder stays empty.</summary>
+		/// and the music change (every 10-20 s) no longer hangs the game; the back key and an application pause show no popup;
+		/// the save folder stays empty.</summary>
 		[Fact]
 		public void PromoPlaysWithoutSaveHudOrInputCyclingColours()
 		{
 			using (Play p = new Play(Scenes.PROMO_LAUNCHER))
 			{
-				string s = p.Run("wait 5", "swipe left", "touch 400 600", "screen");
+				string s = p.Run("wait 5", "swipe left", "touch 400 600", "key Escape", "pause on", "pause off", "screen");
 				Assert.Contains("scene: PromoInGame\npopups: \ntexts:\nbuttons: \n", s.Replace("\r", ""));
 				Assert.True(Tuner.PromoMode);
 				Color a = Tint();
