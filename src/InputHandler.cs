@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Reads the touches and the tilt each frame. Every finger's begin, move and end goes to the
-/// in-game touch script (Game.TouchControlScript) and to the level, which uses taps in the intro.
+/// in-game touch script (Game.TouchControlScript) and to the level, which uses taps in the intro;
+/// its phase goes to the debug controls overlay.
 /// </summary>
 public class InputHandler : MonoBehaviour
 {
@@ -149,6 +150,7 @@ public class InputHandler : MonoBehaviour
 			touch.delta = Vector2.zero;
 			touch.isEnded = false;
 
+			Game.DebugControls.SetTouch(EDebugControlsTouch.Down);
 			if (touchScript != null)
 			{
 				touchScript.StartTouch(touch);
@@ -163,6 +165,7 @@ public class InputHandler : MonoBehaviour
 
 		if (touch.delta.x != 0f || touch.delta.y != 0f)
 		{
+			Game.DebugControls.SetTouch(EDebugControlsTouch.Move);
 			if (touchScript != null)
 			{
 				touchScript.UpdateTouch(touch);
@@ -176,6 +179,7 @@ public class InputHandler : MonoBehaviour
 			touch.delta = Vector2.zero;
 			touch.isEnded = true;
 
+			Game.DebugControls.SetTouch(EDebugControlsTouch.Release);
 			if (touchScript != null)
 			{
 				touchScript.EndTouch(touch);

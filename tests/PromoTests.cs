@@ -44,7 +44,7 @@ namespace Tests
 			return new Play(Scenes.BOOT, folder, t);
 		}
 
-		/// <summary>The load time is written and shown on the HUD, the touch overlay shows the input logic's phase, and level 1's
+		/// <summary>The load time is written and shown on the HUD, the touch overlay shows the touch's and the input logic's phase, and level 1's
 		/// distance, speed and length are appended to LevelTimes.txt (dataPath "…/Assets" + "LevelTimes.txt").</summary>
 		[Fact]
 		public void DebugSwitchesWriteAndShowLoadTimeTouchPhaseAndLevelTimes()
@@ -56,7 +56,9 @@ namespace Tests
 				Assert.InRange(float.Parse(time), 0f, 30f);
 				Assert.Contains("sysTextLoadTime: " + time + " s", s);
 				Assert.DoesNotContain("textLogic", p.Run("touch 400 600", "wait 3", "screen"));
-				Assert.Contains("textLogic: End", p.Run("swipe left", "screen"));
+				string swipe = p.Run("swipe left", "screen");
+				Assert.Contains("textTouch: Release", swipe);
+				Assert.Contains("textLogic: End", swipe);
 				p.Run("wait 80");
 				Assert.Equal("\nL01: 00000 - speed 0050, length 60s\n", File.ReadAllText(Path.Combine(p.SaveFolder, "AssetsLevelTimes.txt")).Replace("\r", ""));
 				p.NoExceptions();
