@@ -56,7 +56,11 @@ namespace Start
 			ResetGameStatics();
 			EngineHost.LogSink = s => m_Out.AppendLine(s);
 			Scenes.Register(tuner ?? new Dictionary<string, string>());
+			// A test build begins at the boot scene, whose SplashSelection holds its expiry check.
+			string test;
+			if (tuner != null && tuner.TryGetValue("chinaTestBuild", out test) && bool.Parse(test)) firstScene = Scenes.BOOT;
 			EngineHost.LoadFirstScene(firstScene);
+			Wait(EngineHost.FrameTime);   // on a device the first frame runs before any input can come
 		}
 
 		/// <summary>Gives the game's static fields the values a fresh process has (tests run many sessions in one process).</summary>

@@ -27,7 +27,8 @@ namespace Start
 				case "--scene" when i + 1 < args.Length && Array.IndexOf(s_FirstScenes, args[i + 1]) >= 0: scene = args[++i]; break;
 				case "--tuner" when i + 1 < args.Length:
 					string[] kv = args[++i].Split('=', 2);
-					if (typeof(Tuner).GetField(kv[0], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null) goto default;
+					FieldInfo f = typeof(Tuner).GetField(kv[0], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+					if (f == null || !Parses(f, kv.Length > 1 ? kv[1] : "true")) goto default;
 					tuner[kv[0]] = kv.Length > 1 ? kv[1] : "true";
 					break;
 				default:
@@ -46,6 +47,13 @@ namespace Start
 			}
 			if (session.Quit) Console.WriteLine("the game quit");
 			return 0;
+		}
+
+		/// <summary>Whether the text reads as a value of the Tuner field's type.</summary>
+		static bool Parses(FieldInfo f, string value)
+		{
+			try { Scenes.TunerValue(f, value); return true; }
+			catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException || e is ArgumentException) { return false; }
 		}
 	}
 }

@@ -126,9 +126,14 @@ namespace Start
 			{
 				FieldInfo f = typeof(Tuner).GetField(kv.Key, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 				if (f == null) throw new ArgumentException("Tuner has no field " + kv.Key);
-				b.Values["Tuner." + kv.Key] = f.FieldType.IsEnum ? Enum.Parse(f.FieldType, kv.Value)
-					: Convert.ChangeType(kv.Value, f.FieldType, CultureInfo.InvariantCulture);
+				b.Values["Tuner." + kv.Key] = TunerValue(f, kv.Value);
 			}
+		}
+
+		/// <summary>A --tuner value as the field's type; throws when the text is not one.</summary>
+		internal static object TunerValue(FieldInfo f, string value)
+		{
+			return f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : Convert.ChangeType(value, f.FieldType, CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>The first scene: the persistent singletons and SplashSelection.</summary>

@@ -47,12 +47,15 @@ namespace Tests
 		[Fact]
 		public void Boot_TestBuildPastItsDateQuits()
 		{
-			string folder = Path.Combine(Path.GetTempPath(), "tunnel-test-" + Guid.NewGuid().ToString("N"));
-			GameSession s = new GameSession(folder, Scenes.BOOT, new Dictionary<string, string> { { "chinaTestBuild", "true" } });
-			s.Wait(3);
-			Assert.True(s.Quit);
-			Assert.Equal(Scenes.BOOT, Application.loadedLevelName);
-			Directory.Delete(folder, true);
+			foreach (string scene in new[] { Scenes.BOOT, Scenes.PROMO_LAUNCHER, Scenes.TIMED_LAUNCH })   // a launcher scene does not pass the check
+			{
+				string folder = Path.Combine(Path.GetTempPath(), "tunnel-test-" + Guid.NewGuid().ToString("N"));
+				GameSession s = new GameSession(folder, scene, new Dictionary<string, string> { { "chinaTestBuild", "true" } });
+				s.Wait(3);
+				Assert.True(s.Quit);
+				Assert.Equal(Scenes.BOOT, Application.loadedLevelName);
+				Directory.Delete(folder, true);
+			}
 		}
 
 		/// <summary>Main → Leaderboard → Options, as MenuFlowData leads.</summary>

@@ -44,6 +44,18 @@ namespace Tests
 			}
 		}
 	
+		/// <summary>The first frame runs before any command (as on a device), so a pause or quit first saves without a fault.</summary>
+		[Fact]
+		public void PauseOrQuitAsTheFirstCommandSaves()
+		{
+			using (Play p = new Play())
+			{
+				p.Run("pause on", "quit");
+				Assert.True(File.Exists(Path.Combine(p.SaveFolder, PlayerPrefs.FileName)));
+				p.NoExceptions();
+			}
+		}
+
 		/// <summary>A returning player's timed launch: its scene for waitTime (3 s), the loading screen, the intro, and a tap starts
 		/// stage 1 with all lives still there.</summary>
 		[Fact]
