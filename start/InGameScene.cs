@@ -272,10 +272,12 @@ namespace Start
 			v["LineObstacle.approachCurve"] = approach;
 			v["LineObstacle.lineItemMargin"] = 20f;
 			v["PrefabPillars.poolCount"] = 3;
-			const string PILLAR = "Pillar";
-			v["PrefabPillars.horizontalMiddlePrefab"] = Prefab(PILLAR, "Pillar.pillarType=HorizontalMiddle", "ObstacleScript.m_Type=Pillar");
-			v["PrefabPillars.horizontalLeftPrefab"] = Prefab(PILLAR, "Pillar.pillarType=HorizontalLeft", "ObstacleScript.m_Type=Pillar");
-			v["PrefabPillars.horizontalRightPrefab"] = Prefab(PILLAR, "Pillar.pillarType=HorizontalRight", "ObstacleScript.m_Type=Pillar");
+			// A gate closes the tunnel: its weak point in the lane the prefab is named for (x as Level sets the lanes), its two
+			// parts on the other lanes.
+			const string PILLAR = "Pillar", WEAK = "Pillar.weakpointPartMargin=", TOP_LEFT = "Pillar.topAndLeftPartMargin=", BOTTOM_RIGHT = "Pillar.bottomAndRightPartMargin=";
+			v["PrefabPillars.horizontalMiddlePrefab"] = Prefab(PILLAR, "Pillar.pillarType=HorizontalMiddle", "ObstacleScript.m_Type=Pillar", WEAK + "0,0,0", TOP_LEFT + "-9.95,0,0", BOTTOM_RIGHT + "9.95,0,0");
+			v["PrefabPillars.horizontalLeftPrefab"] = Prefab(PILLAR, "Pillar.pillarType=HorizontalLeft", "ObstacleScript.m_Type=Pillar", WEAK + "-9.95,0,0", TOP_LEFT + "0,0,0", BOTTOM_RIGHT + "9.95,0,0");
+			v["PrefabPillars.horizontalRightPrefab"] = Prefab(PILLAR, "Pillar.pillarType=HorizontalRight", "ObstacleScript.m_Type=Pillar", WEAK + "9.95,0,0", TOP_LEFT + "-9.95,0,0", BOTTOM_RIGHT + "0,0,0");
 			v["Pillar.weakpointPart"] = Child("Rigidbody", ENEMY, "layer=pillarWeakpoint", "box=6,4,2");
 			v["Pillar.topAndLeftPart"] = Child("PillarPiece", ENEMY, "layer=pillar", "box=6,4,2", "PillarPiece.pillarType=HorizontalRight");
 			v["Pillar.bottomAndRightPart"] = Child("PillarPiece", ENEMY, "layer=pillar", "box=6,4,2", "PillarPiece.pillarType=HorizontalLeft");
@@ -283,13 +285,12 @@ namespace Start
 			v["PrefabPillars.roadblockMiddlePrefab"] = Prefab(BLOCK, "Roadblock.roadBlockType=SmallMiddle", "ObstacleScript.m_Type=RoadBlock");
 			v["PrefabPillars.roadblockLeftPrefab"] = Prefab(BLOCK, "Roadblock.roadBlockType=SmallLeft", "ObstacleScript.m_Type=RoadBlock");
 			v["PrefabPillars.roadblockRightPrefab"] = Prefab(BLOCK, "Roadblock.roadBlockType=SmallRight", "ObstacleScript.m_Type=RoadBlock");
-			v["Roadblock.leftPart"] = Child("", ENEMY, "layer=roadblock", "box=6,6,2");
-			v["Roadblock.rightPart"] = Child("", ENEMY, "layer=roadblock", "box=6,6,2");
+			// A roadblock leaves the lane it is named for open (Roadblock sets a side one 7 away from it, and the next block's
+			// lane never jumps from Left to Right, as RoadblockManager and EnemyManager choose it): its parts cover the other two.
+			v["Roadblock.leftPart"] = Child("", ENEMY, "layer=roadblock", "box=6,6,2", "pos=-8,0,0");
+			v["Roadblock.rightPart"] = Child("", ENEMY, "layer=roadblock", "box=6,6,2", "pos=8,0,0");
 			v["Pillar.approachCurve"] = approach;
 			v["Pillar.riseCurve"] = Lin(0f, -30f, 1f, 0f);
-			v["Pillar.weakpointPartMargin"] = Vector3.zero;
-			v["Pillar.topAndLeftPartMargin"] = new Vector3(0f, 6f, 0f);
-			v["Pillar.bottomAndRightPartMargin"] = new Vector3(0f, -6f, 0f);
 			v["PillarPiece.m_AnimationCurveX"] = Lin(0f, 0f, 0.5f, 40f);
 			v["Roadblock.approachCurve"] = approach;
 			v["Roadblock.riseCurve"] = Lin(0f, -30f, 1f, 0f);
