@@ -76,6 +76,13 @@ public class BoosterActivation : MonoBehaviour
 
 	public void Activate( EConsumableType type )
 	{
+		// A running activation is finished first: its icon goes back and its pickup is applied.
+		if ( m_Active )
+		{
+			m_Icons[m_Index].Reset( m_ActiveIcon );
+			Game.PlayerManager.ActivatePickup( m_ActiveType );
+		}
+
 		m_ActiveType = type;
 
 		// With no matching type, m_Index keeps its last value and that icon is shown.

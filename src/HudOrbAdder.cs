@@ -74,11 +74,14 @@ public class HudOrbAdder : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Starts a flight of value orbs from the world point source. When no flight can be shown
-	/// (no pool, all in flight, no player) the orbs are credited at once, so none are lost.
+	/// Reports the orbs to the missions and starts a flight of value orbs from the world point
+	/// source. When no flight can be shown (no pool, all in flight, no player) the orbs are
+	/// credited at once, so none are lost.
 	/// </summary>
 	public void CollectOrbs(float value, Vector3 source, bool enemySource)
 	{
+		Game.MissionManager.OrbCollected(value, enemySource);
+
 		Flight flight = GetIdleFlight();
 		if (flight == null || Game.PlayerManager.Player == null || Game.HudOrbs == null)
 		{
@@ -97,6 +100,20 @@ public class HudOrbAdder : MonoBehaviour
 		flight.flying = true;
 		flight.sprite.transform.position = m_TempVector;
 		flight.sprite.SetActive(true);
+	}
+
+	/// <summary>
+	/// Lands every orb still in flight at once, so the crash banks them (PlayerScript.SetDestroyed).
+	/// </summary>
+	public void LandAll()
+	{
+		for (int i = 0; m_Flights != null && i < m_Flights.Length; i++)
+		{
+			if (m_Flights[i].flying)
+			{
+				Land(m_Flights[i]);
+			}
+		}
 	}
 
 	/// <summary>

@@ -466,8 +466,10 @@ public class PlayerScript : ShipObject {
 		Game.PlayerManager.PlayerKilled = true;
 		Game.PlayerManager.KilledBy = byWhat;
 		// Run currency is banked and flushed to PlayerPrefs before Clear. The run counters are
-		// zeroed so a revive does not bank them twice. Tutorial runs save nothing.
+		// zeroed so a revive does not bank them twice. Tutorial runs save nothing. Orbs still flying
+		// to the counter are landed first, so they are banked with the rest.
 		if(!Game.Tutorial.Active) {
+			Game.HudOrbAdder.LandAll();
 			int totalOrbs = (int)Game.PlayerManager.OrbsPerRun;
 			int totalCubes = Game.PlayerManager.CubesPerRun;
 			SaveManager.AddOrbs(totalOrbs);
