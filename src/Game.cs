@@ -852,6 +852,7 @@ public class Game : MonoBehaviour
 		LoadingScreen.Instance.Disable();
 		EnableCameras();
 		m_Level.Activate();
+		structureManager.Activate();
 
 		// Clearing s_Entering here ends Update's early return. Game-over handling becomes possible
 		// only from this point.

@@ -115,7 +115,7 @@ namespace Start
 			{ "tutorialSpeedMultiplier", 0.7f }, { "tutorialOrbMarginZ", 20f }, { "tutorialEndWaitTime", 2f },
 			{ "levelWarpSelectTime", 5f }, { "pauseAfterLevelWarpClosed", 1f }, { "resurrectSelectTime", 5f }, { "allowedResurrectCount", 1 },
 			{ "missionsPerSession", 3 }, { "missionWaitTimeMin", 5f }, { "missionWaitTimeMax", 10f }, { "missionDodgeMargin", 5f },
-			{ "riskyDodgeMargin", 5f }, { "creditsTunnelSpeed", 50f }, { "creditsColorTimeMin", 3f }, { "creditsColorTimeMax", 6f },
+			{ "riskyDodgeMargin", 5f }, { "creditsTunnelSpeed", 0.5f }, { "creditsColorTimeMin", 3f }, { "creditsColorTimeMax", 6f },
 			{ "creditsTextSpeed", 100f }, { "creditsTitleFadeInTime", 0.5f }, { "creditsTitleFadeOutTime", 0.5f }, { "creditsTitleShowTime", 2f },
 			{ "creditsShowTime", 20f }, { "creditsShowTimeMobile", 20f }, { "promoColorTimeMin", 3f }, { "promoColorTimeMax", 6f },
 			{ "promoMusicTimeMin", 10f }, { "promoMusicTimeMax", 20f }, { "enableAboutButton", true },
