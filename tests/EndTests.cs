@@ -109,6 +109,7 @@ namespace Tests
 		{
 			using (Play p = Run(",\"collected_orbs\":100"))
 			{
+				p.Run("wait 11", "swipe right", "wait 3.5", "swipe left", "wait 0.2", "swipe left", "wait 11.3", "swipe right");   // past roadblocks and cars to the middle lane's orbs
 				int orbs = int.Parse(Text(Until(p, s => s.Contains("textOrbs:") && Text(s, "textOrbs") != "0"), "textOrbs"));
 				Assert.True(orbs > 0);
 				Assert.Contains("Quit this run?", p.Run("key Escape", "wait 1", "screen"));

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Start;
 using Xunit;
@@ -24,12 +25,13 @@ namespace Tests
 				Assert.Contains("scene: Credits", s);
 				Assert.Contains("text: Lead Programmer", s);
 				Assert.Contains("text: Ruth Calder / Eli Dunmore / Ivo Marsh", s);
-				int structures = 0;   // background structures rise and pass within a few frames at the credits' tunnel speed
-				for (int i = 0; i < 40 && structures == 0; i++) { p.Run("wait 0.05"); structures = Object.FindObjectsOfType(typeof(StructureScript)).Length; }
-				Assert.Equal(1, structures);
-				p.Run("wait 0.2");
-				Assert.Empty(Object.FindObjectsOfType(typeof(StructureScript)));
-				p.Run("wait 25");
+				// A background structure rose half a second after the credits began; at their tunnel speed (0.5) it stays up for seconds.
+				Object structure = Object.FindObjectsOfType(typeof(StructureScript)).Single();
+				p.Run("wait 2");
+				Assert.Contains(structure, Object.FindObjectsOfType(typeof(StructureScript)));
+				p.Run("wait 3");
+				Assert.DoesNotContain(structure, Object.FindObjectsOfType(typeof(StructureScript)));
+				p.Run("wait 20");
 				Assert.True(Tuner.EnableKaikuEasterEgg);
 				Assert.Contains("scene: Menus", p.Run("wait 5", "screen"));
 				p.NoExceptions();
