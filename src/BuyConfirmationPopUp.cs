@@ -134,8 +134,13 @@ public class BuyConfirmationPopUp : PopUp
 			item = ShipUpgradeData.GetUpgradeItem(slotType, level);
 		}
 
-		// GetUpgradeItem may return nothing past the top level; this line reads Price without
-		// checking.
+		// GetUpgradeItem may return nothing past the top level; nothing is opened then.
+		if (item == null)
+		{
+			m_Opening = false;
+			return;
+		}
+		
 		int price = item.Price;
 		
 		m_ItemTypeToBuy = EItemTypeToBuy.PerkUpgrade;
