@@ -177,10 +177,8 @@ public class CameraShake : MonoBehaviour
 	public void SetKaikuDefaultShake ( float volume, float maxVolume )
 	{
 		//Set specifically as this type always overrides itself.
-		if ( SetShakeType ( EShakeType.KaikuDefault ) )
-		{
-			SetShakeMultiplier ( volume, maxVolume );
-		}
+		SetShakeMultiplier ( volume, maxVolume );
+		SetShakeType ( EShakeType.KaikuDefault );
 	}
 
 	public void SetTrainShake ( float percentage )
@@ -190,10 +188,8 @@ public class CameraShake : MonoBehaviour
 		if ( Game.BombManager.Active == true )
 			return;
 
-		if ( SetShakeType ( EShakeType.TrainPassing ) )
-		{
-			m_TrainShakePercentage = percentage;
-		}
+		m_TrainShakePercentage = percentage;
+		SetShakeType ( EShakeType.TrainPassing );
 	}
 
 	public void SetPlayerShootShake ()
