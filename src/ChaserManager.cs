@@ -161,6 +161,9 @@ public class ChaserManager : ManagerCoreScript
 	// ------------------------------------------
 	
 	protected override void Generate() {
+		if (m_SkipNextSpawn) {
+			return;
+		}
 		EnemyChaser chaser = Game.PrefabChasers.GetChaser();
 		chaser.SetPath(m_NextPath);
 		chaser.SetHeight(m_NextChaserHeight);
