@@ -26,6 +26,7 @@ public class DialogManager : MonoBehaviour
             if (TextStripe.IsStripeReadyWithText(key))
             {
                 TextStripe.ShowStripeWithText(key);
+                m_ActiveDialog.Add(key);
                 m_ReadyingDialog.RemoveAt(i);
             }
             else
