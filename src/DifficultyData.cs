@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -127,24 +128,24 @@ public class DifficultyData : MonoBehaviourSingletonPersistent<DifficultyData>
 			{
 				if (difficulty.Name == "LevelTime")
 				{
-					m_MinLevelTime = float.Parse(difficulty.Attributes["Min"].Value);
-                	m_MaxLevelTime = float.Parse(difficulty.Attributes["Max"].Value);
+					m_MinLevelTime = float.Parse(difficulty.Attributes["Min"].Value, CultureInfo.InvariantCulture);
+                	m_MaxLevelTime = float.Parse(difficulty.Attributes["Max"].Value, CultureInfo.InvariantCulture);
 				}
 				else if (difficulty.Name == "LevelDistance")
 				{
-					levelDistance = float.Parse(difficulty.Attributes["Value"].Value);
+					levelDistance = float.Parse(difficulty.Attributes["Value"].Value, CultureInfo.InvariantCulture);
 				}
 				else if (difficulty.Name == "LevelSpeedDefault")
 				{
-					m_LevelSpeedDefault = float.Parse(difficulty.Attributes["Value"].Value);
+					m_LevelSpeedDefault = float.Parse(difficulty.Attributes["Value"].Value, CultureInfo.InvariantCulture);
 				}
 				else if (difficulty.Name == "LevelSpeedIncrease")
 				{
-					m_LevelSpeedIncrease = float.Parse(difficulty.Attributes["Value"].Value);
+					m_LevelSpeedIncrease = float.Parse(difficulty.Attributes["Value"].Value, CultureInfo.InvariantCulture);
 				}
 				else if (difficulty.Name == "MinOrbDistance")
 				{
-					m_MinOrbDistance = float.Parse(difficulty.Attributes["Value"].Value);
+					m_MinOrbDistance = float.Parse(difficulty.Attributes["Value"].Value, CultureInfo.InvariantCulture);
 				}
 				else if (difficulty.Name == "OrbFieldFormationCount")
 				{
@@ -220,8 +221,8 @@ public class DifficultyData : MonoBehaviourSingletonPersistent<DifficultyData>
 				// still stored rather than rejected.
 				EObstacleType type = GetObstacleType(enemy.Attributes["Type"].Value);
 				EEnemyDifficulty difficulty = GetDifficultyType(enemy.Attributes["Difficulty"].Value);
-				float health = float.Parse(enemy.Attributes["Health"].Value);
-				float overdrive = float.Parse(enemy.Attributes["OverDrive"].Value);
+				float health = float.Parse(enemy.Attributes["Health"].Value, CultureInfo.InvariantCulture);
+				float overdrive = float.Parse(enemy.Attributes["OverDrive"].Value, CultureInfo.InvariantCulture);
 				
 				EnemyData data = new EnemyData();
 				data.type = type;
