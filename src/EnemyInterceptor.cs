@@ -241,7 +241,7 @@ public class EnemyInterceptor : ObstacleScript
                 m_Bullets[i].transform.position += Vector3.up * bulletPosition.y;
                 // The bullet spawn point is raised by bulletPosition.y in world space and then
                 // offset by bulletPosition.z along the ship's direction.
-                m_Bullets[i].transform.position += m_MyTransform.InverseTransformDirection(Vector3.forward) * bulletPosition.z;
+                m_Bullets[i].transform.position += m_MyTransform.TransformDirection(Vector3.forward) * bulletPosition.z;
                 m_Bullets[i].transform.rotation = m_MyTransform.rotation;
                 m_Bullets[i].SetActive(true);
                 m_Bullets[i].transform.rigidbody.angularVelocity = Vector3.zero;
