@@ -283,8 +283,7 @@ public class EnemyManager : MonoBehaviour
 			SetNextChaserHeight();
 
 			// When every allowed place is taken, no path, warning or place reservation is made.
-			// Generate still spawns the chaser using the previous m_NextChaserPath and
-			// m_NextChaserHeight.
+			// Generate then skips this chaser spawn.
 			if (!m_SkipNextChaserSpawn)
 			{
 				SetNextChaserLevelPath();
@@ -347,8 +346,8 @@ public class EnemyManager : MonoBehaviour
 
 	/// <summary>
 	/// Values are stored before SetTimer, because SetTimer and the path pickers it calls read
-	/// m_Path and m_SpawnTime. The chaser places and interceptor slots are reset only after the
-	/// timer is set.
+	/// m_Path and m_SpawnTime. The chaser places are reset only after the timer is set; the
+	/// interceptor slots are reset before it, so the slot it reserves stays taken.
 	/// </summary>
 	public void Enable(EHazardZonePhase type, ELevelPath path, ELevelDepth depth, int length, int count, float spawnTime, float waitTime)
 	{
@@ -363,6 +362,11 @@ public class EnemyManager : MonoBehaviour
 		m_Length[index] = length;
 		m_Count[index] = count;
 
+		if (type == EHazardZonePhase.Interceptor1 || type == EHazardZonePhase.Interceptor2 || type == EHazardZonePhase.Interceptor3)
+		{
+			ResetOccupiedInterceptorPositions();
+		}
+
 		SetTimer(type);
 
 		switch (type)
@@ -373,7 +377,6 @@ public class EnemyManager : MonoBehaviour
 		case EHazardZonePhase.Interceptor1:
 		case EHazardZonePhase.Interceptor2:
 		case EHazardZonePhase.Interceptor3:
-			ResetOccupiedInterceptorPositions();
 			break;
 		case EHazardZonePhase.TrainBack:
 			m_ShowBackTrainWarning = true;
@@ -844,6 +847,11 @@ public class EnemyManager : MonoBehaviour
 			m_ActiveCars.Add(car);
 			break;
 		case EHazardZonePhase.Chaser:
+			if (m_SkipNextChaserSpawn)
+			{
+				return;
+			}
+
 			Chaser chaser = Game.PrefabChasers.GetChaser();
 
 			chaser.SetPath(m_NextChaserPath);
