@@ -38,7 +38,16 @@ public class FriendItemPanel : MonoBehaviour
 	#region PUBLIC INTERFACE
 	public void Clear()
 	{
-		// Only drops the reference; the icon object stays under iconItem.
+		// Destroys the current icon object and its generated sprite data.
+		if(m_ProfileIcon != null)
+		{
+			tk2dSprite sprite = m_ProfileIcon.GetComponent<tk2dSprite>();
+			if(sprite != null && sprite.Collection != null)
+			{
+				Destroy(sprite.Collection.gameObject);
+			}
+			Destroy(m_ProfileIcon);
+		}
 		m_ProfileIcon = null;
 	}
 
