@@ -562,9 +562,9 @@ public class Game : MonoBehaviour
 		// Update progress data and check if experience gain implies level up
 		if (SaveManager.CheckNextLevel(xpGain))
 		{
-			// This must be read after NewRecord.SetStats above, which decides the refill. If there
-			// is no new record, it holds whatever NewRecord last had.
-			bool highscoreRefill = popUpManager.NewRecord.RefillLives; // Set in NewRecord.SetStats
+			// This must be read after NewRecord.SetStats above, which decides the refill. It counts
+			// only when this run set a record; otherwise NewRecord holds an earlier record's flag.
+			bool highscoreRefill = m_ShowNewRecord && popUpManager.NewRecord.RefillLives; // Set in NewRecord.SetStats
 			m_ShowLevelUp = true;
 			popUpManager.LevelUp.SetStats(highscoreRefill );
 			// Waits until the LevelUp popup has finished opening before the GameOver stats are
