@@ -91,6 +91,7 @@ public class GradientFader : MonoBehaviour {
 		m_FadeTimer = 0f;
 		m_FadeStart.x = m_Alpha;
 		m_FadeEnd.x = 0f;
+		gameObject.SetActive( true );
 		
 		m_FadeOut = false;
 		m_FadeIn = true;
