@@ -208,8 +208,11 @@ public class HudConsumableAdder : MonoBehaviour
 			}
 		}
 
-		// Null when every pooled sprite of this type is in flight.
-		return null;
+		// When every pooled sprite of this type is in flight, the pool grows by one.
+		SpriteTransition spawn = ( (GameObject)Instantiate( spritePrefabs[consumableIndex] ) ).GetComponent<SpriteTransition>();
+		spawn.TargetDepth = DEPTH_MARGIN;
+		m_SpriteList[consumableIndex].Add( spawn );
+		return spawn;
 	}
 
 	private struct Adder
