@@ -200,7 +200,7 @@ public class IconUtils : MonoBehaviourSingletonPersistent<IconUtils>
                 if (iconFirst)
                 {
                     position = textMesh.gameObject.transform.localPosition;
-                    position.x -= textWidth - dividerWidth - iconWidth / 2f;
+                    position.x -= textWidth + dividerWidth + iconWidth / 2f;
                     iconObject.transform.localPosition = position;
                 }
                 else
@@ -363,7 +363,7 @@ public class IconUtils : MonoBehaviourSingletonPersistent<IconUtils>
                 if (iconFirst)
                 {
                     position = parentObject.transform.localPosition;
-                    position.x -= textWidth - dividerWidth - iconWidth / 2f;
+                    position.x -= textWidth + dividerWidth + iconWidth / 2f;
                     iconObject.transform.localPosition = position;
                 }
                 else
