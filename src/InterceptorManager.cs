@@ -178,9 +178,9 @@ public class InterceptorManager : ManagerCoreScript
 	
 	private void SetNextValues()
 	{
-		if (m_Path == ELevelPath.Rand) {
-			// With a fixed lane, the slot array is neither checked nor marked, so interceptors may
-			// stack on that lane.
+		if (m_Path == ELevelPath.Rand || m_Path == ELevelPath.Left || m_Path == ELevelPath.Middle || m_Path == ELevelPath.Right) {
+			// A fixed lane is also reserved through the slot array; GetFreePosition prefers the
+			// configured lane and falls back to a random free lane.
 			m_NextPosition = GetFreePosition();
 		} else {
 			switch (m_Path) {
