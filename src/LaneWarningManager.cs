@@ -13,6 +13,7 @@ public class LaneWarningManager : MonoBehaviour
 
     private WarningFader[][] m_LaneWarnings;
     private BackTrainWarning[][] m_BackTrainWarnings;
+    private GameObject[][] m_BackTrainIcons;
 
     public void Init()
     {
@@ -20,6 +21,7 @@ public class LaneWarningManager : MonoBehaviour
         // and 2.
         m_LaneWarnings = new WarningFader[3][];
         m_BackTrainWarnings = new BackTrainWarning[3][];
+        m_BackTrainIcons = new GameObject[3][];
         for (int i = 0; i < m_LaneWarnings.Length; i++)
         {
             ELevelPath path = (ELevelPath)i;
@@ -27,6 +29,7 @@ public class LaneWarningManager : MonoBehaviour
             // free slot.
             m_LaneWarnings[i] = new WarningFader[warningCount];
             m_BackTrainWarnings[i] = new BackTrainWarning[warningCount];
+            m_BackTrainIcons[i] = new GameObject[warningCount];
             for (int j = 0; j < warningCount; j++)
             {
                 GameObject laneWarning = (GameObject)Instantiate(laneWarningPrefab);
@@ -72,6 +75,7 @@ public class LaneWarningManager : MonoBehaviour
                 m_LaneWarnings[i][j] = wf;
 
                 m_BackTrainWarnings[i][j] = backTrainWarningScript;
+                m_BackTrainIcons[i][j] = backTrainIcon;
             }
         }
     }
@@ -88,9 +92,21 @@ public class LaneWarningManager : MonoBehaviour
                 }
             }
         }
-        // Only lane warnings are destroyed here; the back train warning objects and their icons
-        // are kept.
+        if (m_BackTrainWarnings != null)
+        {
+            for (int i = 0; i < m_BackTrainWarnings.Length; i++)
+            {
+                for (int j = 0; j < m_BackTrainWarnings[i].Length; j++)
+                {
+                    Destroy(m_BackTrainWarnings[i][j].gameObject);
+                    Destroy(m_BackTrainIcons[i][j]);
+                }
+            }
+        }
+        // Lane warnings, back train warning objects and their icons are all destroyed here.
         m_LaneWarnings = null;
+        m_BackTrainWarnings = null;
+        m_BackTrainIcons = null;
     }
 
     public WarningFader ShowLaneWarning(ELevelPath path, float duration)
