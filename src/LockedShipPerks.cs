@@ -102,14 +102,13 @@ public class LockedShipPerks : MonoBehaviour
             }
         }
 
-        // Starting index 0, 5 or 9 for three, two or one extra slots; any other count stays -1,
-        // and the Dodge lookup then indexes perkIcon at -1.
+        // Starting index 0, 5 or 9 for three or more, two, or at most one extra slots.
         int count = -1;
-        if(numSlots == 3)
+        if(numSlots >= 3)
             count = 0;
         if (numSlots == 2)
             count = 5;
-        else if (numSlots == 1)
+        else if (numSlots <= 1)
             count = 9;
 
         int perkMaxLvl = 0;
@@ -173,13 +172,16 @@ public class LockedShipPerks : MonoBehaviour
 
         count++;
 
+        // The widest layout has room for three extra slots; any more are left out.
+        int countMax = count + 3;
+
         foreach (KeyValuePair<EShipSlot, int> keyval in slotMaxLvl)
         {
             EShipSlot type = keyval.Key;
             if (type != EShipSlot.Weapon &&  type != EShipSlot.Dodge)
             {
                 perkMaxLvl = keyval.Value;
-                if (perkMaxLvl > 0)
+                if (perkMaxLvl > 0 && count < countMax)
                 {
                     GameObject foundIcon = null;
 
