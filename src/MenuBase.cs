@@ -441,6 +441,10 @@ public class MenuBase : MonoBehaviour {
                 if (m_TransitionTimer1 >= Tuner.MenuTransitionTime * 0.5f)
                 {
                     float delta = 1.0f - m_TransitionTimer2 / Tuner.MenuTransitionTime;
+                    if (delta < 0.005f)
+                    {
+                        delta = 0.005f;
+                    }
 					m_TransitionTimer2 += Time.deltaTime * delta;
                 }
                 else
@@ -473,6 +477,10 @@ public class MenuBase : MonoBehaviour {
                 if (m_TransitionTimer1 >= Tuner.MenuTransitionTime * 0.5f)
                 {
                     float delta = 1.0f - m_TransitionTimer2 / Tuner.MenuTransitionTime;
+                    if (delta < 0.005f)
+                    {
+                        delta = 0.005f;
+                    }
 					m_TransitionTimer2 += Time.deltaTime * delta;
                 }
                 else
