@@ -328,11 +328,13 @@ public class MenuIcon {
 			m_TransitionTimer1 += Time.deltaTime;
 			if (m_TransitionTimer1 > Tuner.MenuTransitionTime)
 				m_TransitionTimer1 = Tuner.MenuTransitionTime;
-			// Eases out in the second half. Unlike the press easing there is no floor on percent,
-			// so near the end Timer2 can approach MenuTransitionTime only asymptotically, and the
-			// Visible/Hidden switch waits on the clamp being reached.
+			// Eases out in the second half. As with the press easing, the 0.005 floor on percent
+			// keeps Timer2 creeping forward, so it reaches MenuTransitionTime and the
+			// Visible/Hidden switch happens once the clamp is reached.
 			if (m_TransitionTimer1 >= Tuner.MenuTransitionTime * 0.5f) {
 				float percent = 1.0f - (m_TransitionTimer2 / Tuner.MenuTransitionTime);
+				if (percent < 0.005f)
+					percent = 0.005f;
 				m_TransitionTimer2 += Time.deltaTime * percent;
 			} else
 				m_TransitionTimer2 += Time.deltaTime;
