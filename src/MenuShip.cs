@@ -145,6 +145,7 @@ public class MenuShip
             m_ShipTransform.localScale = m_DefaultScale  * Tuner.MenuShipScaleMultiplier;
 
             m_AfterburnObject = new System.Collections.Generic.List<UnityEngine.GameObject>();
+            m_AfterburnTransform = new System.Collections.Generic.List<UnityEngine.Transform>();
             System.Collections.Generic.List<UnityEngine.GameObject> afterburnObj = ObjectUtils.GetChildObjects(m_ShipObject, "Afterburn");
             if (afterburnObj.Count > 0)
             {
@@ -584,7 +585,7 @@ public class MenuShip
                     m_TransitionTimer2 += UnityEngine.Time.deltaTime;
                 }
 
-                if (m_TransitionTimer2 > Tuner.MenuTransitionTime)
+                if (m_TransitionTimer2 >= Tuner.MenuTransitionTime - Tuner.MENU_TRANSITION_TIMER_MARGIN)
                 {
                     m_TransitionTimer2 = Tuner.MenuTransitionTime;
                 }
