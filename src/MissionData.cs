@@ -183,7 +183,7 @@ public class MissionData : MonoBehaviourSingletonPersistent<MissionData>
 		for (int i=1; i<=index; i++)
 		{
 			counter++;
-			if (counter > m_TypeCount[typeIndex])
+			while (counter > m_TypeCount[typeIndex])
 			{
 				counter = 1;
 				typeIndex++;
