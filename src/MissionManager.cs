@@ -232,9 +232,12 @@ public class MissionManager : MonoBehaviour
 			case EMissionState.DetailsSetting:
 			{
 				// Takes the next queued mission. The Waiting state only leaves with a non-empty
-				// queue, but re-entering this state from ShowHud also pops one.
-				SetActiveMission(m_MissionQueue[0]);
-				m_MissionQueue.RemoveAt(0);
+				// queue; re-entering this state from ShowHud keeps the active mission.
+				if (m_CurrentState == EMissionState.IncomingShow)
+				{
+					SetActiveMission(m_MissionQueue[0]);
+					m_MissionQueue.RemoveAt(0);
+				}
 
 				EMissionType type = m_ActiveMission.type;
 				EMissionTarget what = m_ActiveMission.target;
@@ -377,8 +380,9 @@ public class MissionManager : MonoBehaviour
 			case EMissionState.CompletedSetting:
 			{
 				int reward = m_ActiveMission.reward;
-				// Orbs are granted when the completed banner starts, before it is shown.
-				Game.PlayerManager.IncreaseOrbs(reward);
+				// Orbs are granted once, when the completed banner first starts, before it is shown.
+				if (m_CurrentState == EMissionState.OnGoing)
+					Game.PlayerManager.IncreaseOrbs(reward);
 				TextStripe.FadeInText("TID_MISSION_COMPLETED", ETextStripeColor.Black, TextColor.Golden, COMPLETED_TIME, ETextStripePosition.MissionStripe1, ETextStripeSize.Small, EStripeIcon.None, true, true, true);
 				m_RewardText = reward.ToString();
 				TextStripe.FadeInText(m_RewardText, ETextStripeColor.Black, TextColor.White, COMPLETED_TIME, ETextStripePosition.MissionStripe2, ETextStripeSize.Small, EStripeIcon.Orb, false, false, true);
