@@ -48,7 +48,7 @@ if (!hoaxNews)
     
     if (loadTail.Contains("UPDATE_URL:"))
     {
-      string[] split = loadTail.Split(new string[] { "UPDATE_URL:" }, System.StringSplitOptions.RemoveEmptyEntries);
+      string[] split = loadTail.Split(new string[] { "UPDATE_URL:" }, System.StringSplitOptions.None);
       loadTail = split[0];
       updateUrl = split[1];
     }
