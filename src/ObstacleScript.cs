@@ -547,7 +547,7 @@ public class ObstacleScript : MonoBehaviour
     {
       if (m_MyTransform.position.z <= MAGNETIZED_START_DISTANCE)
       {
-        // Start and goal are kept in the x component of separate vectors and only x or z is read
+        // Start and goal are kept in the x component of separate vectors and only x is read
         // back after the lerp. The z goal is zero, so z is pulled toward the origin.
         m_MagnetPullStartX = Vector3.zero;
         m_MagnetPullStartX.x = m_MyTransform.localPosition.x;
@@ -1029,7 +1029,7 @@ public class ObstacleScript : MonoBehaviour
 
     m_TempVector = m_MyTransform.localPosition;
     m_TempVector.x = newPositionX.x;
-    m_TempVector.z = newPositionZ.z;
+    m_TempVector.z = newPositionZ.x;
     m_MyTransform.localPosition = m_TempVector;
   }
   private void UpdateScaleFade()
