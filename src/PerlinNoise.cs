@@ -229,9 +229,9 @@ public static class PerlinNoise
     /// <returns>Returns the result of a 1 dimension interpolated noise</returns>
     private static float InterpolatedNoise1(float x)
     {
-        // The cast truncates toward zero, so for negative x the fraction is negative (x = -1.25
-        // gives intx = -1, fracx = -0.25) and the cell used is the one above.
-        int intx = (int)x;
+        // Flooring keeps the fraction in 0 to 1 for negative x as well (x = -1.25
+        // gives intx = -2, fracx = 0.75), so the cell used is the one below.
+        int intx = Mathf.FloorToInt(x);
         float fracx = x - intx;
 
         float s = SmoothedNoise1(intx);
@@ -248,9 +248,9 @@ public static class PerlinNoise
     /// <returns>Returns the result of the 2 dimensions interpolated noise</returns>
     private static float InterpolatedNoise2(float x, float y)
     {
-        int intx = (int)x;
+        int intx = Mathf.FloorToInt(x);
         float fracx = x - intx;
-        int inty = (int)y;
+        int inty = Mathf.FloorToInt(y);
         float fracy = y - inty;
 
         float s1 = SmoothedNoise2(intx,inty);
@@ -273,11 +273,11 @@ public static class PerlinNoise
     /// <returns>Returns the result of the 3 dimensions interpolated noise</returns>
     private static float InterpolatedNoise3(float x, float y, float z)
     {
-        int intx = (int)x;
+        int intx = Mathf.FloorToInt(x);
         float fracx = x - intx;
-        int inty = (int)y;
+        int inty = Mathf.FloorToInt(y);
         float fracy = y - inty;
-        int intz = (int)z;
+        int intz = Mathf.FloorToInt(z);
         float fracz = z - intz;
 
         float s1 = SmoothedNoise3(intx, inty, intz);
