@@ -1,5 +1,6 @@
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -366,7 +367,7 @@ public class PocketData : MonoBehaviourSingletonPersistent<PocketData>
 			// Lane
 			string lane = attributes["Lane"].Value;
 			
-			float spawnTime = float.Parse(spawnTimeString);
+			float spawnTime = float.Parse(spawnTimeString, CultureInfo.InvariantCulture);
 			float waitTime = 0.0f;
 			ELevelPath path = ELevelPath.Rand;
 			ELevelDepth layer = ELevelDepth.MiddleLayer;
@@ -404,7 +405,7 @@ public class PocketData : MonoBehaviourSingletonPersistent<PocketData>
 			}
 			else
 			{
-				waitTime = float.Parse(waitTimeString);
+				waitTime = float.Parse(waitTimeString, CultureInfo.InvariantCulture);
 			}
 
 			// Store Temp encounter in pocket
