@@ -246,8 +246,9 @@ public class PopUp : MonoBehaviour
 			{
 				m_TransitionTimer2 += Time.deltaTime;
 			}
-			// Clamping makes the exact equality below reachable, which ends the transition.
-			if (m_TransitionTimer2 > m_AppearTime)
+			// Clamping, or snapping once the move-in has almost finished, makes the exact equality
+			// below reachable, which ends the transition.
+			if (m_TransitionTimer2 > m_AppearTime || AlmostMovedIn())
 			{
 				m_TransitionTimer2 = m_AppearTime;
 			}
