@@ -49,8 +49,9 @@ public class PrefabBackgroundObjects : PrefabsCoreScript
 	/// </summary>
 	public void Clear()
 	{
-		// Only the asteroid pool is cleared here; the crystal pool is left as it is.
+		// Both the asteroid pool and the crystal pool are cleared here.
 		ClearList(asteroidList);
+		ClearList(crystalList);
 	}
 
 	/// <summary>
