@@ -854,6 +854,12 @@ public class EnemyManager : MonoBehaviour
 
 			Chaser chaser = Game.PrefabChasers.GetChaser();
 
+			if (chaser == null)
+			{
+				FreeChaserPlace(m_NextChaserPath, m_NextChaserHeight);
+				return;
+			}
+
 			chaser.SetPath(m_NextChaserPath);
 			chaser.SetHeight(m_NextChaserHeight);
 

@@ -56,9 +56,9 @@ public class PrefabChasers : PrefabsCoreScript
 	/// </summary>
 	public Chaser GetChaser()
 	{
-		// Unlike the other pools, this does not check for null, so an empty pool throws here.
+		// Like the other pools, this returns null when the pool is empty.
 		GameObject go = GetItem(list);
-		return go.GetComponent<Chaser>();
+		return go != null ? go.GetComponent<Chaser>() : null;
 	}
 
 	/// <summary>
