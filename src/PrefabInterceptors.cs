@@ -55,6 +55,8 @@ public class PrefabInterceptors : PrefabsCoreScript
 	public void Clear()
 	{
 		this.ClearList(listEasy);
+		this.ClearList(listMedium);
+		this.ClearList(listHard);
 	}
 
 	/// <summary>
