@@ -42,7 +42,8 @@ public class PrefabKaiku : PrefabsCoreScript
 
 	public void Clear()
 	{
-		UnityEngine.Object.Destroy(m_QueenScript.gameObject);
+		if (m_QueenScript != null)
+			UnityEngine.Object.Destroy(m_QueenScript.gameObject);
 	}
 
 	/// <summary>
