@@ -68,7 +68,7 @@ public class PrefabParticles : PrefabsCoreScript
         if (parent != null)
         {
             particleArray[0] = ObjectUtils.GetChildObject(parent, "particle1").GetComponent<ParticleSystem>();
-            particleArray[1] = ObjectUtils.GetChildObject(parent, "particle1").GetComponent<ParticleSystem>();            
+            particleArray[1] = ObjectUtils.GetChildObject(parent, "particle2").GetComponent<ParticleSystem>();            
             return particleArray;
         }
 

@@ -455,7 +455,7 @@ namespace Start
 			v["PrefabParticles.orbCollectPoolCount"] = 10;
 			v["PrefabParticles.consumableCollectPoolCount"] = 2;
 			v["PrefabParticles.orbCollectPrefab"] = Prefab("ParticleSystem, AutoReturnOrbCollectEffect", "oneshot");
-			v["PrefabParticles.consumableCollectPrefab"] = Prefab("AutoReturnConsumableCollectEffect; particle1: ParticleSystem", "oneshot");
+			v["PrefabParticles.consumableCollectPrefab"] = Prefab("AutoReturnConsumableCollectEffect; particle1: ParticleSystem; particle2: ParticleSystem", "oneshot");
 			v["PrefabTouchEffects.swipeEffectCount"] = 4;
 			v["PrefabTouchEffects.trailEffectCount"] = 4;
 			v["PrefabTouchEffects.targetEffectCount"] = 4;
