@@ -94,6 +94,7 @@ public class PrefabPickups : PrefabsCoreScript
         this.ClearList(magnetList);
         this.ClearList(multiplierList);
         this.ClearList(shieldList);
+        this.ClearList(copterThiefList);
 		
 		// crateLists is set to null after clearing, so a second Clear skips the crates.
 		if (crateLists != null)
