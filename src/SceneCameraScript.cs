@@ -96,7 +96,14 @@ public class SceneCameraScript : MonoBehaviour
       }
       else
       {
+         Quaternion lockedRotation = m_MyTransform.rotation;
+
          UpdatePanning( );
+
+         if( m_LockedOn == true )
+         {
+            m_MyTransform.rotation = lockedRotation;
+         }
       }
 
 	  // Must run after UpdatePanning, or the player-yaw rotation would replace the look-at
