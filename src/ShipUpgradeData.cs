@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Singleton that parses the upgrade XML once in Start into a flat list of ShipUpgrade entries, one
@@ -123,45 +124,45 @@ public class ShipUpgradeData : MonoBehaviourSingletonPersistent<ShipUpgradeData>
 						}
 						else if (node.Name == "EffectTime")
 						{
-							item.EffectTime = float.Parse(node.Attributes["Value"].Value);
+							item.EffectTime = float.Parse(node.Attributes["Value"].Value, CultureInfo.InvariantCulture);
 						}
 						else if (node.Name == "EffectValue")
 						{
-							item.EffectValue = float.Parse(node.Attributes["Value"].Value);
+							item.EffectValue = float.Parse(node.Attributes["Value"].Value, CultureInfo.InvariantCulture);
 						}
 						//plasma in game
 						else if (node.Name == "Damage")
 						{
-							item.Damage = float.Parse(node.Attributes["Value"].Value);
+							item.Damage = float.Parse(node.Attributes["Value"].Value, CultureInfo.InvariantCulture);
 						}
 						else if (node.Name == "HeatPoints")
 						{
-							item.HeatPoints = float.Parse(node.Attributes["Value"].Value);
+							item.HeatPoints = float.Parse(node.Attributes["Value"].Value, CultureInfo.InvariantCulture);
 						}
 						else if (node.Name == "OverHeatPauseTime")
 						{
-							item.OverheatPauseTime = float.Parse(node.Attributes["Value"].Value);
+							item.OverheatPauseTime = float.Parse(node.Attributes["Value"].Value, CultureInfo.InvariantCulture);
 						}
 						else if (node.Name == "OverHeatCoolDownTime")
 						{
-							item.OverheatCoolDownTime = float.Parse(node.Attributes["Value"].Value);
+							item.OverheatCoolDownTime = float.Parse(node.Attributes["Value"].Value, CultureInfo.InvariantCulture);
 						}
 						else if (node.Name == "NormalCoolDownSpeed")
 						{
-							item.NormalCoolDownSpeed = float.Parse(node.Attributes["Value"].Value);
+							item.NormalCoolDownSpeed = float.Parse(node.Attributes["Value"].Value, CultureInfo.InvariantCulture);
 						}
 						//drone in game
 						else if (node.Name == "RotationTime")
 						{
-							item.RotationTime = float.Parse(node.Attributes["Value"].Value);
+							item.RotationTime = float.Parse(node.Attributes["Value"].Value, CultureInfo.InvariantCulture);
 						}
 						else if (node.Name == "ShootTime")
 						{
-							item.ShootTime = float.Parse(node.Attributes["Value"].Value);
+							item.ShootTime = float.Parse(node.Attributes["Value"].Value, CultureInfo.InvariantCulture);
 						}
 						else if (node.Name == "OverDriveTime")
 						{
-							item.OverDriveTime = float.Parse(node.Attributes["Value"].Value);
+							item.OverDriveTime = float.Parse(node.Attributes["Value"].Value, CultureInfo.InvariantCulture);
 						}
 						else if (node.Name == "Bullets")
 						{
@@ -169,7 +170,7 @@ public class ShipUpgradeData : MonoBehaviourSingletonPersistent<ShipUpgradeData>
 						}
 						else if (node.Name == "BulletSpeed")
 						{
-							item.BulletSpeed = float.Parse(node.Attributes["Value"].Value);
+							item.BulletSpeed = float.Parse(node.Attributes["Value"].Value, CultureInfo.InvariantCulture);
 						}
 						else if (node.Name == "Targets")
 						{
