@@ -24,9 +24,8 @@ public class SideWarningManager : MonoBehaviour
 
 	public void Init()
 	{
-		// Only two sides are pooled, so only the first two ESideWarningPosition values get faders
-		// and an anchor transform; the others index past the array in ShowWarning.
-		m_SideWarnings = new WarningFader[2][];
+		// One pool per ESideWarningPosition value, each with its faders and an anchor transform.
+		m_SideWarnings = new WarningFader[System.Enum.GetValues( typeof( ESideWarningPosition ) ).Length][];
 
 		for ( int i = 0; i < m_SideWarnings.Length; i++ )
 		{
