@@ -263,6 +263,11 @@ public class SpriteTransition : MonoBehaviour
 			m_TransitionGoal.z = HudConsumableAdder.DEPTH_MARGIN;
 		}
 
+		if ( m_HasTargetDepth )
+		{
+			m_TransitionGoal.z = m_TargetDepth;
+		}
+
 		// Assumes transitionTime is above zero; 0 would give a NaN interpolation factor.
 		m_MyTransform.position = Vector3.Lerp( m_TransitionStart, m_TransitionGoal, (m_TransitionTimer / transitionTime) );
 
@@ -284,7 +289,10 @@ public class SpriteTransition : MonoBehaviour
 			{
 				// Looping restarts from the same start point and resets the timer, so it runs
 				// again until something deactivates it.
-				Activate();
+				if ( advance )
+				{
+					Activate();
+				}
 			}
 			else
 			{
