@@ -11,11 +11,11 @@ public class TextUtils {
 	
 	public static string GetSocialName(string text){
 		// Keeps the first word plus the initial of the second, e.g. "Ana Maria Lee" gives "Ana
-		// M."; an empty second word, from a double space, makes Substring throw.
+		// M."; an empty second word, from a double space, adds no initial.
 		string[] names = text.Split(' ');
 					
 		string full_name = names[0];
-		if(names.Length >= 2){
+		if(names.Length >= 2 && names[1].Length > 0){
 			full_name += " " + names[1].Substring(0, 1) + ".";
 		}
 		
@@ -89,9 +89,8 @@ public class TextUtils {
             
             string par = "%U" + s_ParameterNumberList[counter];
             splitter[0] = par;
-            // Splits on every copy of the marker but keeps only the first two pieces, so a
-            // repeated marker number drops the text after its second copy.
-            parts = text.Split(splitter, System.StringSplitOptions.None);
+            // Splits on the first copy of the marker only, keeping the rest of the text whole.
+            parts = text.Split(splitter, 2, System.StringSplitOptions.None);
             newString += parts[0] + parameters[counter];
             text = parts[1];
             counter++;
