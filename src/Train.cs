@@ -693,8 +693,7 @@ public class Train : LineObstacle
 			}
 		}
 
-		// The value is drawn between 1 and 1 + min/max; for the engine that is 1 + 0.4/0.8 = 1.5.
-		float value = 1 + min / max ;
-		m_PassByMagnitude = Random.Range( 1, value );
+		// The value is drawn between min and max; for the engine that is 0.4 to 0.8.
+		m_PassByMagnitude = Random.Range( min, max );
 	}
 }
