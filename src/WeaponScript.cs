@@ -97,6 +97,7 @@ public class WeaponScript : MonoBehaviour
     private Vector3 m_LastTargetPos;
     private float m_MoveTimer;
     private float m_RecoilPosZ;
+    private Vector3 m_RecoilOffset;
 
     protected PlayerScript m_Player;
     protected GameObject m_ProjectileObject;
@@ -223,10 +224,9 @@ public class WeaponScript : MonoBehaviour
                 IdleRotate();
                 break;
             case EWeaponState.WaitToTarget:
-                // While waiting, the countdown only runs while the target stays in range. Leaving
-                // range stops the weapon entirely, so free shooting (no target) that waits first
-                // always ends here.
-                if (IsInRange())
+                // While waiting, the countdown only runs while the target stays in range, or
+                // always when free shooting. Leaving range stops the weapon entirely.
+                if (IsInRange() || m_FreeShooting)
                 {
                     m_WaitTimer -= Time.deltaTime;
                     if (m_WaitTimer <= 0.0f)
@@ -1111,6 +1111,9 @@ public class WeaponScript : MonoBehaviour
             return;
         }
 
+        m_MyTransform.position -= m_RecoilOffset;
+        m_RecoilOffset = Vector3.zero;
+
         // -1000 is the "not yet started" sentinel set in SetData, so the traveled-distance
         // baseline is taken on the first moving frame rather than at setup time.
         if (m_StartDistance == -1000)
@@ -1176,10 +1179,11 @@ public class WeaponScript : MonoBehaviour
 
         // Recoil is applied after the follow lerp as a backward offset along the weapon's own
         // facing. Because the lerp writes the absolute position each frame while it runs, the
-        // offset does not accumulate during the follow. After the lerp finishes, though, the
-        // position is no longer rewritten, so this offset is added on top every frame the recoil
-        // value is non-zero.
-        m_MyTransform.position += m_MyTransform.TransformDirection(Vector3.back) * m_RecoilPosZ;
+        // offset does not accumulate during the follow. After the lerp finishes the position is
+        // no longer rewritten, so the previous frame's offset is removed at the top of this
+        // method before the new one is added.
+        m_RecoilOffset = m_MyTransform.TransformDirection(Vector3.back) * m_RecoilPosZ;
+        m_MyTransform.position += m_RecoilOffset;
     }
 
     protected virtual void UpdateRotationGoal()
