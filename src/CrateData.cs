@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -44,7 +45,7 @@ public class CrateData : MonoBehaviourSingletonPersistent<CrateData>
         {
 			// Upper bound of the random roll in PickRandomCrateIndex; if it exceeds the sum of all
 			// Probability values, the overflow falls back to index 0.
-			m_MaxProbability = float.Parse(crates.Attributes["MaxPercentage"].Value);
+			m_MaxProbability = float.Parse(crates.Attributes["MaxPercentage"].Value, CultureInfo.InvariantCulture);
 			
 			XmlNodeList crateNote = crates.ChildNodes;
 			foreach (XmlNode crate in crateNote)
@@ -64,7 +65,7 @@ public class CrateData : MonoBehaviourSingletonPersistent<CrateData>
 				}
 				
 				content.type = type;
-				content.probability = float.Parse(crate.Attributes["Probability"].Value);
+				content.probability = float.Parse(crate.Attributes["Probability"].Value, CultureInfo.InvariantCulture);
 				// Ranged entries need both ValueMin and ValueMax; with only one present, Value is
 				// required and int.Parse throws if it is absent.
 				if (crate.Attributes["ValueMin"] != null && crate.Attributes["ValueMax"] != null)
