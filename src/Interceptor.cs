@@ -247,7 +247,7 @@ public class Interceptor : ObstacleScript
 				m_BulletScripts[i].MyTransform.position += Vector3.up * bulletPosition.y;
 				// Velocities are stored per slot so UnfreezeBullets can restore them after a
 				// freeze.
-				m_BulletScripts[i].MyTransform.position += m_MyTransform.InverseTransformDirection(Vector3.forward) * bulletPosition.z;
+				m_BulletScripts[i].MyTransform.position += m_MyTransform.TransformDirection(Vector3.forward) * bulletPosition.z;
 				m_BulletScripts[i].MyTransform.rotation = m_MyTransform.rotation;
 
 				// velocity
