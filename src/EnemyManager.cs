@@ -1800,7 +1800,7 @@ public class EnemyManager : MonoBehaviour
 	{
 		int index = (int)type;
 
-		if (m_Path[index] == ELevelPath.Rand)
+		if (m_Path[index] == ELevelPath.Rand || m_Path[index] == ELevelPath.Left || m_Path[index] == ELevelPath.Middle || m_Path[index] == ELevelPath.Right)
 		{
 			m_NextInterceptorPosition = GetFreeInterceptorPosition(type);
 		}
