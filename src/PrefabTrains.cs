@@ -93,10 +93,10 @@ public class PrefabTrains : PrefabsCoreScript
 
     public void Clear()
     {
-        // Only the forward engine and cargo pools are destroyed here; the reverse pools keep their
-        // objects.
         ClearList(listEngine);
         ClearList(listCargo);
+        ClearList(listReverseEngine);
+        ClearList(listReverseCargo);
     }
 
     /// <summary>
