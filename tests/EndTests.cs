@@ -83,6 +83,24 @@ namespace Tests
 			}
 		}
 
+		/// <summary>A record that refilled the lives, then a Retry whose run levels up without a record: the level up refills the lives again.</summary>
+		[Fact]
+		public void LevelUpAfterARecordAndARetryRefillsTheLives()
+		{
+			using (Play p = Run(",\"current_exp\":996,\"max_exp\":1000,\"player_score\":5,\"collected_orbs\":1000,\"lives\":5,\"life_timer_seconds\":600,\"last_time\":\"" + Returning.Ago(0) + "\""))
+			{
+				Until(p, "Resurrect1");
+				p.Run("tap Resurrect1");
+				Assert.Contains("textSysLives: +1 max life", Until(p, "popups: NewRecord"));   // 278 points, 3 experience points
+				p.Run("tap ButtonContinue", "wait 2", "tap ButtonRetry", "wait 6");
+				Until(p, "Resurrect1");
+				p.Run("tap Resurrect1");
+				Assert.Contains("textSysLives: +1 max life", Until(p, "popups: LevelUp"));   // 139 points: no record, the experience point to level 2
+				Assert.Contains("textSysLives: 11 / 11", p.Run("tap ButtonContinue", "wait 2", "screen"));
+				p.NoExceptions();
+			}
+		}
+
 		[Fact]
 		public void PauseFromTheHudOrTheSystemHoldsTheRunUntilContinue()
 		{
