@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Issue 12: the end of a run (death, continue, Game Over chain, pause, exit, retry, upgrade, feedback) and the Game Over boosters.</summary>
+	/// <summary>The end of a run (death, continue, Game Over chain, pause, exit, retry, upgrade, feedback) and the Game Over boosters.</summary>
 	public class EndTests
 	{
 		/// <summary>A returning player's save (plus the given PlayerPrefs) from the menus into a run, past the intro.</summary>
@@ -213,7 +213,7 @@ namespace Tests
 			}
 		}
 
-		/// <summary>Issue 10: a booster bought for the ship from Game Over (Icon4, the Booster, one in stock at most).</summary>
+		/// <summary>A booster bought for the ship from Game Over (Icon4, the Booster, one in stock at most).</summary>
 		[Fact]
 		public void BoosterBoughtOnGameOverIsPaidAndSavedAFullStockShowsOnlyOk()
 		{

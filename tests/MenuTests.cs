@@ -27,7 +27,7 @@ namespace Tests
 		}
 	}
 
-	/// <summary>Issue 9 (boot, save, lives, daily reward, main menu, navigation, options) and the launch of issue 11.</summary>
+	/// <summary>Boot, save, lives, daily reward, main menu, navigation, options, and the launch into a run.</summary>
 	public class MenuTests
 	{
 		[Fact]

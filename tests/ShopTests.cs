@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Issue 10: ships, perks, consumables and the shop in the menus.</summary>
+	/// <summary>Ships, perks, consumables and the shop in the menus.</summary>
 	public class ShopTests
 	{
 		static string Money(int orbs, int cubes, string more = "")
