@@ -39,9 +39,8 @@ public class LayerUtils
     /// </summary>
     public static void SetLayerRecursively(GameObject gameObject, string layerName)
     {
-        Transform[] array = gameObject.GetComponentsInChildren<Transform>(true);
-        Transform[] array2 = array;
-        foreach (Transform transform in array2)
+        Transform[] transforms = gameObject.GetComponentsInChildren<Transform>(true);
+        foreach (Transform transform in transforms)
         {
             if (transform.gameObject.name.Equals("CounterDigit"))
             {
