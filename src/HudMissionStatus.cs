@@ -87,15 +87,15 @@ public class HudMissionStatus : SliderElement
 			{
 				// For distance and "no collect / no use" goals the count is metres left from where
 				// the mission opened; with a count of 500 and 120 metres run, 380 remain.
-				int num = (int)Game.Level.TraveledDistance - m_PlayerStartDistance;
-				int num2 = m_Count - num;
-				if (num2 < 0)
+				int traveled = (int)Game.Level.TraveledDistance - m_PlayerStartDistance;
+				int remaining = m_Count - traveled;
+				if (remaining < 0)
 				{
-					num2 = 0;
+					remaining = 0;
 				}
-				UpdateValue(num2);
+				UpdateValue(remaining);
 				// Reaching zero only sets the flag; nothing here resets it until the next Open.
-				if (num2 == 0)
+				if (remaining == 0)
 				{
 					m_Completed = true;
 				}
@@ -147,8 +147,7 @@ public class HudMissionStatus : SliderElement
 		int count = mission.count;
 		m_MissionType = type;
 		m_Count = count;
-		string empty = string.Empty;
-		empty = type switch
+		string actionText = type switch
 		{
 			EMissionType.Collect => TextData.GetText("TID_COLLECT"), 
 			EMissionType.Use => TextData.GetText("TID_USE"), 
@@ -159,7 +158,7 @@ public class HudMissionStatus : SliderElement
 			EMissionType.NoUse => TextData.GetText("TID_NO_USE"), 
 			_ => string.Empty, 
 		};
-		textSysAction.Text = empty;
+		textSysAction.Text = actionText;
 		// The start point is the distance at opening, so distance goals count from mid-run, not
 		// from the start of the level.
 		m_PlayerStartDistance = (int)Game.Level.TraveledDistance;
