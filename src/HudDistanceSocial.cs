@@ -247,11 +247,11 @@ public class HudDistanceSocial : HudDistanceBase
 		// t runs from 0 to 1 as the timer climbs to the fade time; with a fade time of 0.5 s and a
 		// timer of 0.25 s, alpha is 0.5.
 		float t = m_FadeTimer / m_FadeTime;
-		Vector3 vector = Vector3.Lerp(m_AlphaStart, m_AlphaGoal, t);
+		Vector3 alpha = Vector3.Lerp(m_AlphaStart, m_AlphaGoal, t);
 		if (m_ProfileObject != null)
 		{
 			Color color = m_ProfileSprite.color;
-			color.a = vector.x;
+			color.a = alpha.x;
 			m_ProfileSprite.color = color;
 		}
 		else
@@ -262,34 +262,34 @@ public class HudDistanceSocial : HudDistanceBase
 			{
 				m_ProfileEmptySprite = iconEmpty.GetComponent<tk2dSprite>();
 			}
-			Color color2 = m_ProfileEmptySprite.color;
-			color2.a = vector.x;
-			m_ProfileEmptySprite.color = color2;
+			Color emptyColor = m_ProfileEmptySprite.color;
+			emptyColor.a = alpha.x;
+			m_ProfileEmptySprite.color = emptyColor;
 		}
-		Color fontColor = textSysName.FontColor;
-		fontColor.a = vector.x;
-		textSysName.FontColor = fontColor;
-		Color fontColor2 = textSysMeters.FontColor;
-		fontColor2.a = vector.x;
-		textSysMeters.FontColor = fontColor2;
+		Color nameColor = textSysName.FontColor;
+		nameColor.a = alpha.x;
+		textSysName.FontColor = nameColor;
+		Color metersColor = textSysMeters.FontColor;
+		metersColor.a = alpha.x;
+		textSysMeters.FontColor = metersColor;
 		if (textSysRanking != null)
 		{
 			if (m_ShowRanking)
 			{
-				Color fontColor3 = textSysRanking.FontColor;
-				fontColor3.a = vector.x;
-				textSysRanking.FontColor = fontColor3;
+				Color rankingColor = textSysRanking.FontColor;
+				rankingColor.a = alpha.x;
+				textSysRanking.FontColor = rankingColor;
 			}
 			else
 			{
 				// A hidden ranking is kept at zero alpha rather than deactivated, so later fades
 				// leave it invisible.
-				Color fontColor4 = textSysRanking.FontColor;
-				fontColor4.a = 0f;
-				textSysRanking.FontColor = fontColor4;
+				Color rankingColor = textSysRanking.FontColor;
+				rankingColor.a = 0f;
+				textSysRanking.FontColor = rankingColor;
 			}
 		}
-		counter.SetAlpha(vector.x);
+		counter.SetAlpha(alpha.x);
 		// The fade flags clear only once the timer is clamped exactly at an end, which the clamps
 		// above make reachable.
 		if ((m_FadeIn && m_FadeTimer == m_FadeTime) || (m_FadeOut && m_FadeTimer == 0f))
@@ -410,7 +410,7 @@ public class HudDistanceSocial : HudDistanceBase
 			m_Data = distanceGroup.GetBestData();
 			break;
 		}
-		bool flag = false;
+		bool notShownByOtherRow = false;
 		switch (distanceType)
 		{
 		case EDistanceType.Closest:
@@ -418,30 +418,30 @@ public class HudDistanceSocial : HudDistanceBase
 			// never show the same id.
 			if (m_Data.id != distanceGroup.BestDistance.Id)
 			{
-				flag = true;
+				notShownByOtherRow = true;
 			}
 			break;
 		case EDistanceType.Best:
 			if (m_Data.id != distanceGroup.ClosestDistance.Id)
 			{
-				flag = true;
+				notShownByOtherRow = true;
 			}
 			break;
 		}
-		if (flag)
+		if (notShownByOtherRow)
 		{
 			string name = m_Data.name;
-			Vector3 localScale2 = Vector3.one;
-			int j = 0;
-			for (int length2 = name.Length; j < length2; j++)
+			Vector3 localScale = Vector3.one;
+			int i = 0;
+			for (int length = name.Length; i < length; i++)
 			{
-				localScale2.x -= 0.01f;
-				localScale2.y -= 0.01f;
+				localScale.x -= 0.01f;
+				localScale.y -= 0.01f;
 			}
 			textSysName.Text = name;
-			parentSysName.transform.localScale = localScale2;
+			parentSysName.transform.localScale = localScale;
 			m_StartDistance = m_Data.distance;
-			m_CurrentDistance = (int)m_Data.distance;
+			m_CurrentDistance = m_Data.distance;
 			SetProfileIcon(m_Data.profileImage);
 			UpdateDistance();
 			return true;
@@ -471,7 +471,7 @@ public class HudDistanceSocial : HudDistanceBase
 			// The sprite is built from the downloaded texture with its pivot at the centre, then
 			// shrunk to 0.38 to fit the icon frame.
 			tk2dSpriteCollectionSize sizeDef = tk2dSpriteCollectionSize.Explicit(100f, 1024f);
-			m_ProfileObject = tk2dSprite.CreateFromTexture(texture, sizeDef, new Rect(0f, 0f, texture.width, texture.height), new Vector2((float)texture.width / 2f, (float)texture.height / 2f));
+			m_ProfileObject = tk2dSprite.CreateFromTexture(texture, sizeDef, new Rect(0f, 0f, texture.width, texture.height), new Vector2(texture.width / 2f, texture.height / 2f));
 			m_ProfileObject.transform.parent = iconItem.transform;
 			m_ProfileObject.transform.localPosition = Vector3.zero;
 			// A small pull towards the camera keeps the picture in front of the frame.
