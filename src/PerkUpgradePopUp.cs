@@ -123,8 +123,8 @@ public class PerkUpgradePopUp : PopUp
 			// keeps the icon from an earlier open from staying visible.
 			HideIcons();
 			EWeaponType wType = ship.WeaponType;
-			string text = string.Empty;
-			string text2 = string.Empty;
+			string nameText = string.Empty;
+			string descriptionText = string.Empty;
 			if (slotType == EShipSlot.Weapon)
 			{
 				for (int i = 0; i < perkLookup.Length; i++)
@@ -141,8 +141,8 @@ public class PerkUpgradePopUp : PopUp
 						break;
 					}
 				}
-				text = TextData.GetPerkName(wType);
-				text2 = TextData.GetPerkDescription(wType);
+				nameText = TextData.GetPerkName(wType);
+				descriptionText = TextData.GetPerkDescription(wType);
 			}
 			else
 			{
@@ -150,34 +150,34 @@ public class PerkUpgradePopUp : PopUp
 				{
 					if (perkLookup[j].SlotType == slotType)
 					{
-						GameObject icon2 = perkLookup[j].Icon;
-						icon2.transform.parent = perkIcon.transform;
-						icon2.transform.localPosition = Vector3.zero;
-						icon2.transform.localScale = Vector3.one;
-						icon2.SetActive(true);
+						GameObject icon = perkLookup[j].Icon;
+						icon.transform.parent = perkIcon.transform;
+						icon.transform.localPosition = Vector3.zero;
+						icon.transform.localScale = Vector3.one;
+						icon.SetActive(true);
 						break;
 					}
 				}
-				text = TextData.GetPerkName(slotType);
-				text2 = TextData.GetPerkDescription(slotType);
+				nameText = TextData.GetPerkName(slotType);
+				descriptionText = TextData.GetPerkDescription(slotType);
 			}
-			perkSysName.Text = text;
-			perkSysDescription.Text = text2;
+			perkSysName.Text = nameText;
+			perkSysDescription.Text = descriptionText;
 			// The level shown as "next" is one above the current one; for example level 3 of 5
 			// shows "4/5" and prices the level 4 item.
-			int num = ship.GetSlotLevel(slotType);
-			int num2 = num + 1;
+			int level = ship.GetSlotLevel(slotType);
+			int nextLevel = level + 1;
 			int slotLevelMax = ship.GetSlotLevelMax(slotType);
 			// Weapon level is tracked per weapon type, so it replaces the slot level, while the
 			// cap still comes from the slot.
 			if (m_SlotType == EShipSlot.Weapon)
 			{
-				num = ship.GetWeaponLevel(ship.WeaponType);
-				num2 = num + 1;
+				level = ship.GetWeaponLevel(ship.WeaponType);
+				nextLevel = level + 1;
 			}
 			// Equality is the only maxed test; a level above the cap would fall through to the
 			// purchase branch and ask for an item past the cap.
-			if (num == slotLevelMax)
+			if (level == slotLevelMax)
 			{
 				buttonBuy.SetActive(false);
 				for (int k = 0; k < textSysPowerNow.Length; k++)
@@ -222,36 +222,36 @@ public class PerkUpgradePopUp : PopUp
 			else
 			{
 				buttonBuy.SetActive(true);
-				for (int num3 = 0; num3 < textSysPowerNow.Length; num3++)
+				for (int k = 0; k < textSysPowerNow.Length; k++)
 				{
-					textSysPowerNow[num3].gameObject.SetActive(true);
+					textSysPowerNow[k].gameObject.SetActive(true);
 				}
-				for (int num4 = 0; num4 < textSysPowerNext.Length; num4++)
+				for (int l = 0; l < textSysPowerNext.Length; l++)
 				{
-					textSysPowerNext[num4].gameObject.SetActive(true);
+					textSysPowerNext[l].gameObject.SetActive(true);
 				}
-				for (int num5 = 0; num5 < textSysPowerMaxed.Length; num5++)
+				for (int m = 0; m < textSysPowerMaxed.Length; m++)
 				{
-					textSysPowerMaxed[num5].gameObject.SetActive(false);
+					textSysPowerMaxed[m].gameObject.SetActive(false);
 				}
-				for (int num6 = 0; num6 < dividerSys.Length; num6++)
+				for (int n = 0; n < dividerSys.Length; n++)
 				{
-					dividerSys[num6].SetActive(true);
+					dividerSys[n].SetActive(true);
 				}
-				ShipUpgrade shipUpgrade2 = null;
+				ShipUpgrade shipUpgrade = null;
 				if (m_SlotType == EShipSlot.Weapon)
 				{
-					shipUpgrade2 = ShipUpgradeData.GetUpgradeItem(wType, num);
+					shipUpgrade = ShipUpgradeData.GetUpgradeItem(wType, level);
 				}
 				else
 				{
-					shipUpgrade2 = ShipUpgradeData.GetUpgradeItem(slotType, num);
+					shipUpgrade = ShipUpgradeData.GetUpgradeItem(slotType, level);
 				}
-				string[] effectText2 = ShipUpgradeData.GetEffectText(shipUpgrade2);
-				textSysPowerNow[0].Text = effectText2[0];
-				if (effectText2.Length == 2)
+				string[] effectTextNow = ShipUpgradeData.GetEffectText(shipUpgrade);
+				textSysPowerNow[0].Text = effectTextNow[0];
+				if (effectTextNow.Length == 2)
 				{
-					textSysPowerNow[1].Text = effectText2[1];
+					textSysPowerNow[1].Text = effectTextNow[1];
 				}
 				else
 				{
@@ -262,17 +262,17 @@ public class PerkUpgradePopUp : PopUp
 				}
 				if (m_SlotType == EShipSlot.Weapon)
 				{
-					shipUpgrade2 = ShipUpgradeData.GetUpgradeItem(wType, num2);
+					shipUpgrade = ShipUpgradeData.GetUpgradeItem(wType, nextLevel);
 				}
 				else
 				{
-					shipUpgrade2 = ShipUpgradeData.GetUpgradeItem(slotType, num2);
+					shipUpgrade = ShipUpgradeData.GetUpgradeItem(slotType, nextLevel);
 				}
-				string[] effectText3 = ShipUpgradeData.GetEffectText(shipUpgrade2);
-				textSysPowerNext[0].Text = effectText3[0];
-				if (effectText3.Length == 2)
+				string[] effectTextNext = ShipUpgradeData.GetEffectText(shipUpgrade);
+				textSysPowerNext[0].Text = effectTextNext[0];
+				if (effectTextNext.Length == 2)
 				{
-					textSysPowerNext[1].Text = effectText3[1];
+					textSysPowerNext[1].Text = effectTextNext[1];
 				}
 				else
 				{
@@ -280,9 +280,9 @@ public class PerkUpgradePopUp : PopUp
 				}
 				// The price is cached here for OnBuy, so the orb check on Buy uses the price
 				// shown, not a fresh lookup.
-				m_Price = shipUpgrade2.Price;
-				perkSysLevel.Text = num2.ToString() + "/" + slotLevelMax.ToString();
-				textSysPrice.Text = shipUpgrade2.Price.ToString();
+				m_Price = shipUpgrade.Price;
+				perkSysLevel.Text = nextLevel.ToString() + "/" + slotLevelMax.ToString();
+				textSysPrice.Text = shipUpgrade.Price.ToString();
 			}
 			StartCoroutine("Opening");
 		}
@@ -303,21 +303,21 @@ public class PerkUpgradePopUp : PopUp
 		{
 			return true;
 		}
-		int num = slotLevel + 1;
+		int nextLevel = slotLevel + 1;
 		if (slotType == EShipSlot.Weapon)
 		{
 			slotLevel = ship.GetWeaponLevel(ship.WeaponType);
-			num = slotLevel + 1;
+			nextLevel = slotLevel + 1;
 		}
 		ShipUpgrade shipUpgrade = null;
 		if (slotType == EShipSlot.Weapon)
 		{
 			EWeaponType wType = ship.WeaponType;
-			shipUpgrade = ShipUpgradeData.GetUpgradeItem(wType, num);
+			shipUpgrade = ShipUpgradeData.GetUpgradeItem(wType, nextLevel);
 		}
 		else
 		{
-			shipUpgrade = ShipUpgradeData.GetUpgradeItem(slotType, num);
+			shipUpgrade = ShipUpgradeData.GetUpgradeItem(slotType, nextLevel);
 		}
 		int orbs = SaveManager.GetOrbs();
 		return orbs >= shipUpgrade.Price;
@@ -330,21 +330,21 @@ public class PerkUpgradePopUp : PopUp
 	public bool SkipToBuyConfirmation(ShipHull ship, EShipSlot slotType)
 	{
 		int slotLevel = ship.GetSlotLevel(slotType);
-		int num = slotLevel + 1;
+		int nextLevel = slotLevel + 1;
 		if (slotType == EShipSlot.Weapon)
 		{
 			slotLevel = ship.GetWeaponLevel(ship.WeaponType);
-			num = slotLevel + 1;
+			nextLevel = slotLevel + 1;
 		}
 		ShipUpgrade shipUpgrade = null;
 		if (slotType == EShipSlot.Weapon)
 		{
 			EWeaponType wType = ship.WeaponType;
-			shipUpgrade = ShipUpgradeData.GetUpgradeItem(wType, num);
+			shipUpgrade = ShipUpgradeData.GetUpgradeItem(wType, nextLevel);
 		}
 		else
 		{
-			shipUpgrade = ShipUpgradeData.GetUpgradeItem(slotType, num);
+			shipUpgrade = ShipUpgradeData.GetUpgradeItem(slotType, nextLevel);
 		}
 		int price = shipUpgrade.Price;
 		int orbs = SaveManager.GetOrbs();
