@@ -278,55 +278,55 @@ public class PlayerShips : MonoBehaviour
 			ShipHull ship = SaveManager.GetShip(hullType);
 			if (ship.Purchased)
 			{
-				bool flag = false;
+				bool hasUpgradableSlot = false;
 				// Starts above any expected price so the first upgrade found always replaces it.
-				int num = 10000000;
+				int cheapestPrice = 10000000;
 				// Walks slot values 0 to 7 and skips the bomb slot.
 				for (int k = 0; k < 8; k++)
 				{
-					EShipSlot eShipSlot = (EShipSlot)k;
-					if (eShipSlot != EShipSlot.Bomb)
+					EShipSlot slotType = (EShipSlot)k;
+					if (slotType != EShipSlot.Bomb)
 					{
 						EWeaponType weaponType = ship.WeaponType;
-						int slotLevelMax = ship.GetSlotLevelMax(eShipSlot);
-						int num2 = 0;
+						int slotLevelMax = ship.GetSlotLevelMax(slotType);
+						int slotLevel = 0;
 						// The primary weapon's level is tracked per weapon type, while other slots
 						// keep their own level.
-						if (eShipSlot == EShipSlot.Weapon)
+						if (slotType == EShipSlot.Weapon)
 						{
-							num2 = ship.GetWeaponLevel(weaponType);
+							slotLevel = ship.GetWeaponLevel(weaponType);
 						}
 						else
 						{
-							num2 = ship.GetSlotLevel(eShipSlot);
+							slotLevel = ship.GetSlotLevel(slotType);
 						}
 						// A max of 0 means the slot cannot be upgraded, so it is not counted.
-						if (slotLevelMax > 0 && num2 < slotLevelMax)
+						if (slotLevelMax > 0 && slotLevel < slotLevelMax)
 						{
-							flag = true;
-							int level = num2 + 1;
+							hasUpgradableSlot = true;
+							int level = slotLevel + 1;
 							ShipUpgrade shipUpgrade = null;
-							if (eShipSlot == EShipSlot.Weapon)
+							if (slotType == EShipSlot.Weapon)
 							{
 								shipUpgrade = ShipUpgradeData.GetUpgradeItem(weaponType, level);
 							}
 							else
 							{
-								shipUpgrade = ShipUpgradeData.GetUpgradeItem(eShipSlot, level);
+								shipUpgrade = ShipUpgradeData.GetUpgradeItem(slotType, level);
 							}
-							if (shipUpgrade.Price < num)
+							if (shipUpgrade.Price < cheapestPrice)
 							{
-								num = shipUpgrade.Price;
+								cheapestPrice = shipUpgrade.Price;
 							}
 						}
 					}
 				}
-				if (flag)
+				if (hasUpgradableSlot)
 				{
 					int orbs = SaveManager.GetOrbs();
 					// Compares against the cheapest upgrade only. Example: next upgrades at 500
 					// and 1200 with 600 orbs shows the icon.
-					if (orbs >= num)
+					if (orbs >= cheapestPrice)
 					{
 						LayerUtils.SetLayerRecursively(m_PlusIcons[j].IconObject, LayerUtils.LAYER_NAME_PLAYER);
 					}
@@ -497,22 +497,22 @@ public class PlayerShips : MonoBehaviour
 			m_PlusIcons.Clear();
 		}
 		List<ShipHull> playerShips = SaveManager.PlayerShips;
-		List<ShipHull> list = new List<ShipHull>();
-		List<ShipHull> list2 = new List<ShipHull>();
+		List<ShipHull> orbShips = new List<ShipHull>();
+		List<ShipHull> cubeShips = new List<ShipHull>();
 		// Ships with any other price type are left out of the hangar.
 		for (int k = 0; k < playerShips.Count; k++)
 		{
 			if (playerShips[k].PriceType == EPriceType.Orbs)
 			{
-				list.Add(playerShips[k]);
+				orbShips.Add(playerShips[k]);
 			}
 			else if (playerShips[k].PriceType == EPriceType.Cubes)
 			{
-				list2.Add(playerShips[k]);
+				cubeShips.Add(playerShips[k]);
 			}
 		}
-		list.Sort(SortUtils.SortByShipHullPriceValue);
-		list2.Sort(SortUtils.SortByShipHullPriceValue);
+		orbShips.Sort(SortUtils.SortByShipHullPriceValue);
+		cubeShips.Sort(SortUtils.SortByShipHullPriceValue);
 		// The saved lists only grow, so earlier entries keep their values across rebuilds.
 		if (m_ShipPositions.Count < playerShips.Count)
 		{
@@ -528,93 +528,93 @@ public class PlayerShips : MonoBehaviour
 				m_HoverTimes.Add(0f);
 			}
 		}
-		for (int n = 0; n < list.Count; n++)
+		for (int n = 0; n < orbShips.Count; n++)
 		{
 			// A hull with no matching prefab gets no ship or icon. Duplicate prefab entries for
 			// one hull would add it twice.
-			for (int num = 0; num < shipPrefabs.Length; num++)
+			for (int p = 0; p < shipPrefabs.Length; p++)
 			{
-				if (shipPrefabs[num].ShipHull == list[n].HullType)
+				if (shipPrefabs[p].ShipHull == orbShips[n].HullType)
 				{
-					GameObject gameObject = null;
+					GameObject shipObject = null;
 					// Owned ships use the normal model and unowned ones the grey model, each in
 					// its reflection or diffuse form depending on the setting.
-					if (list[n].Purchased)
+					if (orbShips[n].Purchased)
 					{
 						if (Tuner.EnablePlayerReflections)
 						{
-							gameObject = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[num].NormalReflection, Vector3.zero, Quaternion.Euler(defaultRotation));
+							shipObject = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[p].NormalReflection, Vector3.zero, Quaternion.Euler(defaultRotation));
 						}
 						else
 						{
-							gameObject = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[num].NormalDiffuse, Vector3.zero, Quaternion.Euler(defaultRotation));
+							shipObject = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[p].NormalDiffuse, Vector3.zero, Quaternion.Euler(defaultRotation));
 						}
 					}
 					else if (Tuner.EnablePlayerReflections)
 					{
-						gameObject = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[num].GreyReflection, Vector3.zero, Quaternion.Euler(defaultRotation));
+						shipObject = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[p].GreyReflection, Vector3.zero, Quaternion.Euler(defaultRotation));
 					}
 					else
 					{
-						gameObject = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[num].GreyDiffuse, Vector3.zero, Quaternion.Euler(defaultRotation));
+						shipObject = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[p].GreyDiffuse, Vector3.zero, Quaternion.Euler(defaultRotation));
 					}
-					gameObject.layer = LayerUtils.LAYER_ID_PLAYER;
-					MenuShip menuShip = new MenuShip(this, shipPrefabs[num].DefaultScale, shipPrefabs[num].AfterburnScale);
-					menuShip.HullType = shipPrefabs[num].ShipHull;
-					menuShip.ShipObject = gameObject;
+					shipObject.layer = LayerUtils.LAYER_ID_PLAYER;
+					MenuShip menuShip = new MenuShip(this, shipPrefabs[p].DefaultScale, shipPrefabs[p].AfterburnScale);
+					menuShip.HullType = shipPrefabs[p].ShipHull;
+					menuShip.ShipObject = shipObject;
 					menuShip.SoundManager = menuHub.SoundManager;
 					menuShip.Hide();
 					m_AvailableShips.Add(menuShip);
-					GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(plusIconPrefab);
-					gameObject2.layer = LayerUtils.LAYER_ID_PLAYER;
+					GameObject iconObject = (GameObject)UnityEngine.Object.Instantiate(plusIconPrefab);
+					iconObject.layer = LayerUtils.LAYER_ID_PLAYER;
 					MenuIcon menuIcon = new MenuIcon(new Vector3(0f, -180f, 0f), new Vector3(15f, 15f, 15f), new Vector3(0f, 0f, plusIconMarginZ));
-					menuIcon.IconObject = gameObject2;
+					menuIcon.IconObject = iconObject;
 					menuIcon.HoverCurve = hoverCurve;
 					menuIcon.Hide();
 					m_PlusIcons.Add(menuIcon);
 				}
 			}
 		}
-		for (int num2 = 0; num2 < list2.Count; num2++)
+		for (int n = 0; n < cubeShips.Count; n++)
 		{
-			for (int num3 = 0; num3 < shipPrefabs.Length; num3++)
+			for (int p = 0; p < shipPrefabs.Length; p++)
 			{
-				if (shipPrefabs[num3].ShipHull == list2[num2].HullType)
+				if (shipPrefabs[p].ShipHull == cubeShips[n].HullType)
 				{
-					GameObject gameObject3 = null;
-					if (list2[num2].Purchased)
+					GameObject shipObject = null;
+					if (cubeShips[n].Purchased)
 					{
 						if (Tuner.EnablePlayerReflections)
 						{
-							gameObject3 = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[num3].NormalReflection, Vector3.zero, Quaternion.Euler(defaultRotation));
+							shipObject = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[p].NormalReflection, Vector3.zero, Quaternion.Euler(defaultRotation));
 						}
 						else
 						{
-							gameObject3 = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[num3].NormalDiffuse, Vector3.zero, Quaternion.Euler(defaultRotation));
+							shipObject = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[p].NormalDiffuse, Vector3.zero, Quaternion.Euler(defaultRotation));
 						}
 					}
 					else if (Tuner.EnablePlayerReflections)
 					{
-						gameObject3 = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[num3].GreyReflection, Vector3.zero, Quaternion.Euler(defaultRotation));
+						shipObject = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[p].GreyReflection, Vector3.zero, Quaternion.Euler(defaultRotation));
 					}
 					else
 					{
-						gameObject3 = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[num3].GreyDiffuse, Vector3.zero, Quaternion.Euler(defaultRotation));
+						shipObject = (GameObject)UnityEngine.Object.Instantiate(shipPrefabs[p].GreyDiffuse, Vector3.zero, Quaternion.Euler(defaultRotation));
 					}
-					gameObject3.layer = LayerUtils.LAYER_ID_PLAYER;
-					MenuShip menuShip2 = new MenuShip(this, shipPrefabs[num3].DefaultScale, shipPrefabs[num3].AfterburnScale);
-					menuShip2.HullType = shipPrefabs[num3].ShipHull;
-					menuShip2.ShipObject = gameObject3;
-					menuShip2.SoundManager = menuHub.SoundManager;
-					menuShip2.Hide();
-					m_AvailableShips.Add(menuShip2);
-					GameObject gameObject4 = (GameObject)UnityEngine.Object.Instantiate(plusIconPrefab);
-					gameObject4.layer = LayerUtils.LAYER_ID_PLAYER;
-					MenuIcon menuIcon2 = new MenuIcon(new Vector3(0f, -180f, 0f), new Vector3(15f, 15f, 15f), new Vector3(0f, 0f, plusIconMarginZ));
-					menuIcon2.IconObject = gameObject4;
-					menuIcon2.HoverCurve = hoverCurve;
-					menuIcon2.Hide();
-					m_PlusIcons.Add(menuIcon2);
+					shipObject.layer = LayerUtils.LAYER_ID_PLAYER;
+					MenuShip menuShip = new MenuShip(this, shipPrefabs[p].DefaultScale, shipPrefabs[p].AfterburnScale);
+					menuShip.HullType = shipPrefabs[p].ShipHull;
+					menuShip.ShipObject = shipObject;
+					menuShip.SoundManager = menuHub.SoundManager;
+					menuShip.Hide();
+					m_AvailableShips.Add(menuShip);
+					GameObject iconObject = (GameObject)UnityEngine.Object.Instantiate(plusIconPrefab);
+					iconObject.layer = LayerUtils.LAYER_ID_PLAYER;
+					MenuIcon menuIcon = new MenuIcon(new Vector3(0f, -180f, 0f), new Vector3(15f, 15f, 15f), new Vector3(0f, 0f, plusIconMarginZ));
+					menuIcon.IconObject = iconObject;
+					menuIcon.HoverCurve = hoverCurve;
+					menuIcon.Hide();
+					m_PlusIcons.Add(menuIcon);
 				}
 			}
 		}
@@ -623,11 +623,11 @@ public class PlayerShips : MonoBehaviour
 		EMenuType currentMenu = menuHub.CurrentMenu;
 		if (currentMenu != EMenuType.Options)
 		{
-			for (int num4 = 0; num4 < m_AvailableShips.Count; num4++)
+			for (int i = 0; i < m_AvailableShips.Count; i++)
 			{
-				if (m_AvailableShips[num4].HullType == ShipHullData.SelectedShip)
+				if (m_AvailableShips[i].HullType == ShipHullData.SelectedShip)
 				{
-					ShipHullData.MenuShipIndex = num4;
+					ShipHullData.MenuShipIndex = i;
 					break;
 				}
 			}
@@ -638,16 +638,16 @@ public class PlayerShips : MonoBehaviour
 		{
 			m_AvailableShips[ShipHullData.MenuShipIndex].State = ETransitionState.Hidden;
 			m_PlusIcons[ShipHullData.MenuShipIndex].State = MenuIcon.ETransitionState.Hidden;
-			for (int num5 = 0; num5 < m_AvailableShips.Count; num5++)
+			for (int i = 0; i < m_AvailableShips.Count; i++)
 			{
-				MenuShip menuShip3 = m_AvailableShips[num5];
-				menuShip3.Position = m_ShipPositions[num5];
-				menuShip3.HoverTimer = m_HoverTimes[num5];
-				menuShip3.UpdateHover(false);
-				MenuIcon menuIcon3 = m_PlusIcons[num5];
-				menuIcon3.Position = m_ShipPositions[num5];
-				menuIcon3.HoverTimer = m_HoverTimes[num5];
-				menuIcon3.UpdateHover(false);
+				MenuShip menuShip = m_AvailableShips[i];
+				menuShip.Position = m_ShipPositions[i];
+				menuShip.HoverTimer = m_HoverTimes[i];
+				menuShip.UpdateHover(false);
+				MenuIcon menuIcon = m_PlusIcons[i];
+				menuIcon.Position = m_ShipPositions[i];
+				menuIcon.HoverTimer = m_HoverTimes[i];
+				menuIcon.UpdateHover(false);
 			}
 		}
 		// Sets icon visibility right away instead of waiting for the next Update.
