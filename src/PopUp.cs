@@ -202,10 +202,9 @@ public class PopUp : MonoBehaviour
 		m_Opening = false;
 		m_HasLifeCounter = false;
 		SetWrappedText();
-		EPopupType ePopupType = type;
 		// Only the NoLives pop-up gets a life counter; m_HasLifeCounter gates every life coroutine
 		// and layer change.
-		if (ePopupType == EPopupType.NoLives)
+		if (type == EPopupType.NoLives)
 		{
 			InitLifeTimer();
 		}
@@ -228,14 +227,14 @@ public class PopUp : MonoBehaviour
 			}
 			if (m_State == EPopUpState.MovingIn)
 			{
-				float num = 0.5f;
+				float easeStart = 0.5f;
 				// Past half the appear time the second timer speeds by (1 - progress), giving an
 				// ease-out. For example at 80% progress it moves at 0.2 times real time, so
 				// settling takes longer than m_AppearTime.
-				if (m_TransitionTimer1 >= m_AppearTime * num)
+				if (m_TransitionTimer1 >= m_AppearTime * easeStart)
 				{
-					float num2 = 1f - m_TransitionTimer2 / m_AppearTime;
-					m_TransitionTimer2 += Time.deltaTime * num2;
+					float easeSpeed = 1f - m_TransitionTimer2 / m_AppearTime;
+					m_TransitionTimer2 += Time.deltaTime * easeSpeed;
 				}
 				else
 				{
@@ -459,8 +458,8 @@ public class PopUp : MonoBehaviour
 	/// </summary>
 	public static int GetWrapWidth(float areaWidth)
 	{
-		float num = areaWidth / WRAP_MARGIN_DIVIDER;
-		float d = areaWidth - 2f * num;
+		float margin = areaWidth / WRAP_MARGIN_DIVIDER;
+		float d = areaWidth - 2f * margin;
 		return (int)Math.Round(d, 0, MidpointRounding.AwayFromZero);
 	}
 
@@ -470,17 +469,17 @@ public class PopUp : MonoBehaviour
 		// m_OrthoTransform is set in Init.
 		if (textSysWrapped != null || textSysTitleWrapped != null)
 		{
-			Camera component = m_OrthoTransform.gameObject.GetComponent<Camera>();
+			Camera orthoCamera = m_OrthoTransform.gameObject.GetComponent<Camera>();
 			Bounds bounds = BoundsUtils.GetBounds(base.gameObject);
-			Rect rect = BoundsUtils.BoundsToScreenRect(bounds, component);
+			Rect rect = BoundsUtils.BoundsToScreenRect(bounds, orthoCamera);
 			if (textSysWrapped != null)
 			{
-				int num = PopUp.GetWrapWidth(rect.width);
+				int wrapWidth = PopUp.GetWrapWidth(rect.width);
 				for (int i = 0; i < textSysWrapped.Length; i++)
 				{
 					if (textSysWrapped[i] != null)
 					{
-						textSysWrapped[i].MaxWidthPixels = num;
+						textSysWrapped[i].MaxWidthPixels = wrapWidth;
 					}
 				}
 			}
@@ -504,10 +503,10 @@ public class PopUp : MonoBehaviour
 	{
 		TextStripe.FadeInText("TID_YOU_HAVE", ETextStripeColor.Black, TextColor.White, -1000f, ETextStripePosition.ScreenBottom1, ETextStripeSize.Small, EStripeIcon.None, true, false, true);
 		int orbs = SaveManager.GetOrbs();
-		int num = SaveManager.GetCubes();
+		int cubes = SaveManager.GetCubes();
 		string text = orbs.ToString();
 		TextStripe.FadeInText(text, ETextStripeColor.Black, TextColor.White, -1000f, ETextStripePosition.ScreenBottom2Left, ETextStripeSize.Small, EStripeIcon.Orb, false, false, true);
-		text = num.ToString();
+		text = cubes.ToString();
 		TextStripe.FadeInText(text, ETextStripeColor.Black, TextColor.White, -1000f, ETextStripePosition.ScreenBottom2Right, ETextStripeSize.Small, EStripeIcon.Cube, false, false, true);
 	}
 
