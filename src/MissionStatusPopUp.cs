@@ -293,15 +293,15 @@ public class MissionStatusPopUp : PopUp
 
 	void UpdateDistance( int distance )
 	{
-		var	num	= distance.ToString();
+		var	distanceText	= distance.ToString();
 		switch( m_MissionType )
 		{
 			case EMissionType.Distance:
-				textSysDistanceCenter.Text	= num;
+				textSysDistanceCenter.Text	= distanceText;
 				break;
 			case EMissionType.NoUse:
 			case EMissionType.NoCollect:
-				textSysDistanceSide.Text	= num;
+				textSysDistanceSide.Text	= distanceText;
 				break;
 		}
 	}
