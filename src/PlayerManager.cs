@@ -840,11 +840,11 @@ public class PlayerManager : MonoBehaviour
 			if(m_ConsumableTypes.Length == 2)
 				index += 3;
 
-			int num = equippedShip.GetNumOfConsumable(type);
+			int owned = equippedShip.GetNumOfConsumable(type);
 			int max = equippedShip.GetConsumableMax(type);
 			
 			// Normal or Grey slot
-			if(num > 0)
+			if(owned > 0)
 			{
 				slotsNormal[index].SetActive(true);
 				slotsGrey[index].SetActive(false);
@@ -858,10 +858,10 @@ public class PlayerManager : MonoBehaviour
 			}
 			
 			// Dots
-			for(int j = 0; j < num; j++)
+			for(int j = 0; j < owned; j++)
 			{
 				GameObject dot = dotLookup.GetDotFull();
-				if (num > 0) {
+				if (owned > 0) {
 					dot.transform.parent = slotsNormal[index].transform;
 				}
 				else {
@@ -871,10 +871,10 @@ public class PlayerManager : MonoBehaviour
 				dot.SetActive(true);
 			}
 
-			for(int j = num; j < max; j++)
+			for(int j = owned; j < max; j++)
 			{
 				GameObject dot = dotLookup.GetDotEmpty();
-				if (num > 0) {
+				if (owned > 0) {
 					dot.transform.parent = slotsNormal[index].transform;
 				}
 				else {
