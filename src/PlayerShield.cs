@@ -128,7 +128,7 @@ public class PlayerShield : MonoBehaviour
             // start + activeDistance. Lerp clamps the factor, so for activeDistance 100 with 50
             // travelled the multiplier is halfway. A zero activeDistance gives a non-finite
             // factor.
-            float lerp = (float)distance / (float)m_ActiveDistance;
+            float lerp = (float)distance / m_ActiveDistance;
             Vector3 e = Vector3.Lerp(m_StartMultiplier, m_EndMultiplier, lerp);
             m_Multiplier = e.x;
         }
@@ -144,17 +144,17 @@ public class PlayerShield : MonoBehaviour
 
     private void UpdateGlow()
     {
-        int num = m_GlowParticleSystem.GetParticles(m_GlowParticles);
-        if (num > 0)
+        int count = m_GlowParticleSystem.GetParticles(m_GlowParticles);
+        if (count > 0)
         {
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 Color c = m_GlowParticles[i].color;
                 // The glow is kept at half the shield's alpha.
                 c.a = m_Alpha * 0.5f;
                 m_GlowParticles[i].color = c;
             }
-            m_GlowParticleSystem.SetParticles(m_GlowParticles, num);
+            m_GlowParticleSystem.SetParticles(m_GlowParticles, count);
         }
     }
 
