@@ -182,16 +182,16 @@ public class LaneWarningParticles : MonoBehaviour
         m_ParticleSystem.startColor = c;
         // Live particles are recoloured too, because startColor only affects particles emitted
         // from now on.
-        int num = m_ParticleSystem.GetParticles(m_Particles);
-        if (num > 0)
+        int count = m_ParticleSystem.GetParticles(m_Particles);
+        if (count > 0)
         {
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 c = m_Particles[i].color;
                 c.a = a.x;
                 m_Particles[i].color = c;
             }
-            m_ParticleSystem.SetParticles(m_Particles, num);
+            m_ParticleSystem.SetParticles(m_Particles, count);
         }
     }
 }
