@@ -132,8 +132,8 @@ public class ShipBiography : MonoBehaviour
 			// Example: with time 1 and progress 0.5, it moves at half speed.
 			if (m_AlphaTimer1 >= menuTransitionTime * 0.15f)
 			{
-				float num = 1f - m_AlphaTimer2 / menuTransitionTime;
-				m_AlphaTimer2 += Time.deltaTime * num;
+				float easeSpeed = 1f - m_AlphaTimer2 / menuTransitionTime;
+				m_AlphaTimer2 += Time.deltaTime * easeSpeed;
 			}
 			else
 			{
