@@ -75,11 +75,11 @@ public class ResurrectData : MonoBehaviourSingletonPersistent<ResurrectData>
 						// Unknown or missing price names default to orbs.
 						EPriceType priceType = EPriceType.Orbs;
 
-						foreach(KeyValuePair<string, EPriceType> item2 in priceDictionary)
+						foreach(KeyValuePair<string, EPriceType> price in priceDictionary)
 						{
-							if(item2.Key == priceName)
+							if(price.Key == priceName)
 							{
-								priceType = item2.Value;
+								priceType = price.Value;
 								break;
 							}
 						}
