@@ -61,9 +61,9 @@ public class SharedAssets : MonoBehaviour
         //-----
 
         m_PopUpManager = GameObject.Find("PopUpManager").GetComponent<PopupManager>();
-        GameObject obj2 = GameObject.Find("MenuHub");
-        if (obj2 != null)
-            m_MenuHub = obj2.GetComponent<MenuHub>();
+        GameObject menuHubObject = GameObject.Find("MenuHub");
+        if (menuHubObject != null)
+            m_MenuHub = menuHubObject.GetComponent<MenuHub>();
 
         //----
 
