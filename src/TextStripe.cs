@@ -1066,42 +1066,42 @@ public class TextStripe : MonoBehaviourSingletonPersistent<TextStripe>
 		float x = 0.0f;
 		float y = 0.0f;
 
-		Vector2 vector = Vector2.zero;
+		Vector2 presetPosition = Vector2.zero;
 		switch (position)
 		{
 			case ETextStripePosition.ScreenTop:
-				vector = positionScreenTop;
+				presetPosition = positionScreenTop;
 				break;
 			case ETextStripePosition.Top:
-				vector = positionTop;
+				presetPosition = positionTop;
 				break;
 			case ETextStripePosition.Center:
-				vector = positionCenter;
+				presetPosition = positionCenter;
 				break;
 			case ETextStripePosition.Bottom:
-				vector = positionBottom;
+				presetPosition = positionBottom;
 				break;
 			case ETextStripePosition.ScreenBottom1:
-				vector = positionScreenBottom1;
+				presetPosition = positionScreenBottom1;
 				break;
 			case ETextStripePosition.ScreenBottom2Center:
-				vector = positionScreenBottom2Center;
+				presetPosition = positionScreenBottom2Center;
 				break;
 			case ETextStripePosition.ScreenBottom2Left:
-				vector = positionScreenBottom2Left;
+				presetPosition = positionScreenBottom2Left;
 				break;
 			case ETextStripePosition.ScreenBottom2Right:
-				vector = positionScreenBottom2Right;
+				presetPosition = positionScreenBottom2Right;
 				break;
 			case ETextStripePosition.MissionStripe1:
-				vector = positionMissionStripe1;
+				presetPosition = positionMissionStripe1;
 				break;
 			case ETextStripePosition.MissionStripe2:
-				vector = positionMissionStripe2;
+				presetPosition = positionMissionStripe2;
 				break;
 		}
-		x = vector.x;
-		y += vector.y;
+		x = presetPosition.x;
+		y += presetPosition.y;
 
 		if (stripeColor == ETextStripeColor.Black)
 		{
