@@ -39,11 +39,11 @@ public class TunnelTest : MonoBehaviour {
 	float GetRotation(float position){
 		Vector3 first = GetPosition(position-0.1f, 0);
 		Vector3 second = GetPosition(position-0.1f, 0.2f);
-		Vector3 vector = second - first;
+		Vector3 chord = second - first;
 		
 		// Heading in degrees from a short chord around the position, so each piece faces along the
 		// curve.
-		return Mathf.Atan2(vector.x, vector.z) * Mathf.Rad2Deg;
+		return Mathf.Atan2(chord.x, chord.z) * Mathf.Rad2Deg;
 	}
 	
 	// Update is called once per frame
