@@ -374,10 +374,6 @@ public class EnemyManager : MonoBehaviour
 		case EHazardZonePhase.Chaser:
 			ResetChaserPlaces();
 			break;
-		case EHazardZonePhase.Interceptor1:
-		case EHazardZonePhase.Interceptor2:
-		case EHazardZonePhase.Interceptor3:
-			break;
 		case EHazardZonePhase.TrainBack:
 			m_ShowBackTrainWarning = true;
 			break;
