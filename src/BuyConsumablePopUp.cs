@@ -279,7 +279,7 @@ public class BuyConsumablePopUp : PopUp
 	}
 	
 	/// <summary>
-	/// Buys one unit, charges m_Price in orbs, refreshes the balances and saves.
+	/// Buys one unit, charges m_Price in its price type's currency, refreshes the balances and saves.
 	/// </summary>
 	private void Purchase()
 	{
@@ -314,14 +314,27 @@ public class BuyConsumablePopUp : PopUp
 
 		SaveManager.AddShipConsumable(m_ConsumableType);
 		
-		// Always removed as orbs, even when the price type shown was cubes.
-		SaveManager.RemoveOrbs(m_Price);
+		// Charged in the currency whose price icon was shown.
+		bool cubes = ConsumableData.GetConsumablePriceType(m_ConsumableType) == EPriceType.Cubes;
+		
+		if (cubes)
+			SaveManager.RemoveCubes(m_Price);
+		else
+			SaveManager.RemoveOrbs(m_Price);
 		
 		if (gameover)
-			Game.PopUpManager.GameOver.RemoveOrbs(m_Price);
+		{
+			if (cubes)
+				Game.PopUpManager.GameOver.RemoveCubes(m_Price);
+			else
+				Game.PopUpManager.GameOver.RemoveOrbs(m_Price);
+		}
 		else
 		{
-			menuHub.RemoveOrbs(m_Price);
+			if (cubes)
+				menuHub.RemoveCubes(m_Price);
+			else
+				menuHub.RemoveOrbs(m_Price);
 			menuHub.UpdateMenuElements();
 			menuHub.UpdateMenuText();
 		}

@@ -128,8 +128,8 @@ public class ScreenPlacement : MonoBehaviour {
 		// overhang the edge.
 		if(centerPivot) {
 			
-			float scaleOffsetX = m_TotalOffset.x;
-			float scaleOffsetY = m_TotalOffset.y;
+			float scaleOffsetX = 0f;
+			float scaleOffsetY = 0f;
 			switch(position) {
 			case ScreenPosition.Left:
 			case ScreenPosition.MiddleLeft:

@@ -109,6 +109,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Consumable_PricedInCubesIsPaidInCubes()
+		{
+			using Play p = Returning.Boot(Money(500, 300));
+			var rows = (System.Collections.Generic.List<Consumable>)typeof(ConsumableData)
+				.GetField("m_Consumables", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.GetValue(ConsumableData.Instance);
+			rows.Find(c => c.ItemType == EConsumableType.Boost).PriceType = EPriceType.Cubes;
+			string s = p.Run("tap Icon4", "wait 1", "tap ButtonBuy", "wait 1", "screen");
+			Assert.Contains("textSysOrbsMain: 500", s);
+			Assert.Contains("textSysCubesMain: 200", s);
+			Assert.Equal(200, SaveManager.GetCubes());
+			p.NoExceptions();
+		}
+
+		[Fact]
 		public void Consumable_ShortOfOrbsShopThenPurchaseResumes()
 		{
 			using Play p = Returning.Boot(Money(50, 5));
